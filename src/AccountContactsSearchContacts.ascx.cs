@@ -1,0 +1,43 @@
+namespace Welririx.Billing {
+  using System;
+  using System.Web;
+  using System.Web.UI.WebControls;
+  using System.Web.UI.HtmlControls;
+  using Welririx.Core;
+  using Welririx.UI.Web.Controls;
+  using Welririx.UI.Web.Events;
+
+  /// <summary>
+  /// Code-behind for the contact search user control. It is abstract because the .ascx markup
+  /// supplies the concrete class, and the protected fields bind to controls by matching ID.
+  /// </summary>
+  public abstract class AccountContactsSearchContacts : System.Web.UI.UserControl
+	{
+		protected Welririx.UI.Web.Controls.Grid gridContacts;
+		protected Welririx.UI.Web.Controls.SearchGridLayout SearchGridLayout1;
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+		}
+
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		///		Required method for Designer support - do not modify
+		///		the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+		  }
+}
