@@ -8,10 +8,6 @@ namespace Welririx.Billing
 
     using Welririx.Core;
     using Welririx.Core.Business;
-    using Welririx.Core.Exceptions;
-    using Welririx.Core.Type;
-	using Welririx.Core.AccessControl;
-    using Welririx.Core.BusinessRule;
 
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Events;

@@ -4,10 +4,6 @@ using System.Web.UI.HtmlControls;
 
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Logger;
-using Welririx.Core.BPA;
-using Welririx.Core.Server;
-using Welririx.Core.ServerBK;
 using Welririx.UI.Web.Controls;
 
 namespace Welririx.Billing

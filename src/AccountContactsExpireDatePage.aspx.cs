@@ -4,9 +4,6 @@ using System.Web.UI.HtmlControls;
 
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.BPA;
-using Welririx.Core.Server;
-using Welririx.Core.ServerBK;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 

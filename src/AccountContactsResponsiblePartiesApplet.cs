@@ -4,7 +4,6 @@ using System.Data;
 
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Search;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;

@@ -4,7 +4,6 @@ using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.Core.ServerApplication;
-using Welririx.Search;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 

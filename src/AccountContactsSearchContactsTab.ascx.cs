@@ -6,8 +6,6 @@ using System.Web.UI.HtmlControls;
 using Welririx.Core;
 using Welririx.Core.Data;
 using Welririx.Core.ServerApplication;
-using Welririx.Search.Business.Collections;
-using Welririx.Search.Business.Entities;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 

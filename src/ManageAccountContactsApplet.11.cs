@@ -8,15 +8,12 @@ using System.Data;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.ServerApplication;
-using Welririx.Database;
 using Welririx.Resources;
 
-using Welririx.Property;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Events;
 using Welririx.UI.Web.Controls;
 using System.Collections.Generic ;
-using Welririx.Search;
 
 #endregion
 

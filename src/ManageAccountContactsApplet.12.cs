@@ -5,8 +5,6 @@ using Welririx.Core.Business;
 using Welririx.UI.Web.Events;
 using Welririx.UI.Web;
 using Welririx.Resources;
-using Welririx.Resources.Business;
-using Welririx.WorkOrder;
 
 namespace Welririx.Billing
 {

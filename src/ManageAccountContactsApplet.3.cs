@@ -5,7 +5,6 @@ using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
 using System.Collections.Generic;
-using Welririx.Core.Data.Business.Search;
 using Welririx.Resources;
 using Welririx.UI.Web.Controls;
 

@@ -11,42 +11,14 @@ using System.Xml.Serialization;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Core.Build;
-using Welririx.Core.Text;
-using Welririx.Core.Applets;
-using Welririx.Core.Security;
-using Welririx.Core.Reporting;
 
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.AppletWrapper;
-using Welririx.UI.XmlLib.Data;
-using Welririx.UI.XmlLib.Utilities.XmlLibConfig;
-using Welririx.UI.XmlLib.Reporting;
-using Welririx.UI.XmlLib.DataPort;
-using Welririx.UI.XmlLib.Translation;
-using Welririx.UI.XmlLib.Workflow.Configuration;
-using Welririx.UI.XmlLib.Workflow.Deployment;
-using Browser = Welririx.UI.Web.BrowserControl;
 
 using Container = System.Web.UI.Control;
-using Search = Welririx.Search;
-using Security = Welririx.Zenralio.Web.ACAOwnerContext;
-using Translate = Welririx.UI.XmlLib.Translation.TranslationUtil;
-using PrinterSettings = Welririx.Zenralio.Web.ACAPrintOption;
 
-using Welririx.Core.Audit;
-using Welririx.UI.XmlLib.Assistant;
-using Welririx.UI.XmlLib.Scan;
-using Welririx.Data.Provider;
 using Welririx;
-using Welririx.UI.XmlLib.Json.Model;
-using Welririx.UI.XmlLib.Json.Descriptor;
-using Welririx.UI.XmlLib.Json.Util;
-using Welririx.UI.XmlLib.Json.Serializer;
-using Welririx.UI.XmlLib.Json.Deserializer;
 using Welririx.Resources;
-using Welririx.UI.Web.AppletWrapper.TabControl;
 
 
 

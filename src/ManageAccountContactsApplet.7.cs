@@ -6,19 +6,10 @@ using System.Web;
 using System.Web.UI;
 
 using Welririx.Core.Business;
-using Welririx.Core.Persistence;
-using Welririx.Core.Transaction;
-using Welririx.UI.Support;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Persistence;
-using Welririx.Finance;
-using Welririx.Impact;
 using Welririx.Resources;
-using Welririx.Security;
-using Welririx.Validation;
 using Welririx.Core;
-using Welririx.Support;
 
 namespace Welririx.Billing
 {

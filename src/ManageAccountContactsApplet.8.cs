@@ -4,28 +4,17 @@ using System.Data;
 using System.Text;
 using System.Data.Common;
 using System.Web.UI;
-using System.Web.UI.WebControls;
+using Label = Welririx.UI.Web.Controls.Label;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Web.Caching;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Core.Session;
-using Welririx.Core.ErrorHandler;
-using Welririx.Core.Logging;
-using Welririx.Validation;
-using Welririx.Core.UserProfile;
-using Welririx.Security.Authentication;
-using Welririx.Security;
 using Welririx.Resources;
-using Welririx.BOL;
 using Welririx.Billing;
-using Welririx.Search;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Handlers;
-using Welririx.Persistence;
 #endregion
 
 namespace Welririx.Billing

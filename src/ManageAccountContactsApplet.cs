@@ -7,7 +7,7 @@ using Welririx.UI.Web.Events;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.ServerApplication;
-using Welririx.Core.SqlFramework;
+using Welririx.UI.Web;
 using Welririx.Resources;
 
 namespace Welririx.Billing

@@ -5,17 +5,10 @@ using System.Data;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
-using Welririx.Core.Query;
-using Welririx.Core.Search;
-using Welririx.Core.Expressions;
 using Welririx.Core.ServerApplication;
-using Welririx.Core.Security;
-using Welririx.UI.Security;
-using Welririx.User;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.UI.Web.ViewState;
 using Welririx.Resources;
 using Welririx.Billing;
 

@@ -13,6 +13,12 @@ namespace Welririx.Core.Business
 {
 	public interface IComponent { }
 
+	/// <summary>A component that knows whether it was changed since it was loaded.</summary>
+	public interface IStateManager
+	{
+		bool IsDirty();
+	}
+
 	public interface IReadOnlyComponent : IComponent
 	{
 		Result Load();

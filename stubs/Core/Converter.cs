@@ -85,6 +85,8 @@ namespace Welririx.Core.Business
 		public static readonly int IntDefault = 0;
 		public static readonly string StringDefault = "";
 		public static readonly double DoubleDefault = 0;
+		public static readonly decimal DecimalDefault = 0;
+		public static readonly bool BoolDefault = false;
 		public static readonly DateTime DateTimeDefault = new DateTime(1900, 1, 1);
 	}
 }

@@ -43,11 +43,11 @@ namespace Welririx.Core.Data
 				if (string.IsNullOrEmpty(file))
 					file = Path.Combine(Path.GetDirectoryName(new Uri(typeof(DataStore).Assembly.CodeBase).LocalPath), "SeedData.xml");
 				var data = new DataSet("Store");
-				data.ReadXml(file, XmlReadMode.IgnoreSchema);
+				data.ReadXml(file, XmlReadMode.InferSchema);
 				foreach (string more in Directory.GetFiles(Path.GetDirectoryName(file), "SeedData.*.xml"))
 				{
 					var part = new DataSet("Store");
-					part.ReadXml(more, XmlReadMode.IgnoreSchema);
+					part.ReadXml(more, XmlReadMode.InferSchema);
 					data.Merge(part, false, MissingSchemaAction.Add);
 				}
 				s_data = data;

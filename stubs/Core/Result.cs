@@ -24,6 +24,7 @@ namespace Welririx.Core
 		public long Code { get; set; }
 		public ResultSeverity Severity { get; set; }
 		public string Message { get; set; }
+		public string Description { get { return Message; } }
 		public string Source { get; set; }
 		public bool IsNoDataFound { get; set; }
 

@@ -1,0 +1,126 @@
+// Stand-in for the Resources module's data access (Welririx.Resources): row reads and writes of the
+// Contact, ContactIdentity and Address tables in the in-memory store, and the field-path resolver
+// that lets the where-conditions of the contact collections ("Contact.Identity.LastName", ...) be
+// evaluated against a component.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Reflection;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+
+namespace Welririx.Resources
+{
+	internal static class ResourcesStore
+	{
+		/// <summary>A copy of the rows of a table, safe to walk while others write.</summary>
+		public static List<DataRow> AllRows(string p_sTable)
+		{
+			lock (DataStore.SyncRoot)
+			{
+				List<DataRow> l_rows = new List<DataRow>();
+				foreach (DataRow l_row in DataStore.Table(p_sTable).Rows) l_rows.Add(l_row);
+				return l_rows;
+			}
+		}
+
+		/// <summary>The row of that key, or null (keys of 1 or less are "no record").</summary>
+		public static DataRow FindByKey(string p_sTable, string p_sKeyColumn, int p_iKey)
+		{
+			if (p_iKey <= 1) return null;
+			lock (DataStore.SyncRoot)
+			{
+				return DataStore.Find(p_sTable, p_sKeyColumn, p_iKey);
+			}
+		}
+
+		public static string GetString(DataRow p_row, string p_sColumn)
+		{
+			return Converter.CastToString(DataStore.Get(p_row, p_sColumn));
+		}
+
+		public static int GetInt(DataRow p_row, string p_sColumn)
+		{
+			return Converter.CastToInt(DataStore.Get(p_row, p_sColumn));
+		}
+
+		public static DateTime GetDate(DataRow p_row, string p_sColumn)
+		{
+			return Converter.CastToDateTime(DataStore.Get(p_row, p_sColumn));
+		}
+
+		/// <summary>Adds a row with the next key of the table and the given values; returns the key.</summary>
+		public static int Insert(string p_sTable, string p_sKeyColumn, IDictionary<string, object> p_values)
+		{
+			lock (DataStore.SyncRoot)
+			{
+				DataTable l_table = DataStore.Table(p_sTable);
+				int l_iKey = Math.Max(DataStore.NextKey(p_sTable, p_sKeyColumn), 2);
+				if (!l_table.Columns.Contains(p_sKeyColumn)) l_table.Columns.Add(p_sKeyColumn, typeof(string));
+				foreach (string l_sColumn in p_values.Keys)
+					if (!l_table.Columns.Contains(l_sColumn)) l_table.Columns.Add(l_sColumn, typeof(string));
+				DataRow l_row = l_table.NewRow();
+				DataStore.Set(l_row, p_sKeyColumn, l_iKey);
+				foreach (KeyValuePair<string, object> l_value in p_values)
+					DataStore.Set(l_row, l_value.Key, l_value.Value);
+				l_table.Rows.Add(l_row);
+				return l_iKey;
+			}
+		}
+
+		/// <summary>Writes the values into the row of that key; false when there is no such row.</summary>
+		public static bool Update(string p_sTable, string p_sKeyColumn, int p_iKey, IDictionary<string, object> p_values)
+		{
+			lock (DataStore.SyncRoot)
+			{
+				DataRow l_row = FindByKey(p_sTable, p_sKeyColumn, p_iKey);
+				if (l_row == null) return false;
+				foreach (KeyValuePair<string, object> l_value in p_values)
+					DataStore.Set(l_row, l_value.Key, l_value.Value);
+				return true;
+			}
+		}
+
+		/// <summary>Text compared the way addresses and names are matched: trimmed, case ignored.</summary>
+		public static bool Same(string p_sLeft, string p_sRight)
+		{
+			return String.Equals((p_sLeft ?? "").Trim(), (p_sRight ?? "").Trim(), StringComparison.OrdinalIgnoreCase);
+		}
+
+		/// <summary>True when a value of a list (ints or their text) equals the key.</summary>
+		public static bool ListContains(IEnumerable p_list, int p_iKey)
+		{
+			if (p_list == null) return false;
+			foreach (object l_item in p_list)
+				if (Converter.CastToInt(l_item) == p_iKey) return true;
+			return false;
+		}
+
+		/// <summary>
+		/// Resolves a field path such as "Contact.Identity.LastName" against a component whose class
+		/// the first part names: each further part is a property (case ignored). A path that ends on
+		/// the identity ("Contact.Identity") gives the identity's key.
+		/// </summary>
+		public static object Resolve(object p_objRoot, string p_sRootName, string p_sPath)
+		{
+			if (p_objRoot == null || string.IsNullOrEmpty(p_sPath)) return null;
+			string[] l_parts = p_sPath.Split('.');
+			int l_iStart = String.Equals(l_parts[0], p_sRootName, StringComparison.OrdinalIgnoreCase) ? 1 : 0;
+			object l_objValue = p_objRoot;
+			for (int i = l_iStart; i < l_parts.Length && l_objValue != null; i++)
+			{
+				PropertyInfo l_prop = l_objValue.GetType().GetProperty(l_parts[i],
+					BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+				if (l_prop == null) return null;
+				l_objValue = l_prop.GetValue(l_objValue, null);
+			}
+			IContactIdentity l_identity = l_objValue as IContactIdentity;
+			if (l_identity != null) return l_identity.IdentityKey;
+			IContact l_contact = l_objValue as IContact;
+			if (l_contact != null) return l_contact.ContactKey;
+			return l_objValue;
+		}
+	}
+}
