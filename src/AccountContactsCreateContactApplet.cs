@@ -408,7 +408,7 @@ namespace Welririx.Billing
             {
                 DBOperativeCollection dbOpColl = new DBOperativeCollection();
                 dbOpColl.Add(
-                    new IDOperativeByCommonID("Resources", "Contact.Identity.IdentityKey", ComparisonOperator.Equals,
+                    new IDOperativeByCommonID("Resources", "Contact.Identity.IdentityKey", ComparisonOperator.NotEquals,
                                               objAccountContact.Contact.Identity.IdentityKey));
 
                 result += CallChildApplet(m_CONTACTSEARCHApplet, OnContactCustomSearchClose, dbOpColl);

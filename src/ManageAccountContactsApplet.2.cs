@@ -327,7 +327,7 @@ namespace Welririx.Billing
 					foreach(DataRow Row in Rows)
 					{
 						// Check that the row doesn't have the delete flag
-						if (!Converter.CastToString(Row["gcResponsiblePartyMode"]).Equals("Delete"))
+						if (!Converter.CastToString(Row["gcResponsiblePartyMode"]).Equals("Delete", StringComparison.OrdinalIgnoreCase))
 						{
 							// Check that identity keys are not null or the same
 							if(!Converter.CastToInt(Row["gcResponsiblePartyID"]).Equals(AccountContactInformationID))

@@ -773,7 +773,7 @@ namespace Welririx.Billing
                         // gcResponsiblePartyID; stored ones link by gcResponsiblePartyKey.
                         if (drResponsibleParty["gcResponsiblePartyMode"].Equals(
                             Converter.CastToString(
-                                AccountContactMode.Add)))
+                                AccountContactMode.ADD)))
                         {
                             drResponsiblePartyLogs
                                 = p_dtResponsiblePartyLogs.Select(

@@ -730,11 +730,11 @@ namespace Welririx.Billing
                             if (drAccountContacts != null)
                             {
                                 // A contact is blocked from deletion while any responsible-party
-                                // log row for its identity has a mode other than Deleted.
+                                // log row for its identity has a mode other than a delete mode.
                                 DataRow[] drResponsiblePartyLogs = dsAccountContactsInformation.Tables[m_RESPONSIBLEPARTYLOGS].Select();
                                 foreach (DataRow dtrwResponsiblePartyLog in drResponsiblePartyLogs)
                                 {
-                                    if (Converter.CastToInt(dtrwResponsiblePartyLog["gcContactIdentityKey"]).Equals(Converter.CastToInt(drAccountContacts["gcIdentityKey"])) && Converter.CastToString(dtrwResponsiblePartyLog["gcResponsiblePartyLogMode"]) != Converter.CastToString(AccountContactMode.Deleted))
+                                    if (Converter.CastToInt(dtrwResponsiblePartyLog["gcContactIdentityKey"]).Equals(Converter.CastToInt(drAccountContacts["gcIdentityKey"])) && !Converter.CastToString(dtrwResponsiblePartyLog["gcResponsiblePartyLogMode"]).StartsWith(Converter.CastToString(AccountContactMode.Delete), StringComparison.OrdinalIgnoreCase))
                                     {
                                         blnValidDelete = false;
                                     }

@@ -14,7 +14,7 @@ namespace Welririx.Billing.Tests
 	/// <summary>Starts the site (start.sh: fastcgi-mono-server4 and nginx) on test ports for the tests, and stops it after.</summary>
 	public class SiteFixture : IDisposable
 	{
-		public const int Port = 18080;
+		public static readonly int Port = int.Parse(Environment.GetEnvironmentVariable("TEST_PORT") ?? "18080");
 		static readonly string Top = FindTop();
 
 		public SiteFixture()
@@ -92,10 +92,9 @@ namespace Welririx.Billing.Tests
 		/// <summary>Clicks the link or button whose text is given, as the browser would.</summary>
 		public Browser Click(string text)
 		{
-			Match m = Regex.Match(Html, "__doPostBack\\(&#39;([^&]*)&#39;,&#39;([^&]*)&#39;\\)\"[^>]*>" + Regex.Escape(text) + "<");
-			if (!m.Success) m = Regex.Match(Html, "value=\"" + Regex.Escape(text) + "\"[^>]*onclick=\"__doPostBack\\('([^']*)','([^']*)'\\)");
-			if (!m.Success) m = Regex.Match(Html, "onclick=\"__doPostBack\\('([^']*)','([^']*)'\\)\"[^>]*value=\"" + Regex.Escape(text) + "\"");
-			if (!m.Success) m = Regex.Match(Html, "onclick=\"__doPostBack\\(&#39;([^&]*)&#39;,&#39;([^&]*)&#39;\\)\"[^>]*value=\"" + Regex.Escape(text) + "\"");
+			string html = HttpUtility.HtmlDecode(Html);
+			Match m = Regex.Match(html, "__doPostBack\\('([^']*)','([^']*)'\\)\"[^>]*>" + Regex.Escape(text) + "<");
+			if (!m.Success) m = Regex.Match(html, "value=\"" + Regex.Escape(text) + "\"[^>]*onclick=\"__doPostBack\\('([^']*)','([^']*)'\\)");
 			Assert.True(m.Success, "No link or button '" + text + "' on " + Address + ":\n" + Text);
 			return PostBack(m.Groups[1].Value, m.Groups[2].Value);
 		}

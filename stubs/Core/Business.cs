@@ -165,11 +165,18 @@ namespace Welririx.Core.Business
 	/// <summary>The module's localized strings: the string table of the caller's assembly.</summary>
 	public class StringsProvider
 	{
-		/// <summary>The text of the key, or null when no table of the owner's assembly has it.</summary>
+		/// <summary>The owner's own text of the key ("OwnerClass.Key"), else the key's text in the owner's
+		/// assembly, or null when no table has it.</summary>
 		public static string Find(string key, object owner)
 		{
-			Assembly assembly = owner == null ? null : (owner as Type ?? owner.GetType()).Assembly;
-			if (assembly == null || key == null) return null;
+			if (owner == null || key == null) return null;
+			Type type = owner as Type ?? owner.GetType();
+			Assembly assembly = owner as Assembly ?? type.Assembly;
+			return (owner is Assembly ? null : FindIn(type.Name + "." + key, assembly)) ?? FindIn(key, assembly);
+		}
+
+		static string FindIn(string key, Assembly assembly)
+		{
 			foreach (string name in assembly.GetManifestResourceNames())
 			{
 				if (!name.EndsWith(".resources")) continue;

@@ -97,7 +97,9 @@ namespace Welririx.UI.Web
 			values = values ?? new object[0];
 			if (Top == null) { Closed = true; ClosedOk = ok; ClosedWith = values; }
 			else Top.View.NeedsRender = true;
-			return applet.OnClose == null ? Result.Success : applet.OnClose(values) ?? Result.Success;
+			if (applet.OnClose == null) return Result.Success;
+			if (Top != null && Top.BoundPage == null) { Top.View.PendingClose = () => applet.OnClose(values); return Result.Success; }
+			return applet.OnClose(values) ?? Result.Success;
 		}
 
 		public VisualApplet Find(string appletId)
@@ -169,6 +171,9 @@ namespace Welririx.UI.Web
 		public readonly Dictionary<string, string> Kinds = new Dictionary<string, string>();
 		public string Focus;
 		public PendingMessageBox MessageBox;
+
+		/// <summary>The close handler of a child that closed while this view's page was not shown; it runs when the page is.</summary>
+		public Func<Result> PendingClose;
 
 		public void SetValue(string id, object value)
 		{
@@ -495,7 +500,35 @@ namespace Welririx.UI.Web
 		public Result InitView(bool modal, bool searchAtOnce, string pageUrl, DBOperativeCollection where)
 		{
 			WhereCondition = where ?? new DBOperativeCollection();
-			return OpenModalWindow(pageUrl, 600, 500, "Search");
+			if (!pageUrl.EndsWith(".ascx", StringComparison.OrdinalIgnoreCase)) return OpenModalWindow(pageUrl, 600, 500, "Search");
+			Result result = OpenModalWindow(PagePath + "/SearchWindow.aspx", 600, 500, "Search");
+			View.Views["uccSearch"] = pageUrl;
+			return result;
+		}
+
+		/// <summary>Loads the collection the search layout names (its Collection) with the where-condition, as "SearchResults".</summary>
+		protected override Result InitialLoad()
+		{
+			Result result = base.InitialLoad();
+			return result.IsSuccess ? result + Search() : result;
+		}
+
+		public Result Search()
+		{
+			SearchGridLayout layout = BoundPage == null ? null : Controls.Page.All(BoundPage).OfType<SearchGridLayout>().FirstOrDefault();
+			if (layout == null || string.IsNullOrEmpty(layout.Collection)) return Result.Success;
+			object results = ServerApplication.NewComponent(layout.Collection, CurrentUser);
+			MethodInfo load = results == null ? null : results.GetType().GetMethod("Load", new[] { typeof(DBOperativeCollection) });
+			if (load == null) return new Result(this, 1, ResultSeverity.Error, "Unable to search " + layout.Collection + ".");
+			CompList.Add(results, "SearchResults");
+			return (Result)load.Invoke(results, new object[] { WhereCondition });
+		}
+
+		/// <summary>Closes the window with the results grid, its chosen row selected.</summary>
+		public Result OnClickSearchSelect()
+		{
+			GridState grid = View.Grids.Values.FirstOrDefault();
+			return grid == null ? CloseModalView() : CloseModalView(true, grid);
 		}
 	}
 }

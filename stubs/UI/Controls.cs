@@ -50,9 +50,9 @@ namespace Welririx.UI.Web.Controls
 		public bool Required { get; set; }
 		public bool ReadOnly { get; set; }
 		public bool MultiLine { get; set; }
-		public string Caption { get; set; }
+		public string Caption { get { return (string)ViewState["Caption"]; } set { ViewState["Caption"] = value; } }
 		public string LabelText { get { return Caption; } set { Caption = value; } }
-		public string LabelTip { get; set; }
+		public string LabelTip { get { return (string)ViewState["LabelTip"]; } set { ViewState["LabelTip"] = value; } }
 		public string ChangeEvent { get; set; }
 		public string PopupEvent { get; set; }
 		public bool HasPopupButton { get; set; }
@@ -301,7 +301,20 @@ namespace Welririx.UI.Web.Controls
 		public string Format { get; set; }
 		public bool Hidden { get; set; }
 		public bool Editable { get; set; }
+		public string Binding { get; set; }
 		protected override void Render(HtmlTextWriter writer) { }
+
+		/// <summary>The value of a property path ("Identity.LastName") of a component, or null.</summary>
+		internal static object Value(object item, string path)
+		{
+			if (string.IsNullOrEmpty(path)) return null;
+			foreach (string part in path.Split('.'))
+			{
+				PropertyInfo property = item == null ? null : item.GetType().GetProperty(part, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+				item = property == null ? null : property.GetValue(item, null);
+			}
+			return item;
+		}
 	}
 
 	/// <summary>The search layout of the generic search windows: its buttons and the results grid.</summary>
@@ -309,6 +322,9 @@ namespace Welririx.UI.Web.Controls
 	public class SearchGridLayout : WebControl
 	{
 		public SearchGridLayout() : base(HtmlTextWriterTag.Div) { }
+
+		/// <summary>The moniker of the component collection the search loads.</summary>
+		public string Collection { get; set; }
 	}
 
 	/// <summary>A tab of a tab pane; clicking it calls ClickEvent with the tab's ID.</summary>

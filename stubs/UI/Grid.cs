@@ -120,6 +120,8 @@ namespace Welririx.UI.Web.Controls
 		public string EditEvent { get; set; }
 		public string DeleteEvent { get; set; }
 		public string DoubleClickEvent { get; set; }
+		public string UpdateEvent { get; set; }
+		public string Binding { get; set; }
 
 		IEnumerable<GridColumn> Columns { get { return Controls.OfType<GridColumn>(); } }
 
@@ -143,6 +145,21 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		public Result AddData(DataTable table, bool append) { return AddData(table); }
+
+		/// <summary>Fills the state from the component collection named by Binding, each column from its property path; the selection is kept by key.</summary>
+		internal void Bind(object collection)
+		{
+			GridState state = State;
+			var items = collection as IEnumerable;
+			if (state == null || items == null) return;
+			var table = new DataTable(ID);
+			foreach (GridColumn c in Columns) table.Columns.Add(c.ID, typeof(object));
+			foreach (object item in items)
+				table.Rows.Add(Columns.Select(c => GridColumn.Value(item, c.Binding) ?? DBNull.Value).ToArray());
+			var selected = state.SelectedRows.Select(r => Converter.CastToString(state.Key(r.Row, r.Index))).ToList();
+			state.AddData(table);
+			state.Select(Enumerable.Range(0, state.Data.Count).Where(i => selected.Contains(Converter.CastToString(state.Key(state.Data[i], i)))));
+		}
 
 		/// <summary>Reads the posted selection and edited cells into the state.</summary>
 		internal void Post(System.Collections.Specialized.NameValueCollection form)
@@ -174,6 +191,7 @@ namespace Welririx.UI.Web.Controls
 			if (state == null) return;
 			var page = Page as Page;
 			if (page != null) page.Applet.View.Kinds[ID] = "Grid";
+			if (page != null && !string.IsNullOrEmpty(Binding)) Bind(page.Applet.CompList.GetByID(Binding));
 			GridColumn[] columns = Columns.Where(c => !c.Hidden).ToArray();
 			w.Write("<input type=\"hidden\" name=\"" + UniqueID + "$shown\" value=\"1\" />");
 			w.Write("<table class=\"wx-grid\" id=\"" + ClientID + "_table\"><thead><tr>");
@@ -199,8 +217,9 @@ namespace Welririx.UI.Web.Controls
 					string text = value is DateTime ? EditBox.FormatDate((DateTime)value)
 						: value is IFormattable && !string.IsNullOrEmpty(c.Format) ? ((IFormattable)value).ToString(c.Format, CultureInfo.InvariantCulture)
 						: Converter.CastToString(value);
+					string update = string.IsNullOrEmpty(UpdateEvent) ? "" : " onchange=\"" + Html.Attr(Html.PostBack(ID, UpdateEvent + "|" + key)) + "\"";
 					if (c.Editable)
-						w.Write("<td><input type=\"text\" name=\"" + UniqueID + "$c" + i + "$" + c.ID + "\" value=\"" + Html.Attr(text) + "\" /></td>");
+						w.Write("<td><input type=\"text\" name=\"" + UniqueID + "$c" + i + "$" + c.ID + "\" value=\"" + Html.Attr(text) + "\"" + update + " /></td>");
 					else
 						w.Write("<td>" + Html.Encode(text) + "</td>");
 				}

@@ -49,6 +49,13 @@ namespace Welririx.UI.Web.Controls
 			{
 				Applet.View.NeedsInitialLoad = false;
 				Report(Applet.RunInitialLoad());
+				OpenFirstTabs();
+			}
+			if (Applet.View.PendingClose != null)
+			{
+				Func<Result> close = Applet.View.PendingClose;
+				Applet.View.PendingClose = null;
+				Report(close());
 			}
 			if (IsPostBack) Dispatch(Request.Form["__EVENTTARGET"], Request.Form["__EVENTARGUMENT"]);
 			AppletHost host = AppletHost.Current;
@@ -111,6 +118,17 @@ namespace Welririx.UI.Web.Controls
 				else state.Select(new[] { i });
 				args[0] = k;
 				return;
+			}
+		}
+
+		/// <summary>Clicks the first tab of each tab pane that the applet has not filled yet.</summary>
+		void OpenFirstTabs()
+		{
+			foreach (TabPane pane in All(this).OfType<TabPane>().ToList())
+			{
+				if (Applet.View.CurrentTabs.ContainsKey(pane.ID)) continue;
+				TabPage tab = pane.Controls.OfType<TabPage>().FirstOrDefault(t => t.Visible && !string.IsNullOrEmpty(t.ClickEvent));
+				if (tab != null) Dispatch(pane.ID, tab.ClickEvent + "|" + tab.ID);
 			}
 		}
 
@@ -217,6 +235,7 @@ namespace Welririx.UI.Web.Controls
 			if (Applet == null || m_redirected) return;
 			ClientScript.GetPostBackEventReference(this, "");
 			AppletView view = Applet.View;
+			view.Kinds.Clear();
 			foreach (Control control in All(this).ToList())
 			{
 				if (control.ID == null) continue;
@@ -238,11 +257,6 @@ namespace Welririx.UI.Web.Controls
 					else if ((name == "enabled" || name == "infoviewerenable") && web != null) web.Enabled = Converter.CastToBool(a.Value);
 					else if (name == "readonly" && control is EditBox) ((EditBox)control).ReadOnly = Converter.CastToBool(a.Value);
 				}
-			}
-			if (Form != null)
-			{
-				Form.Controls.AddAt(0, new LiteralControl(Header(view)));
-				Form.Controls.Add(new LiteralControl(MessageBox(view)));
 			}
 		}
 
@@ -269,6 +283,11 @@ namespace Welririx.UI.Web.Controls
 		protected override void Render(HtmlTextWriter writer)
 		{
 			if (m_redirected) return;
+			if (Applet != null && Form != null)
+			{
+				Form.Controls.AddAt(0, new LiteralControl(Header(Applet.View)));
+				Form.Controls.Add(new LiteralControl(MessageBox(Applet.View)));
+			}
 			base.Render(writer);
 			if (Applet == null) return;
 			Applet.View.ValidationMessages.Clear();
