@@ -1,4 +1,4 @@
 <%@ Control Language="C#" Inherits="Welririx.Billing.AccountContactsCommentsTab" %>
 <wx:GroupArea ID="gaComments" runat="server" Title="COMMENTS">
-  <wx:HTMLComments ID="cmtsAccountContacts" runat="server" />
+  <wx:HTMLComments ID="cmtsAccountContacts" runat="server" Binding="AccountContact.Contact.Comments" />
 </wx:GroupArea>

@@ -610,7 +610,7 @@ namespace Welririx.Billing
                     objAccountContact.CapacityFromDateTime = DateTime.Today;
                 }
 
-                // Both seasonal dates are cleared and re-read from the edit boxes before saving,
+                // The seasonal dates are re-read from the edit boxes on the page before saving,
                 // so an empty box saves as no date.
                 result += SetValidSeasonalEffectiveDates(objAccountContact.Contact, out bIsSeasonalEffectiveDateValid);
 
@@ -1551,12 +1551,11 @@ namespace Welririx.Billing
         {
             Result result = Result.Success;
             bool bIsValidEffectiveDates = true;
-            p_objContact.SeasonalEffectiveFrom = NullDefault.DateTimeDefault;
-            p_objContact.SeasonalEffectiveTo = NullDefault.DateTimeDefault;
 
             object oSeasonalFromDate = GetControlValueContaining(m_SeasonalFromDateEditBox);
             if (oSeasonalFromDate != null)
             {
+                p_objContact.SeasonalEffectiveFrom = NullDefault.DateTimeDefault;
                 if (ConvertObject.CastToString(oSeasonalFromDate) != NullDefault.StringDefault)
                 {
                     try
@@ -1576,6 +1575,7 @@ namespace Welririx.Billing
                 object oSeasonalToDate = GetControlValueContaining(m_SeasonalToDateEditBox);
                 if (oSeasonalToDate != null)
                 {
+                    p_objContact.SeasonalEffectiveTo = NullDefault.DateTimeDefault;
                     if (ConvertObject.CastToString(oSeasonalToDate) != NullDefault.StringDefault)
                     {
                         try
@@ -1922,8 +1922,7 @@ namespace Welririx.Billing
                                     {
                                         result +=
                                             objEntitlementContacts.GetEntitlementByContactID(p_objAccount.AccountKey,
-                                                                                             p_objAccount.
-                                                                                                 AccountContact.Identity.
+                                                                                             p_objAccountContact.Contact.Identity.
                                                                                                  IdentityKey);
                                         if (result.IsSuccess && !result.IsNoDataFound)
                                         {

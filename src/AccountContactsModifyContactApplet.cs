@@ -1901,14 +1901,12 @@ namespace Welririx.Billing
 
             bool bIsValidEffectiveDates = true;
 
-            // Both dates are reset before they are read, so only what the boxes hold now is saved.
-            // An empty box means no seasonal date.
-            p_objContact.SeasonalEffectiveFrom = NullDefault.DateTimeDefault;
-            p_objContact.SeasonalEffectiveTo = NullDefault.DateTimeDefault;
-
+            // Each date is reset before its box is read, so what the box holds now is saved. An
+            // empty box means no seasonal date; without the box the date stays as loaded.
             object objSeasonalFromDate;
             
             objSeasonalFromDate = this.GetControlValueContaining(m_SeasonalFromDateEditBox);
+            if (objSeasonalFromDate != null) p_objContact.SeasonalEffectiveFrom = NullDefault.DateTimeDefault;
 
             if (objSeasonalFromDate != null && Converter.CastToString(objSeasonalFromDate) != NullDefault.StringDefault)
             {
@@ -1930,6 +1928,7 @@ namespace Welririx.Billing
                 object objSeasonalToDate;
 
                 objSeasonalToDate = this.GetControlValueContaining(m_SeasonalToDateEditBox);
+                if (objSeasonalToDate != null) p_objContact.SeasonalEffectiveTo = NullDefault.DateTimeDefault;
 
                 if (objSeasonalToDate != null && Converter.CastToString(objSeasonalToDate) != NullDefault.StringDefault)
                 {

@@ -24,8 +24,8 @@
         <wx:GridColumn ID="gcFromDate" runat="server" Caption="From" />
         <wx:GridColumn ID="gcToDate" runat="server" Caption="To" />
         <wx:GridColumn ID="gcRebateGroup" runat="server" Caption="Rebate Group" />
-        <wx:GridColumn ID="gcRebate" runat="server" Caption="Rebate" />
-        <wx:GridColumn ID="gcRollover" runat="server" Caption="Rollover" />
+        <wx:GridColumn ID="gcRebate" runat="server" Caption="Rebate" Format="0.00" />
+        <wx:GridColumn ID="gcRollover" runat="server" Caption="Rollover" Format="0.00" />
         <wx:GridColumn ID="gcBillNo" runat="server" Caption="Bill No" />
         <wx:GridColumn ID="gcLineItem" runat="server" Caption="Line Item" />
         <wx:GridColumn ID="gcTransactionNo" runat="server" Caption="Transaction No" />

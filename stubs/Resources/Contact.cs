@@ -63,7 +63,7 @@ namespace Welririx.Resources
 		string m_sAddressLine1 = "", m_sAddressLine2 = "", m_sCity = "", m_sState = "", m_sPostalCode = "", m_sCountry = "";
 		string m_sSeasonalAddressLine1 = "", m_sSeasonalAddressLine2 = "", m_sSeasonalCity = "", m_sSeasonalState = "";
 		string m_sSeasonalPostalCode = "", m_sSeasonalCountry = "";
-		string m_sDayPhone = "", m_sEveningPhone = "", m_sEMailAddress = "", m_sServiceAddress = "";
+		string m_sDayPhone = "", m_sEveningPhone = "", m_sEMailAddress = "", m_sServiceAddress = "", m_sComments = "";
 
 		public Contact()
 		{
@@ -91,6 +91,7 @@ namespace Welririx.Resources
 		public string DayPhone { get { return m_sDayPhone; } set { m_sDayPhone = value ?? ""; } }
 		public string EveningPhone { get { return m_sEveningPhone; } set { m_sEveningPhone = value ?? ""; } }
 		public string EMailAddress { get { return m_sEMailAddress; } set { m_sEMailAddress = value ?? ""; } }
+		public string Comments { get { return m_sComments; } set { m_sComments = value ?? ""; } }
 		/// <summary>The day the contact stops being offered in searches (DateTimeDefault = never).</summary>
 		public DateTime ExpireDate { get; set; }
 
@@ -129,6 +130,7 @@ namespace Welririx.Resources
 			EMailAddress = ResourcesStore.GetString(p_row, "EMailAddress");
 			ExpireDate = ResourcesStore.GetDate(p_row, "ExpireDate");
 			m_sServiceAddress = ResourcesStore.GetString(p_row, "ServiceAddress");
+			Comments = ResourcesStore.GetString(p_row, "Comments");
 		}
 
 		/// <summary>Empties the contact and its identity.</summary>
@@ -138,7 +140,7 @@ namespace Welririx.Resources
 			AddressLine1 = AddressLine2 = City = State = PostalCode = Country = "";
 			SeasonalAddressLine1 = SeasonalAddressLine2 = SeasonalCity = SeasonalState = SeasonalPostalCode = SeasonalCountry = "";
 			SeasonalEffectiveFrom = SeasonalEffectiveTo = NullDefault.DateTimeDefault;
-			DayPhone = EveningPhone = EMailAddress = m_sServiceAddress = "";
+			DayPhone = EveningPhone = EMailAddress = m_sServiceAddress = Comments = "";
 			ExpireDate = NullDefault.DateTimeDefault;
 			return m_objIdentity.Clear();
 		}
@@ -168,6 +170,7 @@ namespace Welririx.Resources
 			Contact l_objSource = p_objSource as Contact;
 			ExpireDate = l_objSource != null ? l_objSource.ExpireDate : NullDefault.DateTimeDefault;
 			m_sServiceAddress = l_objSource != null ? l_objSource.m_sServiceAddress : "";
+			Comments = l_objSource != null ? l_objSource.Comments : "";
 			return m_objIdentity.CopyFrom(p_objSource.Identity);
 		}
 
@@ -290,7 +293,7 @@ namespace Welririx.Resources
 				{ "SeasonalPostalCode", SeasonalPostalCode.Trim() }, { "SeasonalCountry", SeasonalCountry.Trim() },
 				{ "SeasonalEffectiveFrom", SeasonalEffectiveFrom }, { "SeasonalEffectiveTo", SeasonalEffectiveTo },
 				{ "DayPhone", DayPhone.Trim() }, { "EveningPhone", EveningPhone.Trim() }, { "EMailAddress", EMailAddress.Trim() },
-				{ "ExpireDate", ExpireDate }, { "ServiceAddress", m_sServiceAddress }
+				{ "ExpireDate", ExpireDate }, { "ServiceAddress", m_sServiceAddress }, { "Comments", Comments }
 			};
 		}
 	}

@@ -98,7 +98,7 @@ namespace Welririx.UI.Web
 			if (Top == null) { Closed = true; ClosedOk = ok; ClosedWith = values; }
 			else Top.View.NeedsRender = true;
 			if (applet.OnClose == null) return Result.Success;
-			if (Top != null && Top.BoundPage == null) { Top.View.PendingClose = () => applet.OnClose(values); return Result.Success; }
+			if (Top != null && Top.BoundPage == null && !string.IsNullOrEmpty(Top.View.Url)) { Top.View.PendingClose = () => applet.OnClose(values); return Result.Success; }
 			return applet.OnClose(values) ?? Result.Success;
 		}
 
@@ -177,12 +177,14 @@ namespace Welririx.UI.Web
 
 		public void SetValue(string id, object value)
 		{
+			if (id == null) return;
 			if (value is DateTime) value = EditBox.FormatDate((DateTime)value);
 			Values[id] = value;
 		}
 
 		public void SetAttribute(string id, string attribute, object value)
 		{
+			if (id == null) return;
 			Dictionary<string, object> attributes;
 			if (!Attributes.TryGetValue(id, out attributes)) Attributes[id] = attributes = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 			attributes[attribute] = value;

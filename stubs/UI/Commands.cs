@@ -1,6 +1,7 @@
 // Stand-in for the platform's client commands (Welririx.UI.Web.Controls): instructions an applet
 // queues for the page that shows it. The applet keeps their effect in its view state.
 using System;
+using System.Linq;
 
 namespace Welririx.UI.Web.Controls
 {
@@ -13,7 +14,7 @@ namespace Welririx.UI.Web.Controls
 	{
 		readonly string m_id; readonly object m_value;
 		public CmdSetControlValue(string controlId, object value) { m_id = controlId; m_value = value; }
-		internal override void Apply(VisualApplet applet) { applet.View.SetValue(m_id, m_value); }
+		internal override void Apply(VisualApplet applet) { if (m_id != null) applet.SetControlValue(m_id, m_value); }
 	}
 
 	public class CmdSetControlAttribute : Command
@@ -27,7 +28,7 @@ namespace Welririx.UI.Web.Controls
 	{
 		readonly string m_id, m_message;
 		public CmdSetValidationMsg(string controlId, string message) { m_id = controlId; m_message = message; }
-		internal override void Apply(VisualApplet applet) { applet.View.ValidationMessages[m_id] = m_message; }
+		internal override void Apply(VisualApplet applet) { if (m_id != null) applet.View.ValidationMessages[m_id] = m_message; }
 	}
 
 	public class CmdSetInternalButtonDisabled : Command
@@ -56,7 +57,15 @@ namespace Welririx.UI.Web.Controls
 	{
 		readonly string m_pane, m_tab;
 		public CmdSetCurrentTab(string tabPaneId, string tab) { m_pane = tabPaneId; m_tab = tab; }
-		internal override void Apply(VisualApplet applet) { applet.View.CurrentTabs[m_pane] = m_tab; }
+		internal override void Apply(VisualApplet applet)
+		{
+			applet.View.CurrentTabs[m_pane] = m_tab;
+			var pane = applet.FindControl(m_pane) as TabPane;
+			TabPage page = pane == null ? null : pane.Controls.OfType<TabPage>().FirstOrDefault(t => t.ID == m_tab || t.Title == m_tab);
+			if (page == null || string.IsNullOrEmpty(page.ClickEvent)) return;
+			applet.VContext.SourceID = m_pane;
+			applet.Invoke(page.ClickEvent, new object[] { page.ID });
+		}
 	}
 
 	/// <summary>The message box kinds and buttons; the box itself is opened by VisualApplet.OpenMessageBox.</summary>
