@@ -1421,9 +1421,8 @@ namespace Welririx.Billing
 
             if (objEntitlementContact != null)
             {
-                // The identity key is passed as a string, and no close handler is given, so
-                // nothing is refreshed afterwards.
-                result += base.CallChildApplet(m_MANAGEREBATEHISTORYApplet, null, Convert.ToString(objEntitlementContact.Identity.IdentityKey));
+                // No close handler is given, so nothing is refreshed afterwards.
+                result += base.CallChildApplet(m_MANAGEREBATEHISTORYApplet, null, objEntitlementContact.Identity.IdentityKey);
             }
             else
             {

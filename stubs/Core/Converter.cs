@@ -33,14 +33,6 @@ namespace Welririx.Core
 				? (int)d : NullDefault.IntDefault;
 		}
 
-		public static long CastToLong(object value)
-		{
-			double d;
-			if (IsEmpty(value)) return NullDefault.IntDefault;
-			return double.TryParse(CastToString(value), NumberStyles.Any, CultureInfo.InvariantCulture, out d)
-				? (long)d : NullDefault.IntDefault;
-		}
-
 		public static double CastToDouble(object value)
 		{
 			double d;
@@ -53,6 +45,9 @@ namespace Welririx.Core
 
 		public static decimal CastToDecimal(object value)
 		{
+			decimal d;
+			if (value is decimal) return (decimal)value;
+			if (value is string && decimal.TryParse(((string)value).Trim(), NumberStyles.Any, CultureInfo.InvariantCulture, out d)) return d;
 			return (decimal)CastToDouble(value);
 		}
 
