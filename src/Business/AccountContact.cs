@@ -176,7 +176,7 @@ namespace Welririx.Billing
 			if (!l_bInsert && AccountStore.Update(TableName, KeyColumn, AccountContactKey, Values(p_iAccountKey)))
 				return Result.Success;
 			// A new contact, or an edited one whose row is no longer there.
-			AccountContactKey = AccountStore.Insert(TableName, KeyColumn, Values(p_iAccountKey));
+			AccountContactKey = DataStore.Insert(TableName, KeyColumn, Values(p_iAccountKey));
 			Account.AccountKey = p_iAccountKey;
 			return Result.Success;
 		}

@@ -169,7 +169,7 @@ namespace Welririx.Billing
 		{
 			if (SendToLine1.Trim().Length == 0)
 				return Failure("A " + TableName + " recipient needs a name (send to line 1).");
-			Key = AccountStore.Insert(TableName, KeyColumn, Values(p_iAccountKey));
+			Key = DataStore.Insert(TableName, KeyColumn, Values(p_iAccountKey));
 			Account.AccountKey = p_iAccountKey;
 			return Result.Success;
 		}

@@ -53,25 +53,6 @@ namespace Welririx.Billing
 			return Converter.CastToDateTime(DataStore.Get(p_row, p_sColumn));
 		}
 
-		/// <summary>Adds a row with the next key of the table and the values; returns the new key.</summary>
-		public static int Insert(string p_sTable, string p_sKeyColumn, IDictionary<string, object> p_values)
-		{
-			lock (DataStore.SyncRoot)
-			{
-				DataTable l_table = DataStore.Table(p_sTable);
-				int l_iKey = Math.Max(DataStore.NextKey(p_sTable, p_sKeyColumn), ConstNumbers.One + 1);
-				if (!l_table.Columns.Contains(p_sKeyColumn)) l_table.Columns.Add(p_sKeyColumn, typeof(string));
-				foreach (string l_sColumn in p_values.Keys)
-					if (!l_table.Columns.Contains(l_sColumn)) l_table.Columns.Add(l_sColumn, typeof(string));
-				DataRow l_row = l_table.NewRow();
-				DataStore.Set(l_row, p_sKeyColumn, l_iKey);
-				foreach (KeyValuePair<string, object> l_value in p_values)
-					DataStore.Set(l_row, l_value.Key, l_value.Value);
-				l_table.Rows.Add(l_row);
-				return l_iKey;
-			}
-		}
-
 		/// <summary>Writes the values into the row of that key; false when there is no such row.</summary>
 		public static bool Update(string p_sTable, string p_sKeyColumn, int p_iKey, IDictionary<string, object> p_values)
 		{
@@ -79,8 +60,7 @@ namespace Welririx.Billing
 			{
 				DataRow l_row = FindByKey(p_sTable, p_sKeyColumn, p_iKey);
 				if (l_row == null) return false;
-				foreach (KeyValuePair<string, object> l_value in p_values)
-					DataStore.Set(l_row, l_value.Key, l_value.Value);
+				DataStore.Update(l_row, p_values);
 				return true;
 			}
 		}

@@ -109,7 +109,7 @@ namespace Welririx.Billing
 			res += CheckBeforeSave();
 			if (res.IsSuccess)
 			{
-				EntitlementContactKey = EntitlementStore.Insert(TableName, "EntitlementContactKey", Values());
+				EntitlementContactKey = DataStore.Insert(TableName, "EntitlementContactKey", Values());
 				m_sCleanState = State();
 			}
 			return res;
@@ -125,7 +125,7 @@ namespace Welririx.Billing
 			res += CheckBeforeSave();
 			if (res.IsSuccess)
 			{
-				EntitlementStore.Update(l_row, Values());
+				DataStore.Update(l_row, Values());
 				m_sCleanState = State();
 			}
 			return res;

@@ -70,7 +70,7 @@ namespace Welririx.Billing
 				foreach (DataRow l_contact in DataStore.Rows("Contact", "IdentityKey", p_iIdentityKey))
 					l_contactKeys.Add(Converter.CastToString(DataStore.Get(l_contact, "ContactKey")));
 
-				foreach (DataRow l_accountContact in EntitlementStore.AllRows("AccountContact"))
+				foreach (DataRow l_accountContact in DataStore.AllRows("AccountContact"))
 				{
 					if (Converter.CastToInt(DataStore.Get(l_accountContact, "IdentityKey")) != p_iIdentityKey
 						&& !l_contactKeys.Contains(Converter.CastToString(DataStore.Get(l_accountContact, "ContactKey"))))

@@ -33,7 +33,7 @@ namespace Welririx.Billing
 
 			// The latest version of each code that is already in effect.
 			Dictionary<string, RebateGroup> l_latest = new Dictionary<string, RebateGroup>(StringComparer.OrdinalIgnoreCase);
-			foreach (DataRow l_row in EntitlementStore.AllRows(RebateGroup.TableName))
+			foreach (DataRow l_row in DataStore.AllRows(RebateGroup.TableName))
 			{
 				RebateGroup l_objGroup = new RebateGroup();
 				l_objGroup.LoadFrom(l_row);

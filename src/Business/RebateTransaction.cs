@@ -110,7 +110,7 @@ namespace Welririx.Billing
 			l_values["RolloverAmount"] = RolloverAmount;
 			l_values["Comments"] = Comments;
 			l_values["TransactionBy"] = TransactionBy.EmployeeID;
-			RebateTransactionKey = EntitlementStore.Insert(TableName, "RebateTransactionKey", l_values);
+			RebateTransactionKey = DataStore.Insert(TableName, "RebateTransactionKey", l_values);
 			return res;
 		}
 

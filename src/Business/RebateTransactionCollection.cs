@@ -61,7 +61,7 @@ namespace Welririx.Billing
 		/// </summary>
 		static DateTime FiscalYearEndDate(DateTime p_dtStart)
 		{
-			foreach (DataRow l_row in EntitlementStore.AllRows("FiscalYear"))
+			foreach (DataRow l_row in DataStore.AllRows("FiscalYear"))
 			{
 				if (Converter.CastToDateTime(DataStore.Get(l_row, "StartDate")).Date != p_dtStart.Date) continue;
 				DateTime l_dtEnd = Converter.CastToDateTime(DataStore.Get(l_row, "EndDate"));

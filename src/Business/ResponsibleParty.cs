@@ -130,7 +130,7 @@ namespace Welririx.Billing
 			if (AccountContactModes.IsInsert(Action)
 				|| (AccountContactModes.IsUpdate(Action) && !AccountStore.Update(TableName, KeyColumn, ResponsiblePartyKey, l_values)))
 			{
-				ResponsiblePartyKey = AccountStore.Insert(TableName, KeyColumn, l_values);
+				ResponsiblePartyKey = DataStore.Insert(TableName, KeyColumn, l_values);
 				Account.AccountKey = p_iAccountKey;
 			}
 			if (ResponsiblePartyKey <= ConstNumbers.One)
@@ -231,7 +231,7 @@ namespace Welririx.Billing
 			};
 			if (!l_bInsert && AccountStore.Update(TableName, KeyColumn, ResponsiblePartyLogKey, l_values))
 				return Result.Success;
-			ResponsiblePartyLogKey = AccountStore.Insert(TableName, KeyColumn, l_values);
+			ResponsiblePartyLogKey = DataStore.Insert(TableName, KeyColumn, l_values);
 			return Result.Success;
 		}
 	}

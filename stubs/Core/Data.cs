@@ -92,6 +92,42 @@ namespace Welririx.Core.Data
 			return max + 1;
 		}
 
+		/// <summary>A copy of the rows of a table, safe to walk while others write.</summary>
+		public static List<DataRow> AllRows(string table)
+		{
+			lock (SyncRoot)
+			{
+				var rows = new List<DataRow>();
+				foreach (DataRow row in Table(table).Rows) rows.Add(row);
+				return rows;
+			}
+		}
+
+		/// <summary>Adds a row with the next key of the table and the values; returns the key. Keys of 1
+		/// or less mean "no record" to the product, so a new key is at least 2.</summary>
+		public static int Insert(string table, string keyColumn, IDictionary<string, object> values)
+		{
+			lock (SyncRoot)
+			{
+				DataTable t = Table(table);
+				int key = Math.Max(NextKey(table, keyColumn), 2);
+				DataRow row = t.NewRow();
+				t.Rows.Add(row);
+				Set(row, keyColumn, key);
+				Update(row, values);
+				return key;
+			}
+		}
+
+		/// <summary>Writes the values into a row.</summary>
+		public static void Update(DataRow row, IDictionary<string, object> values)
+		{
+			lock (SyncRoot)
+			{
+				foreach (KeyValuePair<string, object> value in values) Set(row, value.Key, value.Value);
+			}
+		}
+
 		/// <summary>Reads a column as stored (text), "" when the column is absent.</summary>
 		public static object Get(DataRow row, string column)
 		{

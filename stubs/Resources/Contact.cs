@@ -7,6 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using Welririx.Core;
+using Welririx.Core.Data;
 using Welririx.Core.Business;
 
 namespace Welririx.Resources
@@ -220,7 +221,7 @@ namespace Welririx.Resources
 				}
 			}
 			m_sServiceAddress = p_alMailingAddress != null && p_alMailingAddress.Count > 0 ? "N" : "Y";
-			ContactKey = ResourcesStore.Insert(TableName, KeyColumn, Values());
+			ContactKey = DataStore.Insert(TableName, KeyColumn, Values());
 			p_iContactKey = ContactKey;
 			return l_result;
 		}
@@ -250,7 +251,7 @@ namespace Welririx.Resources
 			}
 			m_sServiceAddress = (p_sServiceAddressSaved ?? "").Trim().ToUpperInvariant() == "Y" ? "Y" : "N";
 			if (!ResourcesStore.Update(TableName, KeyColumn, ContactKey, Values()))
-				ContactKey = ResourcesStore.Insert(TableName, KeyColumn, Values());
+				ContactKey = DataStore.Insert(TableName, KeyColumn, Values());
 			p_iContactKey = ContactKey;
 			return l_result;
 		}
@@ -266,7 +267,7 @@ namespace Welririx.Resources
 		/// <summary>The key of another contact of the same identity at the same address, or 0.</summary>
 		int FindDuplicate()
 		{
-			foreach (DataRow l_row in ResourcesStore.AllRows(TableName))
+			foreach (DataRow l_row in DataStore.AllRows(TableName))
 			{
 				int l_iKey = ResourcesStore.GetInt(l_row, KeyColumn);
 				if (l_iKey == ContactKey || ResourcesStore.GetInt(l_row, ContactIdentity.KeyColumn) != Identity.IdentityKey) continue;

@@ -83,14 +83,14 @@ namespace Welririx.Resources
 		static List<IContact> Find(DBOperativeCollection p_where, IEnumerable p_excludedIdentityKeys)
 		{
 			Dictionary<int, ContactIdentity> l_identities = new Dictionary<int, ContactIdentity>();
-			foreach (DataRow l_row in ResourcesStore.AllRows(ContactIdentity.TableName))
+			foreach (DataRow l_row in DataStore.AllRows(ContactIdentity.TableName))
 			{
 				ContactIdentity l_objIdentity = new ContactIdentity();
 				l_objIdentity.Fill(l_row);
 				l_identities[l_objIdentity.IdentityKey] = l_objIdentity;
 			}
 			List<IContact> l_contacts = new List<IContact>();
-			foreach (DataRow l_row in ResourcesStore.AllRows(Contact.TableName))
+			foreach (DataRow l_row in DataStore.AllRows(Contact.TableName))
 			{
 				Contact l_objContact = new Contact();
 				l_objContact.Fill(l_row);
@@ -129,7 +129,7 @@ namespace Welririx.Resources
 		protected override IEnumerable<IContactIdentity> LoadItems()
 		{
 			List<IContactIdentity> l_identities = new List<IContactIdentity>();
-			foreach (DataRow l_row in ResourcesStore.AllRows(ContactIdentity.TableName))
+			foreach (DataRow l_row in DataStore.AllRows(ContactIdentity.TableName))
 			{
 				ContactIdentity l_objIdentity = new ContactIdentity();
 				l_objIdentity.Fill(l_row);

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Welririx.Core;
+using Welririx.Core.Data;
 using Welririx.Core.Business;
 
 namespace Welririx.Resources
@@ -144,7 +145,7 @@ namespace Welririx.Resources
 		{
 			if (LastName.Trim().Length == 0 && FirstName.Trim().Length == 0)
 				return Failure("A contact identity needs a last or a first name.");
-			IdentityKey = ResourcesStore.Insert(TableName, KeyColumn, Values());
+			IdentityKey = DataStore.Insert(TableName, KeyColumn, Values());
 			m_sSavedState = State();
 			return Result.Success;
 		}

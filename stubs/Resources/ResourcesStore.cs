@@ -15,17 +15,6 @@ namespace Welririx.Resources
 {
 	internal static class ResourcesStore
 	{
-		/// <summary>A copy of the rows of a table, safe to walk while others write.</summary>
-		public static List<DataRow> AllRows(string p_sTable)
-		{
-			lock (DataStore.SyncRoot)
-			{
-				List<DataRow> l_rows = new List<DataRow>();
-				foreach (DataRow l_row in DataStore.Table(p_sTable).Rows) l_rows.Add(l_row);
-				return l_rows;
-			}
-		}
-
 		/// <summary>The row of that key, or null (keys of 1 or less are "no record").</summary>
 		public static DataRow FindByKey(string p_sTable, string p_sKeyColumn, int p_iKey)
 		{
@@ -51,25 +40,6 @@ namespace Welririx.Resources
 			return Converter.CastToDateTime(DataStore.Get(p_row, p_sColumn));
 		}
 
-		/// <summary>Adds a row with the next key of the table and the given values; returns the key.</summary>
-		public static int Insert(string p_sTable, string p_sKeyColumn, IDictionary<string, object> p_values)
-		{
-			lock (DataStore.SyncRoot)
-			{
-				DataTable l_table = DataStore.Table(p_sTable);
-				int l_iKey = Math.Max(DataStore.NextKey(p_sTable, p_sKeyColumn), 2);
-				if (!l_table.Columns.Contains(p_sKeyColumn)) l_table.Columns.Add(p_sKeyColumn, typeof(string));
-				foreach (string l_sColumn in p_values.Keys)
-					if (!l_table.Columns.Contains(l_sColumn)) l_table.Columns.Add(l_sColumn, typeof(string));
-				DataRow l_row = l_table.NewRow();
-				DataStore.Set(l_row, p_sKeyColumn, l_iKey);
-				foreach (KeyValuePair<string, object> l_value in p_values)
-					DataStore.Set(l_row, l_value.Key, l_value.Value);
-				l_table.Rows.Add(l_row);
-				return l_iKey;
-			}
-		}
-
 		/// <summary>Writes the values into the row of that key; false when there is no such row.</summary>
 		public static bool Update(string p_sTable, string p_sKeyColumn, int p_iKey, IDictionary<string, object> p_values)
 		{
@@ -77,8 +47,7 @@ namespace Welririx.Resources
 			{
 				DataRow l_row = FindByKey(p_sTable, p_sKeyColumn, p_iKey);
 				if (l_row == null) return false;
-				foreach (KeyValuePair<string, object> l_value in p_values)
-					DataStore.Set(l_row, l_value.Key, l_value.Value);
+				DataStore.Update(l_row, p_values);
 				return true;
 			}
 		}
