@@ -113,13 +113,13 @@ namespace Welririx.Billing
 
 		public Result LoadByKey()
 		{
-			DataRow l_row = AccountStore.FindByKey(TableName, KeyColumn, AccountKey);
+			DataRow l_row = DataStore.FindByKey(TableName, KeyColumn, AccountKey);
 			if (l_row == null) return NotFound();
-			AccountNumber = AccountStore.GetString(l_row, "AccountNumber");
-			OpenDate = AccountStore.GetDate(l_row, "OpenDate");
-			MoveInDate = AccountStore.GetDate(l_row, "MoveInDate");
-			Customer = AccountStore.GetString(l_row, "Customer");
-			m_objAddress.AddressKey = AccountStore.GetInt(l_row, "AddressKey");
+			AccountNumber = DataStore.GetString(l_row, "AccountNumber");
+			OpenDate = DataStore.GetDate(l_row, "OpenDate");
+			MoveInDate = DataStore.GetDate(l_row, "MoveInDate");
+			Customer = DataStore.GetString(l_row, "Customer");
+			m_objAddress.AddressKey = DataStore.GetInt(l_row, "AddressKey");
 			Result l_result = m_objAddress.LoadByKey();
 			// An account without a stored service address still loads; only the account was asked for.
 			l_result.IsNoDataFound = false;
@@ -132,7 +132,7 @@ namespace Welririx.Billing
 		{
 			lock (DataStore.SyncRoot)
 			{
-				if (AccountStore.FindByKey(TableName, KeyColumn, AccountKey) == null)
+				if (DataStore.FindByKey(TableName, KeyColumn, AccountKey) == null)
 					return Failure("Account " + AccountKey + " does not exist; its contacts cannot be saved.");
 
 				// Check everything before anything is written, so a refusal leaves the store as it was.
@@ -144,7 +144,7 @@ namespace Welririx.Billing
 					{ "Customer", Customer.Length > CustomerLength ? Customer.Substring(0, CustomerLength).Trim() : Customer.Trim() },
 					{ "MoveInDate", MoveInDate }
 				};
-				AccountStore.Update(TableName, KeyColumn, AccountKey, l_values);
+				DataStore.Update(TableName, KeyColumn, AccountKey, l_values);
 
 				if (m_colContacts != null)
 					foreach (IAccountContact l_objContact in m_colContacts)
@@ -170,7 +170,7 @@ namespace Welririx.Billing
 					if (!(l_objContact is AccountContact))
 						return Failure("An account contact of an unknown kind cannot be saved.");
 					bool l_bWrites = AccountContactModes.IsInsert(l_objContact.Action) || AccountContactModes.IsUpdate(l_objContact.Action);
-					if (l_bWrites && AccountStore.FindByKey("Contact", "ContactKey", l_objContact.Contact.ContactKey) == null)
+					if (l_bWrites && DataStore.FindByKey("Contact", "ContactKey", l_objContact.Contact.ContactKey) == null)
 						return Failure("Contact " + l_objContact.Contact.ContactKey + " does not exist; the account contact cannot be saved.");
 				}
 			if (m_colResponsibleParties != null)

@@ -114,7 +114,7 @@ namespace Welririx.Billing
 		public Result Delete()
 		{
 			if (AccountContactKey <= ConstNumbers.One) return NotFound();
-			if (AccountStore.Delete(TableName, KeyColumn, AccountContactKey) == 0) return NotFound();
+			if (DataStore.Delete(TableName, KeyColumn, AccountContactKey) == 0) return NotFound();
 			return Result.Success;
 		}
 
@@ -133,28 +133,28 @@ namespace Welririx.Billing
 		/// <summary>Takes the values of a stored row and loads its contact (with the identity).</summary>
 		internal Result Fill(DataRow p_row)
 		{
-			AccountContactKey = AccountStore.GetInt(p_row, KeyColumn);
-			Account.AccountKey = AccountStore.GetInt(p_row, "AccountKey");
-			Capacity.Code = AccountStore.GetString(p_row, "Capacity");
-			CapacityFromDateTime = AccountStore.GetDate(p_row, "CapacityFromDateTime");
-			CapacityToDateTime = AccountStore.GetDate(p_row, "CapacityToDateTime");
-			EntitlementPercentage = AccountStore.GetInt(p_row, "EntitlementPercentage");
-			EntitlementValue1 = AccountStore.GetDouble(p_row, "EntitlementValue1");
-			EntitlementValue2 = AccountStore.GetDouble(p_row, "EntitlementValue2");
-			EntitlementValue3 = AccountStore.GetDouble(p_row, "EntitlementValue3");
-			EntitlementValue4 = AccountStore.GetDouble(p_row, "EntitlementValue4");
-			EntitlementValue5 = AccountStore.GetDouble(p_row, "EntitlementValue5");
-			EntitlementValue6 = AccountStore.GetDouble(p_row, "EntitlementValue6");
-			EntitlementValue7 = AccountStore.GetDouble(p_row, "EntitlementValue7");
-			EntitlementValue8 = AccountStore.GetDouble(p_row, "EntitlementValue8");
+			AccountContactKey = DataStore.GetInt(p_row, KeyColumn);
+			Account.AccountKey = DataStore.GetInt(p_row, "AccountKey");
+			Capacity.Code = DataStore.GetString(p_row, "Capacity");
+			CapacityFromDateTime = DataStore.GetDate(p_row, "CapacityFromDateTime");
+			CapacityToDateTime = DataStore.GetDate(p_row, "CapacityToDateTime");
+			EntitlementPercentage = DataStore.GetInt(p_row, "EntitlementPercentage");
+			EntitlementValue1 = DataStore.GetDouble(p_row, "EntitlementValue1");
+			EntitlementValue2 = DataStore.GetDouble(p_row, "EntitlementValue2");
+			EntitlementValue3 = DataStore.GetDouble(p_row, "EntitlementValue3");
+			EntitlementValue4 = DataStore.GetDouble(p_row, "EntitlementValue4");
+			EntitlementValue5 = DataStore.GetDouble(p_row, "EntitlementValue5");
+			EntitlementValue6 = DataStore.GetDouble(p_row, "EntitlementValue6");
+			EntitlementValue7 = DataStore.GetDouble(p_row, "EntitlementValue7");
+			EntitlementValue8 = DataStore.GetDouble(p_row, "EntitlementValue8");
 			Action = AccountContactMode.Unchanged;
 
-			m_objContact.ContactKey = AccountStore.GetInt(p_row, "ContactKey");
+			m_objContact.ContactKey = DataStore.GetInt(p_row, "ContactKey");
 			Result l_result = m_objContact.LoadByKey();
 			if (l_result.IsSuccess && l_result.IsNoDataFound)
 			{
 				// The contact row is gone: keep the identity the account contact was stored with.
-				m_objContact.Identity.IdentityKey = AccountStore.GetInt(p_row, "IdentityKey");
+				m_objContact.Identity.IdentityKey = DataStore.GetInt(p_row, "IdentityKey");
 				l_result = m_objContact.Identity.LoadByKey();
 			}
 			l_result.IsNoDataFound = false;
@@ -166,14 +166,14 @@ namespace Welririx.Billing
 		{
 			if (AccountContactModes.IsDelete(Action))
 			{
-				if (AccountContactKey > ConstNumbers.One) AccountStore.Delete(TableName, KeyColumn, AccountContactKey);
+				if (AccountContactKey > ConstNumbers.One) DataStore.Delete(TableName, KeyColumn, AccountContactKey);
 				return Result.Success;
 			}
 			bool l_bInsert = AccountContactModes.IsInsert(Action);
 			if (!l_bInsert && !AccountContactModes.IsUpdate(Action)) return Result.Success;
 			if (Contact.ContactKey <= ConstNumbers.One)
 				return Failure("The account contact has no stored contact.");
-			if (!l_bInsert && AccountStore.Update(TableName, KeyColumn, AccountContactKey, Values(p_iAccountKey)))
+			if (!l_bInsert && DataStore.Update(TableName, KeyColumn, AccountContactKey, Values(p_iAccountKey)))
 				return Result.Success;
 			// A new contact, or an edited one whose row is no longer there.
 			AccountContactKey = DataStore.Insert(TableName, KeyColumn, Values(p_iAccountKey));
@@ -186,8 +186,8 @@ namespace Welririx.Billing
 			int l_iIdentityKey = Identity.IdentityKey;
 			if (l_iIdentityKey <= ConstNumbers.One)
 			{
-				DataRow l_contact = AccountStore.FindByKey("Contact", "ContactKey", Contact.ContactKey);
-				if (l_contact != null) l_iIdentityKey = AccountStore.GetInt(l_contact, "IdentityKey");
+				DataRow l_contact = DataStore.FindByKey("Contact", "ContactKey", Contact.ContactKey);
+				if (l_contact != null) l_iIdentityKey = DataStore.GetInt(l_contact, "IdentityKey");
 			}
 			return new Dictionary<string, object>
 			{
@@ -225,7 +225,7 @@ namespace Welririx.Billing
 		{
 			List<IAccountContact> l_contacts = new List<IAccountContact>();
 			if (m_objOwner == null || m_objOwner.AccountKey <= ConstNumbers.One) return l_contacts;
-			foreach (DataRow l_row in AccountStore.Rows(AccountContact.TableName, "AccountKey", m_objOwner.AccountKey))
+			foreach (DataRow l_row in DataStore.Rows(AccountContact.TableName, "AccountKey", m_objOwner.AccountKey))
 			{
 				AccountContact l_objContact = new AccountContact { CurrentUser = CurrentUser };
 				l_objContact.Fill(l_row);

@@ -127,25 +127,25 @@ namespace Welririx.Billing
 		/// <summary>Takes the values of a stored row (the address contact only by its key).</summary>
 		internal virtual void Fill(DataRow p_row)
 		{
-			Key = AccountStore.GetInt(p_row, KeyColumn);
-			Account.AccountKey = AccountStore.GetInt(p_row, "AccountKey");
-			m_objAddressContact.ContactKey = AccountStore.GetInt(p_row, "AddressContactKey");
-			SendToLine1 = AccountStore.GetString(p_row, "SendToLine1");
-			SendToLine2 = AccountStore.GetString(p_row, "SendToLine2");
-			AddressLine1 = AccountStore.GetString(p_row, "AddressLine1");
-			AddressLine2 = AccountStore.GetString(p_row, "AddressLine2");
-			City = AccountStore.GetString(p_row, "City");
-			State = AccountStore.GetString(p_row, "State");
-			Country = AccountStore.GetString(p_row, "Country");
-			PostalCode = AccountStore.GetString(p_row, "PostalCode");
-			SeasonalAddressLine1 = AccountStore.GetString(p_row, "SeasonalAddressLine1");
-			SeasonalAddressLine2 = AccountStore.GetString(p_row, "SeasonalAddressLine2");
-			SeasonalCity = AccountStore.GetString(p_row, "SeasonalCity");
-			SeasonalState = AccountStore.GetString(p_row, "SeasonalState");
-			SeasonalCountry = AccountStore.GetString(p_row, "SeasonalCountry");
-			SeasonalPostalCode = AccountStore.GetString(p_row, "SeasonalPostalCode");
-			SeasonalEffectiveFrom = AccountStore.GetDate(p_row, "SeasonalEffectiveFrom");
-			SeasonalEffectiveTo = AccountStore.GetDate(p_row, "SeasonalEffectiveTo");
+			Key = DataStore.GetInt(p_row, KeyColumn);
+			Account.AccountKey = DataStore.GetInt(p_row, "AccountKey");
+			m_objAddressContact.ContactKey = DataStore.GetInt(p_row, "AddressContactKey");
+			SendToLine1 = DataStore.GetString(p_row, "SendToLine1");
+			SendToLine2 = DataStore.GetString(p_row, "SendToLine2");
+			AddressLine1 = DataStore.GetString(p_row, "AddressLine1");
+			AddressLine2 = DataStore.GetString(p_row, "AddressLine2");
+			City = DataStore.GetString(p_row, "City");
+			State = DataStore.GetString(p_row, "State");
+			Country = DataStore.GetString(p_row, "Country");
+			PostalCode = DataStore.GetString(p_row, "PostalCode");
+			SeasonalAddressLine1 = DataStore.GetString(p_row, "SeasonalAddressLine1");
+			SeasonalAddressLine2 = DataStore.GetString(p_row, "SeasonalAddressLine2");
+			SeasonalCity = DataStore.GetString(p_row, "SeasonalCity");
+			SeasonalState = DataStore.GetString(p_row, "SeasonalState");
+			SeasonalCountry = DataStore.GetString(p_row, "SeasonalCountry");
+			SeasonalPostalCode = DataStore.GetString(p_row, "SeasonalPostalCode");
+			SeasonalEffectiveFrom = DataStore.GetDate(p_row, "SeasonalEffectiveFrom");
+			SeasonalEffectiveTo = DataStore.GetDate(p_row, "SeasonalEffectiveTo");
 		}
 
 		/// <summary>The values of the row to store for the account.</summary>
@@ -190,7 +190,7 @@ namespace Welririx.Billing
 		internal override void Fill(DataRow p_row)
 		{
 			base.Fill(p_row);
-			EffectiveDate = AccountStore.GetDate(p_row, "EffectiveDate");
+			EffectiveDate = DataStore.GetDate(p_row, "EffectiveDate");
 		}
 
 		internal override Dictionary<string, object> Values(int p_iAccountKey)
@@ -223,9 +223,9 @@ namespace Welririx.Billing
 		internal override void Fill(DataRow p_row)
 		{
 			base.Fill(p_row);
-			FromDate = AccountStore.GetDate(p_row, "FromDate");
-			ToDate = AccountStore.GetDate(p_row, "ToDate");
-			SendCopiesQuantity = AccountStore.GetInt(p_row, "SendCopiesQuantity");
+			FromDate = DataStore.GetDate(p_row, "FromDate");
+			ToDate = DataStore.GetDate(p_row, "ToDate");
+			SendCopiesQuantity = DataStore.GetInt(p_row, "SendCopiesQuantity");
 		}
 
 		internal override Dictionary<string, object> Values(int p_iAccountKey)
@@ -260,9 +260,9 @@ namespace Welririx.Billing
 		internal override void Fill(DataRow p_row)
 		{
 			base.Fill(p_row);
-			FromDate = AccountStore.GetDate(p_row, "FromDate");
-			ToDate = AccountStore.GetDate(p_row, "ToDate");
-			SendNoticesQuantity = AccountStore.GetInt(p_row, "SendNoticesQuantity");
+			FromDate = DataStore.GetDate(p_row, "FromDate");
+			ToDate = DataStore.GetDate(p_row, "ToDate");
+			SendNoticesQuantity = DataStore.GetInt(p_row, "SendNoticesQuantity");
 		}
 
 		internal override Dictionary<string, object> Values(int p_iAccountKey)
@@ -295,7 +295,7 @@ namespace Welririx.Billing
 			List<T> l_recipients = new List<T>();
 			if (m_objOwner == null || m_objOwner.AccountKey <= ConstNumbers.One) return l_recipients;
 			AccountRecipient l_objPrototype = NewRecipient();
-			foreach (DataRow l_row in AccountStore.Rows(l_objPrototype.TableName, "AccountKey", m_objOwner.AccountKey))
+			foreach (DataRow l_row in DataStore.Rows(l_objPrototype.TableName, "AccountKey", m_objOwner.AccountKey))
 			{
 				AccountRecipient l_objRecipient = NewRecipient();
 				l_objRecipient.CurrentUser = CurrentUser;
@@ -328,7 +328,7 @@ namespace Welririx.Billing
 		{
 			Result l_result = Check();
 			if (!l_result.IsSuccess) return l_result;
-			AccountStore.Delete(NewRecipient().TableName, "AccountKey", p_iAccountKey);
+			DataStore.Delete(NewRecipient().TableName, "AccountKey", p_iAccountKey);
 			foreach (T l_objItem in this)
 				l_result += ((AccountRecipient)(object)l_objItem).Insert(p_iAccountKey);
 			return l_result;

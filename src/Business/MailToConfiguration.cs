@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Welririx.Core;
+using Welririx.Core.Data;
 using Welririx.Core.Business;
 
 namespace Welririx.Billing
@@ -28,7 +29,7 @@ namespace Welririx.Billing
 
 		public Result LoadByKey()
 		{
-			DataRow l_row = AccountStore.FindByKey(TableName, KeyColumn, MailToConfigurationKey);
+			DataRow l_row = DataStore.FindByKey(TableName, KeyColumn, MailToConfigurationKey);
 			if (l_row == null) return NotFound();
 			Fill(l_row);
 			return Result.Success;
@@ -36,9 +37,9 @@ namespace Welririx.Billing
 
 		internal void Fill(DataRow p_row)
 		{
-			MailToConfigurationKey = AccountStore.GetInt(p_row, KeyColumn);
+			MailToConfigurationKey = DataStore.GetInt(p_row, KeyColumn);
 			// The care-of text keeps its trailing blank ("C/O "): it is put straight before the names.
-			CareOfString = AccountStore.GetString(p_row, "CareOfString");
+			CareOfString = DataStore.GetString(p_row, "CareOfString");
 		}
 	}
 

@@ -93,7 +93,7 @@ namespace Welririx.Billing
 		/// <summary>Loads the party of ResponsiblePartyKey; no row gives success with IsNoDataFound.</summary>
 		public Result LoadByKey()
 		{
-			DataRow l_row = AccountStore.FindByKey(TableName, KeyColumn, ResponsiblePartyKey);
+			DataRow l_row = DataStore.FindByKey(TableName, KeyColumn, ResponsiblePartyKey);
 			if (l_row == null) return NotFound();
 			Fill(l_row);
 			return Result.Success;
@@ -101,10 +101,10 @@ namespace Welririx.Billing
 
 		internal void Fill(DataRow p_row)
 		{
-			ResponsiblePartyKey = AccountStore.GetInt(p_row, KeyColumn);
-			Account.AccountKey = AccountStore.GetInt(p_row, "AccountKey");
-			m_sResponsibleParty = AccountStore.GetString(p_row, "PartyName");
-			EffectiveDate = AccountStore.GetDate(p_row, "EffectiveDate");
+			ResponsiblePartyKey = DataStore.GetInt(p_row, KeyColumn);
+			Account.AccountKey = DataStore.GetInt(p_row, "AccountKey");
+			m_sResponsibleParty = DataStore.GetString(p_row, "PartyName");
+			EffectiveDate = DataStore.GetDate(p_row, "EffectiveDate");
 			Action = AccountContactMode.NONE;
 		}
 
@@ -118,8 +118,8 @@ namespace Welririx.Billing
 			{
 				if (ResponsiblePartyKey > ConstNumbers.One)
 				{
-					AccountStore.Delete(ResponsiblePartyLog.TableName, KeyColumn, ResponsiblePartyKey);
-					AccountStore.Delete(TableName, KeyColumn, ResponsiblePartyKey);
+					DataStore.Delete(ResponsiblePartyLog.TableName, KeyColumn, ResponsiblePartyKey);
+					DataStore.Delete(TableName, KeyColumn, ResponsiblePartyKey);
 				}
 				return Result.Success;
 			}
@@ -128,7 +128,7 @@ namespace Welririx.Billing
 				{ "AccountKey", p_iAccountKey }, { "PartyName", m_sResponsibleParty.Trim() }, { "EffectiveDate", EffectiveDate }
 			};
 			if (AccountContactModes.IsInsert(Action)
-				|| (AccountContactModes.IsUpdate(Action) && !AccountStore.Update(TableName, KeyColumn, ResponsiblePartyKey, l_values)))
+				|| (AccountContactModes.IsUpdate(Action) && !DataStore.Update(TableName, KeyColumn, ResponsiblePartyKey, l_values)))
 			{
 				ResponsiblePartyKey = DataStore.Insert(TableName, KeyColumn, l_values);
 				Account.AccountKey = p_iAccountKey;
@@ -193,7 +193,7 @@ namespace Welririx.Billing
 		/// <summary>Loads the log row of ResponsiblePartyLogKey (and its identity); no row gives success with IsNoDataFound.</summary>
 		public Result LoadByKey()
 		{
-			DataRow l_row = AccountStore.FindByKey(TableName, KeyColumn, ResponsiblePartyLogKey);
+			DataRow l_row = DataStore.FindByKey(TableName, KeyColumn, ResponsiblePartyLogKey);
 			if (l_row == null) return NotFound();
 			Fill(l_row);
 			return Result.Success;
@@ -201,12 +201,12 @@ namespace Welririx.Billing
 
 		internal void Fill(DataRow p_row)
 		{
-			ResponsiblePartyLogKey = AccountStore.GetInt(p_row, KeyColumn);
-			ResponsibleParty.ResponsiblePartyKey = AccountStore.GetInt(p_row, Billing.ResponsibleParty.KeyColumn);
-			ACCOUNT.AccountKey = AccountStore.GetInt(p_row, "AccountKey");
-			EffectiveDate = AccountStore.GetDate(p_row, "EffectiveDate");
-			ExpireDate = AccountStore.GetDate(p_row, "ExpireDate");
-			m_objIdentity.IdentityKey = AccountStore.GetInt(p_row, "IdentityKey");
+			ResponsiblePartyLogKey = DataStore.GetInt(p_row, KeyColumn);
+			ResponsibleParty.ResponsiblePartyKey = DataStore.GetInt(p_row, Billing.ResponsibleParty.KeyColumn);
+			ACCOUNT.AccountKey = DataStore.GetInt(p_row, "AccountKey");
+			EffectiveDate = DataStore.GetDate(p_row, "EffectiveDate");
+			ExpireDate = DataStore.GetDate(p_row, "ExpireDate");
+			m_objIdentity.IdentityKey = DataStore.GetInt(p_row, "IdentityKey");
 			m_objIdentity.LoadByKey();
 			Action = AccountContactMode.NONE;
 		}
@@ -216,7 +216,7 @@ namespace Welririx.Billing
 		{
 			if (AccountContactModes.IsDelete(Action))
 			{
-				if (ResponsiblePartyLogKey > ConstNumbers.One) AccountStore.Delete(TableName, KeyColumn, ResponsiblePartyLogKey);
+				if (ResponsiblePartyLogKey > ConstNumbers.One) DataStore.Delete(TableName, KeyColumn, ResponsiblePartyLogKey);
 				return Result.Success;
 			}
 			bool l_bInsert = AccountContactModes.IsInsert(Action);
@@ -229,7 +229,7 @@ namespace Welririx.Billing
 				{ "AccountKey", ACCOUNT.AccountKey > ConstNumbers.One ? ACCOUNT.AccountKey : p_iAccountKey },
 				{ "IdentityKey", Identity.IdentityKey }, { "EffectiveDate", EffectiveDate }, { "ExpireDate", ExpireDate }
 			};
-			if (!l_bInsert && AccountStore.Update(TableName, KeyColumn, ResponsiblePartyLogKey, l_values))
+			if (!l_bInsert && DataStore.Update(TableName, KeyColumn, ResponsiblePartyLogKey, l_values))
 				return Result.Success;
 			ResponsiblePartyLogKey = DataStore.Insert(TableName, KeyColumn, l_values);
 			return Result.Success;
@@ -253,7 +253,7 @@ namespace Welririx.Billing
 		{
 			List<IResponsibleParty> l_parties = new List<IResponsibleParty>();
 			if (m_objOwner == null || m_objOwner.AccountKey <= ConstNumbers.One) return l_parties;
-			foreach (DataRow l_row in AccountStore.Rows(ResponsibleParty.TableName, "AccountKey", m_objOwner.AccountKey))
+			foreach (DataRow l_row in DataStore.Rows(ResponsibleParty.TableName, "AccountKey", m_objOwner.AccountKey))
 			{
 				ResponsibleParty l_objParty = new ResponsibleParty { CurrentUser = CurrentUser };
 				l_objParty.Fill(l_row);
@@ -287,9 +287,9 @@ namespace Welririx.Billing
 			List<IResponsiblePartyLog> l_logs = new List<IResponsiblePartyLog>();
 			List<DataRow> l_rows;
 			if (m_objAccount != null && m_objAccount.AccountKey > ConstNumbers.One)
-				l_rows = AccountStore.Rows(ResponsiblePartyLog.TableName, "AccountKey", m_objAccount.AccountKey);
+				l_rows = DataStore.Rows(ResponsiblePartyLog.TableName, "AccountKey", m_objAccount.AccountKey);
 			else if (m_objParty != null && m_objParty.ResponsiblePartyKey > ConstNumbers.One)
-				l_rows = AccountStore.Rows(ResponsiblePartyLog.TableName, ResponsibleParty.KeyColumn, m_objParty.ResponsiblePartyKey);
+				l_rows = DataStore.Rows(ResponsiblePartyLog.TableName, ResponsibleParty.KeyColumn, m_objParty.ResponsiblePartyKey);
 			else
 				return l_logs;
 			foreach (DataRow l_row in l_rows)

@@ -67,14 +67,50 @@ namespace Welririx.Core.Data
 		/// <summary>The rows of a table whose column holds the value (compared as text).</summary>
 		public static List<DataRow> Rows(string table, string column, object value)
 		{
-			var rows = new List<DataRow>();
-			DataTable t = Table(table);
-			if (!t.Columns.Contains(column)) return rows;
-			string text = Converter.CastToString(value);
-			foreach (DataRow row in t.Rows)
-				if (Converter.CastToString(row[column]) == text) rows.Add(row);
-			return rows;
+			lock (SyncRoot)
+			{
+				var rows = new List<DataRow>();
+				DataTable t = Table(table);
+				if (!t.Columns.Contains(column)) return rows;
+				string text = Converter.CastToString(value);
+				foreach (DataRow row in t.Rows)
+					if (Converter.CastToString(row[column]) == text) rows.Add(row);
+				return rows;
+			}
 		}
+
+		/// <summary>The row of that key, or null; keys of 1 or less mean "no record".</summary>
+		public static DataRow FindByKey(string table, string keyColumn, int key)
+		{
+			return key <= 1 ? null : Find(table, keyColumn, key);
+		}
+
+		/// <summary>Writes the values into the row of that key; false when there is no such row.</summary>
+		public static bool Update(string table, string keyColumn, int key, IDictionary<string, object> values)
+		{
+			lock (SyncRoot)
+			{
+				DataRow row = FindByKey(table, keyColumn, key);
+				if (row != null) Update(row, values);
+				return row != null;
+			}
+		}
+
+		/// <summary>Removes every row whose column holds the value; returns how many went.</summary>
+		public static int Delete(string table, string column, object value)
+		{
+			lock (SyncRoot)
+			{
+				List<DataRow> rows = Rows(table, column, value);
+				foreach (DataRow row in rows) row.Table.Rows.Remove(row);
+				return rows.Count;
+			}
+		}
+
+		public static string GetString(DataRow row, string column) { return Converter.CastToString(Get(row, column)); }
+		public static int GetInt(DataRow row, string column) { return Converter.CastToInt(Get(row, column)); }
+		public static double GetDouble(DataRow row, string column) { return Converter.CastToDouble(Get(row, column)); }
+		public static DateTime GetDate(DataRow row, string column) { return Converter.CastToDateTime(Get(row, column)); }
 
 		public static DataRow Find(string table, string column, object value)
 		{

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Welririx.Core;
+using Welririx.Core.Data;
 using Welririx.Core.Business;
 
 namespace Welririx.Resources
@@ -41,18 +42,18 @@ namespace Welririx.Resources
 		/// <summary>Loads the address of AddressKey; no row gives success with IsNoDataFound and empty parts.</summary>
 		public Result LoadByKey()
 		{
-			DataRow l_row = ResourcesStore.FindByKey(TableName, KeyColumn, AddressKey);
+			DataRow l_row = DataStore.FindByKey(TableName, KeyColumn, AddressKey);
 			if (l_row == null)
 			{
 				AddressLine1 = AddressLine2 = City = State = PostalCode = Country = "";
 				return NotFound();
 			}
-			AddressLine1 = ResourcesStore.GetString(l_row, "AddressLine1");
-			AddressLine2 = ResourcesStore.GetString(l_row, "AddressLine2");
-			City = ResourcesStore.GetString(l_row, "City");
-			State = ResourcesStore.GetString(l_row, "State");
-			PostalCode = ResourcesStore.GetString(l_row, "PostalCode");
-			Country = ResourcesStore.GetString(l_row, "Country");
+			AddressLine1 = DataStore.GetString(l_row, "AddressLine1");
+			AddressLine2 = DataStore.GetString(l_row, "AddressLine2");
+			City = DataStore.GetString(l_row, "City");
+			State = DataStore.GetString(l_row, "State");
+			PostalCode = DataStore.GetString(l_row, "PostalCode");
+			Country = DataStore.GetString(l_row, "Country");
 			return Result.Success;
 		}
 

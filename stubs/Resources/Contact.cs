@@ -99,10 +99,10 @@ namespace Welririx.Resources
 		/// <summary>Loads the contact of ContactKey and its identity; no row gives success with IsNoDataFound.</summary>
 		public Result LoadByKey()
 		{
-			DataRow l_row = ResourcesStore.FindByKey(TableName, KeyColumn, ContactKey);
+			DataRow l_row = DataStore.FindByKey(TableName, KeyColumn, ContactKey);
 			if (l_row == null) return NotFound();
 			Fill(l_row);
-			m_objIdentity.IdentityKey = ResourcesStore.GetInt(l_row, ContactIdentity.KeyColumn);
+			m_objIdentity.IdentityKey = DataStore.GetInt(l_row, ContactIdentity.KeyColumn);
 			Result l_result = m_objIdentity.LoadByKey();
 			// A contact whose identity row is missing still loads; only the contact was asked for.
 			l_result.IsNoDataFound = false;
@@ -111,27 +111,27 @@ namespace Welririx.Resources
 
 		internal void Fill(DataRow p_row)
 		{
-			ContactKey = ResourcesStore.GetInt(p_row, KeyColumn);
-			AddressLine1 = ResourcesStore.GetString(p_row, "AddressLine1");
-			AddressLine2 = ResourcesStore.GetString(p_row, "AddressLine2");
-			City = ResourcesStore.GetString(p_row, "City");
-			State = ResourcesStore.GetString(p_row, "State");
-			PostalCode = ResourcesStore.GetString(p_row, "PostalCode");
-			Country = ResourcesStore.GetString(p_row, "Country");
-			SeasonalAddressLine1 = ResourcesStore.GetString(p_row, "SeasonalAddressLine1");
-			SeasonalAddressLine2 = ResourcesStore.GetString(p_row, "SeasonalAddressLine2");
-			SeasonalCity = ResourcesStore.GetString(p_row, "SeasonalCity");
-			SeasonalState = ResourcesStore.GetString(p_row, "SeasonalState");
-			SeasonalPostalCode = ResourcesStore.GetString(p_row, "SeasonalPostalCode");
-			SeasonalCountry = ResourcesStore.GetString(p_row, "SeasonalCountry");
-			SeasonalEffectiveFrom = ResourcesStore.GetDate(p_row, "SeasonalEffectiveFrom");
-			SeasonalEffectiveTo = ResourcesStore.GetDate(p_row, "SeasonalEffectiveTo");
-			DayPhone = ResourcesStore.GetString(p_row, "DayPhone");
-			EveningPhone = ResourcesStore.GetString(p_row, "EveningPhone");
-			EMailAddress = ResourcesStore.GetString(p_row, "EMailAddress");
-			ExpireDate = ResourcesStore.GetDate(p_row, "ExpireDate");
-			m_sServiceAddress = ResourcesStore.GetString(p_row, "ServiceAddress");
-			Comments = ResourcesStore.GetString(p_row, "Comments");
+			ContactKey = DataStore.GetInt(p_row, KeyColumn);
+			AddressLine1 = DataStore.GetString(p_row, "AddressLine1");
+			AddressLine2 = DataStore.GetString(p_row, "AddressLine2");
+			City = DataStore.GetString(p_row, "City");
+			State = DataStore.GetString(p_row, "State");
+			PostalCode = DataStore.GetString(p_row, "PostalCode");
+			Country = DataStore.GetString(p_row, "Country");
+			SeasonalAddressLine1 = DataStore.GetString(p_row, "SeasonalAddressLine1");
+			SeasonalAddressLine2 = DataStore.GetString(p_row, "SeasonalAddressLine2");
+			SeasonalCity = DataStore.GetString(p_row, "SeasonalCity");
+			SeasonalState = DataStore.GetString(p_row, "SeasonalState");
+			SeasonalPostalCode = DataStore.GetString(p_row, "SeasonalPostalCode");
+			SeasonalCountry = DataStore.GetString(p_row, "SeasonalCountry");
+			SeasonalEffectiveFrom = DataStore.GetDate(p_row, "SeasonalEffectiveFrom");
+			SeasonalEffectiveTo = DataStore.GetDate(p_row, "SeasonalEffectiveTo");
+			DayPhone = DataStore.GetString(p_row, "DayPhone");
+			EveningPhone = DataStore.GetString(p_row, "EveningPhone");
+			EMailAddress = DataStore.GetString(p_row, "EMailAddress");
+			ExpireDate = DataStore.GetDate(p_row, "ExpireDate");
+			m_sServiceAddress = DataStore.GetString(p_row, "ServiceAddress");
+			Comments = DataStore.GetString(p_row, "Comments");
 		}
 
 		/// <summary>Empties the contact and its identity.</summary>
@@ -250,7 +250,7 @@ namespace Welririx.Resources
 				return l_result;
 			}
 			m_sServiceAddress = (p_sServiceAddressSaved ?? "").Trim().ToUpperInvariant() == "Y" ? "Y" : "N";
-			if (!ResourcesStore.Update(TableName, KeyColumn, ContactKey, Values()))
+			if (!DataStore.Update(TableName, KeyColumn, ContactKey, Values()))
 				ContactKey = DataStore.Insert(TableName, KeyColumn, Values());
 			p_iContactKey = ContactKey;
 			return l_result;
@@ -259,7 +259,7 @@ namespace Welririx.Resources
 		/// <summary>Writes the contact's values into its stored row, without a duplicate check.</summary>
 		public Result updateContactInfo()
 		{
-			if (!ResourcesStore.Update(TableName, KeyColumn, ContactKey, Values()))
+			if (!DataStore.Update(TableName, KeyColumn, ContactKey, Values()))
 				return Failure("Contact " + ContactKey + " does not exist.");
 			return Result.Success;
 		}
@@ -269,14 +269,14 @@ namespace Welririx.Resources
 		{
 			foreach (DataRow l_row in DataStore.AllRows(TableName))
 			{
-				int l_iKey = ResourcesStore.GetInt(l_row, KeyColumn);
-				if (l_iKey == ContactKey || ResourcesStore.GetInt(l_row, ContactIdentity.KeyColumn) != Identity.IdentityKey) continue;
-				if (ResourcesStore.Same(ResourcesStore.GetString(l_row, "AddressLine1"), AddressLine1)
-					&& ResourcesStore.Same(ResourcesStore.GetString(l_row, "AddressLine2"), AddressLine2)
-					&& ResourcesStore.Same(ResourcesStore.GetString(l_row, "City"), City)
-					&& ResourcesStore.Same(ResourcesStore.GetString(l_row, "State"), State)
-					&& ResourcesStore.Same(ResourcesStore.GetString(l_row, "PostalCode"), PostalCode)
-					&& ResourcesStore.Same(ResourcesStore.GetString(l_row, "Country"), Country))
+				int l_iKey = DataStore.GetInt(l_row, KeyColumn);
+				if (l_iKey == ContactKey || DataStore.GetInt(l_row, ContactIdentity.KeyColumn) != Identity.IdentityKey) continue;
+				if (ResourcesStore.Same(DataStore.GetString(l_row, "AddressLine1"), AddressLine1)
+					&& ResourcesStore.Same(DataStore.GetString(l_row, "AddressLine2"), AddressLine2)
+					&& ResourcesStore.Same(DataStore.GetString(l_row, "City"), City)
+					&& ResourcesStore.Same(DataStore.GetString(l_row, "State"), State)
+					&& ResourcesStore.Same(DataStore.GetString(l_row, "PostalCode"), PostalCode)
+					&& ResourcesStore.Same(DataStore.GetString(l_row, "Country"), Country))
 					return l_iKey;
 			}
 			return NullDefault.IntDefault;

@@ -95,10 +95,10 @@ namespace Welririx.Resources
 				Contact l_objContact = new Contact();
 				l_objContact.Fill(l_row);
 				ContactIdentity l_objIdentity;
-				if (l_identities.TryGetValue(ResourcesStore.GetInt(l_row, ContactIdentity.KeyColumn), out l_objIdentity))
+				if (l_identities.TryGetValue(DataStore.GetInt(l_row, ContactIdentity.KeyColumn), out l_objIdentity))
 					l_objContact.Identity.CopyFrom(l_objIdentity);
 				else
-					l_objContact.Identity.IdentityKey = ResourcesStore.GetInt(l_row, ContactIdentity.KeyColumn);
+					l_objContact.Identity.IdentityKey = DataStore.GetInt(l_row, ContactIdentity.KeyColumn);
 				if (ResourcesStore.ListContains(p_excludedIdentityKeys, l_objContact.Identity.IdentityKey)) continue;
 				if (p_where != null && !p_where.Matches(p => ResourcesStore.Resolve(l_objContact, "Contact", p))) continue;
 				l_contacts.Add(l_objContact);

@@ -77,7 +77,7 @@ namespace Welririx.Resources
 		/// <summary>Loads the identity of IdentityKey; no row gives success with IsNoDataFound.</summary>
 		public Result LoadByKey()
 		{
-			DataRow l_row = ResourcesStore.FindByKey(TableName, KeyColumn, IdentityKey);
+			DataRow l_row = DataStore.FindByKey(TableName, KeyColumn, IdentityKey);
 			if (l_row == null) return NotFound();
 			Fill(l_row);
 			return Result.Success;
@@ -85,19 +85,19 @@ namespace Welririx.Resources
 
 		internal void Fill(DataRow p_row)
 		{
-			IdentityKey = ResourcesStore.GetInt(p_row, KeyColumn);
-			LastName = ResourcesStore.GetString(p_row, "LastName");
-			FirstName = ResourcesStore.GetString(p_row, "FirstName");
-			MiddleName = ResourcesStore.GetString(p_row, "MiddleName");
-			Suffix = ResourcesStore.GetString(p_row, "Suffix");
-			Title = ResourcesStore.GetString(p_row, "Title");
-			IDNumber = ResourcesStore.GetString(p_row, "IDNumber");
-			IDLast4 = ResourcesStore.GetString(p_row, "IDLast4");
-			StateTaxID = ResourcesStore.GetString(p_row, "StateTaxID");
-			FederalTaxID = ResourcesStore.GetString(p_row, "FederalTaxID");
-			IDType.Code = ResourcesStore.GetString(p_row, "IDType");
-			Birthdate = ResourcesStore.GetDate(p_row, "Birthdate");
-			ExpireDate = ResourcesStore.GetDate(p_row, "ExpireDate");
+			IdentityKey = DataStore.GetInt(p_row, KeyColumn);
+			LastName = DataStore.GetString(p_row, "LastName");
+			FirstName = DataStore.GetString(p_row, "FirstName");
+			MiddleName = DataStore.GetString(p_row, "MiddleName");
+			Suffix = DataStore.GetString(p_row, "Suffix");
+			Title = DataStore.GetString(p_row, "Title");
+			IDNumber = DataStore.GetString(p_row, "IDNumber");
+			IDLast4 = DataStore.GetString(p_row, "IDLast4");
+			StateTaxID = DataStore.GetString(p_row, "StateTaxID");
+			FederalTaxID = DataStore.GetString(p_row, "FederalTaxID");
+			IDType.Code = DataStore.GetString(p_row, "IDType");
+			Birthdate = DataStore.GetDate(p_row, "Birthdate");
+			ExpireDate = DataStore.GetDate(p_row, "ExpireDate");
 			m_sSavedState = State();
 		}
 
@@ -153,7 +153,7 @@ namespace Welririx.Resources
 		/// <summary>Writes the identity's values into its stored row.</summary>
 		public Result Update()
 		{
-			if (!ResourcesStore.Update(TableName, KeyColumn, IdentityKey, Values()))
+			if (!DataStore.Update(TableName, KeyColumn, IdentityKey, Values()))
 				return Failure("Contact identity " + IdentityKey + " does not exist.");
 			m_sSavedState = State();
 			return Result.Success;

@@ -15,43 +15,6 @@ namespace Welririx.Resources
 {
 	internal static class ResourcesStore
 	{
-		/// <summary>The row of that key, or null (keys of 1 or less are "no record").</summary>
-		public static DataRow FindByKey(string p_sTable, string p_sKeyColumn, int p_iKey)
-		{
-			if (p_iKey <= 1) return null;
-			lock (DataStore.SyncRoot)
-			{
-				return DataStore.Find(p_sTable, p_sKeyColumn, p_iKey);
-			}
-		}
-
-		public static string GetString(DataRow p_row, string p_sColumn)
-		{
-			return Converter.CastToString(DataStore.Get(p_row, p_sColumn));
-		}
-
-		public static int GetInt(DataRow p_row, string p_sColumn)
-		{
-			return Converter.CastToInt(DataStore.Get(p_row, p_sColumn));
-		}
-
-		public static DateTime GetDate(DataRow p_row, string p_sColumn)
-		{
-			return Converter.CastToDateTime(DataStore.Get(p_row, p_sColumn));
-		}
-
-		/// <summary>Writes the values into the row of that key; false when there is no such row.</summary>
-		public static bool Update(string p_sTable, string p_sKeyColumn, int p_iKey, IDictionary<string, object> p_values)
-		{
-			lock (DataStore.SyncRoot)
-			{
-				DataRow l_row = FindByKey(p_sTable, p_sKeyColumn, p_iKey);
-				if (l_row == null) return false;
-				DataStore.Update(l_row, p_values);
-				return true;
-			}
-		}
-
 		/// <summary>Text compared the way addresses and names are matched: trimmed, case ignored.</summary>
 		public static bool Same(string p_sLeft, string p_sRight)
 		{
