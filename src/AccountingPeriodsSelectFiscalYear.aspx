@@ -1,5 +1,5 @@
 <%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
-<%-- The Resources module's fiscal year selection (AccountingPeriodsSelectFiscalYearApplet, a stand-in): the fiscal years to choose from. --%>
+<%-- Stand-in view of the Resources module's fiscal year selection (AccountingPeriodsSelectFiscalYearApplet, a stand-in): the fiscal years to choose from. --%>
 <!DOCTYPE html>
 <html>
 <head><title>Fiscal Years</title><link rel="stylesheet" href="Styles.css" /></head>

@@ -1,5 +1,5 @@
 <%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
-<%-- The platform's generic search window (GenericSearchApplet): the rows to choose from. --%>
+<%-- Stand-in view of the platform's generic search window (GenericSearchApplet): the rows to choose from. --%>
 <!DOCTYPE html>
 <html>
 <head><title>Search</title><link rel="stylesheet" href="Styles.css" /></head>

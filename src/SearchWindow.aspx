@@ -1,5 +1,5 @@
 <%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
-<%-- The platform's search window: the search applet's layout (a user control) with the search navigation bar. --%>
+<%-- Stand-in view of the platform's search window: the search applet's layout (a user control) with the search navigation bar. --%>
 <!DOCTYPE html>
 <html>
 <head><title>Search</title><link rel="stylesheet" href="Styles.css" /></head>
