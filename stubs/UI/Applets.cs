@@ -96,7 +96,6 @@ namespace Welririx.UI.Web
 			applet.RunCleanUp();
 			values = values ?? new object[0];
 			if (Top == null) { Closed = true; ClosedOk = ok; ClosedWith = values; }
-			else Top.View.NeedsRender = true;
 			if (applet.OnClose == null) return Result.Success;
 			if (Top != null && Top.BoundPage == null && !string.IsNullOrEmpty(Top.View.Url)) { Top.View.PendingClose = () => applet.OnClose(values); return Result.Success; }
 			return applet.OnClose(values) ?? Result.Success;
@@ -160,7 +159,6 @@ namespace Welririx.UI.Web
 		public string Url;
 		public string Title;
 		public bool NeedsInitialLoad;
-		public bool NeedsRender;
 		public readonly Dictionary<string, string> Views = new Dictionary<string, string>();
 		public readonly Dictionary<string, string> CurrentTabs = new Dictionary<string, string>();
 		public readonly Dictionary<string, object> Values = new Dictionary<string, object>();
@@ -289,7 +287,6 @@ namespace Welririx.UI.Web
 				View.DynamicHtml.Clear();
 			}
 			View.NeedsInitialLoad = true;
-			View.NeedsRender = true;
 			return Result.Success;
 		}
 
