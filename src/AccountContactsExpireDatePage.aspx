@@ -9,7 +9,7 @@
       <wx:EditBox ID="ebExpireReason" runat="server" Caption="Expire Reason" Binding="EntitlementContact.EntitlementExpireReason.Code" Required="true" />
     </wx:GroupArea>
     <wx:NavigationBar ID="navbarExpireDate" runat="server">
-      <wx:Button ID="btnSave" runat="server" Text="Save" ClickEvent="OnSaveClick" />
+      <wx:Button ID="btnSave" runat="server" Text="Save" ClickEvent="OnSaveClick" CausesValidation="true" />
       <wx:Button ID="btnSpace" runat="server" Text=" " Visible="false" />
       <wx:Button ID="btnClose" runat="server" Text="Close" ClickEvent="CloseModalView" />
     </wx:NavigationBar>

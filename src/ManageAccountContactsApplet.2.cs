@@ -200,10 +200,11 @@ namespace Welririx.Billing
 							{
 								// Build filter expression
 								FilterExpression = "gcResponsiblePartyKey = " + Converter.CastToString(ResponsibleKey);
-								// Relationship logs in Delete mode are excluded, so the edit
-								// applet only gets contacts still linked to this responsible
+								// Relationship logs in Delete or Deleted mode are excluded, so the
+								// edit applet only gets contacts still linked to this responsible
 								// party.
-								FilterExpression += "and gcResponsiblePartyLogMode <> '" + Converter.CastToString(AccountContactMode.Delete) + "'";
+								FilterExpression += "and gcResponsiblePartyLogMode <> '" + Converter.CastToString(AccountContactMode.Delete) + "'"
+									+ " and gcResponsiblePartyLogMode <> '" + Converter.CastToString(AccountContactMode.Deleted) + "'";
 								myResult += GetColumnValues("gcContactIdentityKey", FilterExpression, AccountContactsDS.Tables[m_RESPONSIBLEPARTYLOGS], out  Relationships);
 							}
 						}

@@ -399,7 +399,7 @@ namespace Welririx.Billing
               if (t_ret.IsSuccess)
               {
                 Object t_objShowByFiscalYear = GetControlValueContaining(m_SHOWBYFISCALYEAREditBox);
-                if (t_objShowByFiscalYear != null)
+                if (t_objShowByFiscalYear != null && !t_strShowCurrentFiscalYear.Equals("N"))
                 {
                   if (t_strShowAllByFiscalYear.Equals("Y"))
                   {
@@ -414,8 +414,8 @@ namespace Welririx.Billing
                       }
                     }
                   }
-                  // When the year flag is "Y" but the box is now empty, the fiscal year filter is
-                  // dropped too and the full list is loaded.
+                  // When the year flag is "Y" but the box is now empty (and the current year filter
+                  // is not active), the fiscal year filter is dropped too and the full list is loaded.
                   if (t_strShowAllByFiscalYear.Equals("Y"))
                   {
                     if (Converter.CastToInt(t_objShowByFiscalYear).Equals(NullDefault.IntDefault))
@@ -493,10 +493,11 @@ namespace Welririx.Billing
                   if (t_ret.IsSuccess)
                   {
                     Object t_objShowByFiscalYear = GetControlValueContaining(m_SHOWBYFISCALYEAREditBox);
-                    if ((t_objShowByFiscalYear != null) && (t_strShowAllByFiscalYear.Equals("Y")))
+                    if ((t_objShowByFiscalYear != null) && (t_strShowAllByFiscalYear.Equals("Y")) && !t_strShowCurrentFiscalYear.Equals("N"))
                     {
-                      // An empty or zero year in the box, with the year flag still "Y", drops the
-                      // year filter and shows the group across all years.
+                      // Unless the current year filter is active, an empty or zero year in the box,
+                      // with the year flag still "Y", drops the year filter and shows the group
+                      // across all years.
                       if (Converter.CastToInt(t_objShowByFiscalYear) > NullDefault.IntDefault)
                       {
                         t_ret += LoadFiscalYearOfYear(Converter.CastToInt(t_objShowByFiscalYear), out t_objFiscalYear);

@@ -405,11 +405,12 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
-		/// <summary>Loads a user control into a tab pane and makes the tab current.</summary>
+		/// <summary>Loads a user control into a tab of a tab pane and makes the tab current; the other
+		/// tabs filled before stay on the page, hidden, with the values in them.</summary>
 		public Result FillTab(string tabPaneId, string tabId, string controlUrl)
 		{
 			View.CurrentTabs[tabPaneId] = tabId;
-			return SwapView(tabPaneId, controlUrl);
+			return SwapView(tabPaneId + "#" + tabId, controlUrl);
 		}
 
 		public System.Web.UI.Control FindControl(string id)

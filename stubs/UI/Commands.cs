@@ -59,9 +59,9 @@ namespace Welririx.UI.Web.Controls
 		public CmdSetCurrentTab(string tabPaneId, string tab) { m_pane = tabPaneId; m_tab = tab; }
 		internal override void Apply(VisualApplet applet)
 		{
-			applet.View.CurrentTabs[m_pane] = m_tab;
 			var pane = applet.FindControl(m_pane) as TabPane;
 			TabPage page = pane == null ? null : pane.Controls.OfType<TabPage>().FirstOrDefault(t => t.ID == m_tab || t.Title == m_tab);
+			applet.View.CurrentTabs[m_pane] = page == null ? m_tab : page.ID;
 			if (page == null || string.IsNullOrEmpty(page.ClickEvent)) return;
 			applet.VContext.SourceID = m_pane;
 			applet.Invoke(page.ClickEvent, new object[] { page.ID });

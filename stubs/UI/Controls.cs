@@ -195,6 +195,9 @@ namespace Welririx.UI.Web.Controls
 		public string Text { get; set; }
 		public string ClickEvent { get; set; }
 
+		/// <summary>The page's boxes are checked first, and the event is not raised while one fails.</summary>
+		public bool CausesValidation { get; set; }
+
 		protected override void AddAttributesToRender(HtmlTextWriter w)
 		{
 			base.AddAttributesToRender(w);
@@ -289,6 +292,7 @@ namespace Welririx.UI.Web.Controls
 	}
 
 	/// <summary>Holds a user control that the applet swaps in (SwapView).</summary>
+	[ViewStateModeById]
 	public class UserControlContainer : WebControl
 	{
 		public UserControlContainer() : base(HtmlTextWriterTag.Div) { }
@@ -336,7 +340,7 @@ namespace Welririx.UI.Web.Controls
 	}
 
 	/// <summary>Tabs over a content area that FillTab loads a user control into.</summary>
-	[ParseChildren(false), PersistChildren(true)]
+	[ParseChildren(false), PersistChildren(true), ViewStateModeById]
 	public class TabPane : WebControl
 	{
 		public TabPane() : base(HtmlTextWriterTag.Div) { CssClass = "wx-tabpane"; }
@@ -355,7 +359,15 @@ namespace Welririx.UI.Web.Controls
 					+ Html.Attr(Html.PostBack(ID, tab.ClickEvent + "|" + tab.ID)) + "\">" + Html.Encode(tab.Title) + "</a> ");
 			}
 			w.Write("</div><div class=\"wx-tabcontent\">");
-			foreach (Control c in Controls) if (!(c is TabPage)) c.RenderControl(w);
+			TabPage shown = Controls.OfType<TabPage>().FirstOrDefault(t => t.ID == current || t.Title == current);
+			foreach (Control c in Controls)
+			{
+				if (c is TabPage) continue;
+				bool hidden = shown == null || c.ID != shown.ID + "_view";
+				if (hidden) w.Write("<div style=\"display:none\">");
+				c.RenderControl(w);
+				if (hidden) w.Write("</div>");
+			}
 			w.Write("</div>");
 		}
 	}

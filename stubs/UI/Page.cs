@@ -97,7 +97,9 @@ namespace Welririx.UI.Web.Controls
 			string[] parts = argument.Split('|');
 			string method = parts[0];
 			object[] args = parts.Skip(1).Cast<object>().ToArray();
-			var grid = Find(this, target) as Grid;
+			Control source = Find(this, target);
+			if (source is Button && ((Button)source).CausesValidation && !ValidateControls()) return;
+			var grid = source as Grid;
 			if (grid != null && args.Length > 0)
 			{
 				GridState state = grid.State;
@@ -132,14 +134,17 @@ namespace Welririx.UI.Web.Controls
 			}
 		}
 
-		/// <summary>Loads a user control into a container (a UserControlContainer or a TabPane).</summary>
-		internal void LoadView(string containerId, string url)
+		/// <summary>Loads a user control into a container ("containerId") or into a tab ("tabPaneId#tabId").</summary>
+		internal void LoadView(string key, string url)
 		{
-			Control container = Find(this, containerId);
+			string[] parts = key.Split('#');
+			Control container = Find(this, parts[0]);
 			if (container == null) return;
-			foreach (Control old in container.Controls.Cast<Control>().Where(c => !(c is TabPage)).ToList()) container.Controls.Remove(old);
+			string viewId = parts[parts.Length - 1] + "_view";
+			foreach (Control old in container.Controls.Cast<Control>().Where(c => !(c is TabPage) && (parts.Length == 1 || c.ID == viewId)).ToList())
+				container.Controls.Remove(old);
 			Control view = LoadControl(url);
-			view.ID = containerId + "_view";
+			view.ID = viewId;
 			container.Controls.Add(view);
 			RestoreValues(view);
 		}
@@ -178,9 +183,18 @@ namespace Welririx.UI.Web.Controls
 				string message = box.Check();
 				if (message == null) continue;
 				Applet.View.ValidationMessages[box.ID] = message;
+				if (ok) ShowTabOf(box);
 				ok = false;
 			}
 			return ok;
+		}
+
+		/// <summary>Makes the tab that holds the control the current one.</summary>
+		void ShowTabOf(Control c)
+		{
+			for (; c != null && c.Parent != null; c = c.Parent)
+				if (c.Parent is TabPane && c.ID != null && c.ID.EndsWith("_view"))
+					Applet.View.CurrentTabs[c.Parent.ID] = c.ID.Substring(0, c.ID.Length - "_view".Length);
 		}
 
 		static bool IsShown(Control c)
