@@ -103,13 +103,15 @@ namespace Welririx.Billing
 						l_objResult += new Result( this, ResultCodesApplet.NULLComponent, ResultSeverity.ERROR, "Unable to create Contact component in OnCloseAccountContactUpdate()." );
 					}
 
-					// Role code, dates and contact details are copied only if the contact was
-					// created and read; the preview state is saved either way.
+					// Role code, dates, entitlement and contact details are copied only if the
+					// contact was created and read; the preview state is saved either way.
 					if ( l_objResult.IsSuccess )
 					{
                   l_accountContact.Capacity.Code = l_strCode;
                   l_accountContact.CapacityFromDateTime = l_datTFrom;
                   l_accountContact.CapacityToDateTime = l_datTTo;
+                  l_accountContact.EntitlementPercentage = l_intContactRelationTypeKey;
+                  l_objResult += this.AssignEntitlementValuesToAccountContact( l_accountContact, l_strContactCode );
 						l_objResult += l_accountContact.Contact.CopyFrom( l_objContact );
 					}
 
