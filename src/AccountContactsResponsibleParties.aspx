@@ -25,7 +25,9 @@
             <wx:GridColumn ID="gcRightOrder" runat="server" Hidden="true" />
             <wx:GridColumn ID="gcRightContactFullName" runat="server" Caption="Responsible Party" />
           </wx:Grid>
-          <wx:UserControlContainer ID="uccRearrange" runat="server" />
+          <wx:UserControlContainer ID="uccRearrange" runat="server">
+            <wx:Button ID="btnRearrange" runat="server" Text="Rearrange" ClickEvent="OpenGridRearrangeWindow|gridRightAccountContacts" />
+          </wx:UserControlContainer>
         </td>
       </tr></table>
       <p><wx:Label ID="lblLine1" runat="server" Text="Name" />

@@ -19,7 +19,7 @@
             <wx:Button ID="btnMoveRight" runat="server" Text="Move Right" ClickEvent="OnClickTopContactsMoveRight" /><br />
             <wx:Button ID="btnMoveLeft" runat="server" Text="Move Left" ClickEvent="OnClickTopContactsMoveLeft" /><br />
             <wx:Button ID="btnClear" runat="server" Text="Clear" ClickEvent="OnClickTopClearContacts" />
-            <wx:Button ID="btnTopRearrange" runat="server" Text="Rearrange" Visible="false" />
+            <wx:Button ID="btnTopRearrange" runat="server" Text="Rearrange" ClickEvent="OpenGridRearrangeWindow|gridTopRightAccountContacts" />
           </td>
           <td>
             <wx:Grid ID="gridTopRightAccountContacts" runat="server" KeyColumn="gcTopRightContactId" SelectionMode="Multi">
@@ -46,7 +46,7 @@
             <wx:Button ID="btnMoveRightBottom" runat="server" Text="Move Right" ClickEvent="OnClickBottomContactsMoveRight" /><br />
             <wx:Button ID="btnMoveLeftBottom" runat="server" Text="Move Left" ClickEvent="OnClickBottomContactsMoveLeft" /><br />
             <wx:Button ID="btnClearBottom" runat="server" Text="Clear" ClickEvent="OnClickBottomClearContacts" />
-            <wx:Button ID="btnBottomRearrange" runat="server" Text="Rearrange" Visible="false" />
+            <wx:Button ID="btnBottomRearrange" runat="server" Text="Rearrange" ClickEvent="OpenGridRearrangeWindow|gridBottomRightAccountContacts" />
           </td>
           <td>
             <wx:Grid ID="gridBottomRightAccountContacts" runat="server" KeyColumn="gcBottomRightContactId" SelectionMode="Multi">

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using System.Web;
 using Xunit;
 
 namespace Welririx.Billing.Tests
@@ -169,6 +170,51 @@ namespace Welririx.Billing.Tests
 			browser.Click("Done");
 			browser.Get("Default.aspx?AccountKey=2");
 			Assert.DoesNotContain("C/O Ann Lee", Area(browser, "SEND NOTICES TO"));
+		}
+
+		[Fact]
+		public void NamesOfABillLineAndOfAResponsiblePartyAreRearranged()
+		{
+			var browser = new Browser().Get("Default.aspx?AccountKey=2");
+			browser.PostBack("lblSendBillToAddNew", "OnClickSendBillToAddNew");
+			MoveRight(browser, "gridTopLeftAccountContacts", "btnMoveRight", "OnClickTopContactsMoveRight", "Ann Lee");
+			MoveRight(browser, "gridTopLeftAccountContacts", "btnMoveRight", "OnClickTopContactsMoveRight", "Robert Roe");
+			Assert.Equal("Ann Lee & Robert Roe", browser.Field("ebLine1Preview"));
+			MoveUp(browser, "btnTopRearrange", "Robert Roe", "Cancel");
+			Assert.Equal("Ann Lee & Robert Roe", browser.Field("ebLine1Preview"));
+			MoveUp(browser, "btnTopRearrange", "Robert Roe", "OK");
+			Assert.Equal("Robert Roe & Ann Lee", browser.Field("ebLine1Preview"));
+			MoveRight(browser, "gridBottomLeftAccountContacts", "btnMoveRightBottom", "OnClickBottomContactsMoveRight", "Robert Roe");
+			MoveRight(browser, "gridBottomLeftAccountContacts", "btnMoveRightBottom", "OnClickBottomContactsMoveRight", "Ann Lee");
+			MoveUp(browser, "btnBottomRearrange", "Ann Lee", "OK");
+			Assert.Equal("Ann Lee & Robert Roe", browser.Field("ebLine2Preview"));
+			browser.PostBack("btnSave", "OnClickSaveSendBillsToInfo", Values("ebEffective", "10/01/2024"));
+			browser.Click("Done");
+			browser.Get("Default.aspx?AccountKey=3");
+			browser.Click("Add New");
+			MoveRight(browser, "gridLeftAccountContacts", "btnMoveRight", "OnClickContactsMoveRight", "David Kim");
+			MoveRight(browser, "gridLeftAccountContacts", "btnMoveRight", "OnClickContactsMoveRight", "Emma Stone");
+			MoveUp(browser, "btnRearrange", "Emma Stone", "OK");
+			Assert.Equal("Emma Stone & David Kim", browser.Field("ebLine1Preview"));
+			browser.PostBack("btnSave", "OnClickSaveResponsiblePartyInfo", Values("ebEffective", "09/01/2024"));
+			browser.Click("Done");
+			browser.Get("Default.aspx?AccountKey=3");
+			Assert.Contains("Emma Stone &amp; David Kim</span>", Area(browser, "RESPONSIBLE PARTY"));
+			browser.Get("Default.aspx?AccountKey=2");
+			Assert.Contains("Robert Roe &amp; Ann Lee<br>Ann Lee &amp; Robert Roe<br>1200 Main St", Area(browser, "SEND BILL TO"));
+		}
+
+		/// <summary>Opens the rearrange window with the button, moves the named row up and closes the window with OK or Cancel.</summary>
+		static void MoveUp(Browser browser, string button, string name, string close)
+		{
+			string page = browser.Page;
+			Match click = Regex.Match(HttpUtility.HtmlDecode(browser.Html), "id=\"" + button + "\"[^>]*onclick=\"__doPostBack\\('([^']*)','([^']*)'\\)");
+			Assert.True(click.Success, "No button " + button + " on " + page);
+			browser.PostBack(click.Groups[1].Value, click.Groups[2].Value);
+			Assert.Equal("GridRearrange.aspx", browser.Page);
+			MoveRight(browser, "grdRearrange", "btnMoveUp", "OnClickMoveUp", name);
+			browser.Click(close);
+			Assert.Equal(page, browser.Page);
 		}
 
 		static Dictionary<string, string> Values(params string[] pairs)

@@ -386,7 +386,13 @@ namespace Welririx.UI.Web
 			return CallChildApplet("Welririx.UI.Web.GenericSearchApplet", onClose, GetType().Name);
 		}
 
-		/// <summary>The grid's rows were rearranged in the browser; the new order is already in its data.</summary>
+		/// <summary>Opens the grid rearrange window for a grid of this applet's page; its OK calls GridRearrangeClosed with the grid's state.</summary>
+		public Result OpenGridRearrangeWindow(string p_sGridId)
+		{
+			return CallChildApplet("Welririx.UI.Web.GridRearrangeApplet", p => p.Length == 0 ? Result.Success : GridRearrangeClosed(p), p_sGridId);
+		}
+
+		/// <summary>The grid's rows were rearranged in the rearrange window; the new order is already in its data.</summary>
 		public virtual Result GridRearrangeClosed(params object[] info) { return Result.Success; }
 		#endregion
 

@@ -291,8 +291,8 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
-	/// <summary>Holds a user control that the applet swaps in (SwapView).</summary>
-	[ViewStateModeById]
+	/// <summary>Holds a user control that the applet swaps in (SwapView), or the controls its markup holds.</summary>
+	[ParseChildren(false), PersistChildren(true), ViewStateModeById]
 	public class UserControlContainer : WebControl
 	{
 		public UserControlContainer() : base(HtmlTextWriterTag.Div) { }

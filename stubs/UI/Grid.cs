@@ -123,7 +123,7 @@ namespace Welririx.UI.Web.Controls
 		public string UpdateEvent { get; set; }
 		public string Binding { get; set; }
 
-		IEnumerable<GridColumn> Columns { get { return Controls.OfType<GridColumn>(); } }
+		internal IEnumerable<GridColumn> Columns { get { return Controls.OfType<GridColumn>(); } }
 
 		internal GridState State
 		{
