@@ -146,6 +146,7 @@ namespace Welririx.Billing.Tests
 			Assert.Equal("AccountContactsVerifyEntitlement.aspx", browser.Page);
 			browser.PostBack("btnSave", "OnSaveClick", Values("ebVerifiedDate", "03/02/2026"));
 			Assert.Contains("Verified on 03/02/2026", Label(browser, "lblEntitlementNumberVerifiedOn"));
+			Assert.DoesNotMatch("id=\"btn(Previous|Next|Done|Cancel)\"", browser.Html);
 			browser.PostBack("lblClearEntitlementNumber", "OnClickClearEntitlementNumber");
 			Assert.Null(Label(browser, "lblEntitlementNumberVerifiedOn"));
 			Assert.NotNull(Label(browser, "lblVerifyEntitlementNumber"));

@@ -180,9 +180,11 @@ namespace Welririx.UI.Web
 			Values[id] = value;
 		}
 
+		/// <summary>Keeps the value an attribute was last given; InfoViewerEnable is a label's Enabled.</summary>
 		public void SetAttribute(string id, string attribute, object value)
 		{
 			if (id == null) return;
+			if (string.Equals(attribute, "InfoViewerEnable", StringComparison.OrdinalIgnoreCase)) attribute = "Enabled";
 			Dictionary<string, object> attributes;
 			if (!Attributes.TryGetValue(id, out attributes)) Attributes[id] = attributes = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 			attributes[attribute] = value;

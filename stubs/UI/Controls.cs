@@ -39,8 +39,25 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
+	/// <summary>A control whose Visible and Enabled, once applet code sets them, stay so on later requests
+	/// and after a child dialog, as ASP.NET's view state keeps them for a page that stays open.</summary>
+	public class AppletWebControl : WebControl
+	{
+		public AppletWebControl(HtmlTextWriterTag tag) : base(tag) { }
+
+		public override bool Visible { get { return base.Visible; } set { base.Visible = value; Keep("visible", value); } }
+		public override bool Enabled { get { return base.Enabled; } set { base.Enabled = value; Keep("enabled", value); } }
+
+		/// <summary>Markup sets a control before it has a parent; a set on a control of the page comes from the applet.</summary>
+		void Keep(string name, bool value)
+		{
+			var page = Parent == null ? null : Page as Page;
+			if (page != null && page.Applet != null && ID != null) page.Applet.View.SetAttribute(ID, name, value);
+		}
+	}
+
 	/// <summary>An input box; DataType Date, Integer or Decimal types its value.</summary>
-	public class EditBox : WebControl, IValueControl
+	public class EditBox : AppletWebControl, IValueControl
 	{
 		public EditBox() : base(HtmlTextWriterTag.Span) { DataType = "Text"; }
 
@@ -126,7 +143,7 @@ namespace Welririx.UI.Web.Controls
 	}
 
 	/// <summary>Text, or a link that calls the applet method named by InfoViewer.</summary>
-	public class Label : WebControl, IValueControl
+	public class Label : AppletWebControl, IValueControl
 	{
 		public Label() : base(HtmlTextWriterTag.Span) { }
 
@@ -164,7 +181,7 @@ namespace Welririx.UI.Web.Controls
 	}
 
 	/// <summary>A check box; its value is a bool.</summary>
-	public class CheckBox : WebControl, IValueControl
+	public class CheckBox : AppletWebControl, IValueControl
 	{
 		public CheckBox() : base(HtmlTextWriterTag.Span) { }
 
@@ -188,7 +205,7 @@ namespace Welririx.UI.Web.Controls
 	}
 
 	/// <summary>A button that calls the applet method named by ClickEvent.</summary>
-	public class Button : WebControl
+	public class Button : AppletWebControl
 	{
 		public Button() : base(HtmlTextWriterTag.Input) { }
 

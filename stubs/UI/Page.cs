@@ -151,6 +151,7 @@ namespace Welririx.UI.Web.Controls
 
 		void RestoreValues(Control root)
 		{
+			foreach (Control control in All(root).ToList()) ApplyAttributes(control);
 			foreach (IValueControl c in All(root).OfType<IValueControl>())
 			{
 				object value;
@@ -261,16 +262,22 @@ namespace Welririx.UI.Web.Controls
 					view.Kinds[c.ID] = c.Kind;
 				}
 				else if (control is Grid) view.Kinds[control.ID] = "Grid";
-				Dictionary<string, object> attributes;
-				if (!view.Attributes.TryGetValue(control.ID, out attributes)) continue;
-				foreach (var a in attributes)
-				{
-					string name = a.Key.ToLowerInvariant();
-					var web = control as System.Web.UI.WebControls.WebControl;
-					if (name == "visible") control.Visible = Converter.CastToBool(a.Value);
-					else if ((name == "enabled" || name == "infoviewerenable") && web != null) web.Enabled = Converter.CastToBool(a.Value);
-					else if (name == "readonly" && control is EditBox) ((EditBox)control).ReadOnly = Converter.CastToBool(a.Value);
-				}
+				ApplyAttributes(control);
+			}
+		}
+
+		/// <summary>Gives the control the visibility, enabling and read-only state the applet last set on it.</summary>
+		void ApplyAttributes(Control control)
+		{
+			Dictionary<string, object> attributes;
+			if (control.ID == null || !Applet.View.Attributes.TryGetValue(control.ID, out attributes)) return;
+			foreach (var a in attributes.ToList())
+			{
+				string name = a.Key.ToLowerInvariant();
+				var web = control as System.Web.UI.WebControls.WebControl;
+				if (name == "visible") control.Visible = Converter.CastToBool(a.Value);
+				else if (name == "enabled" && web != null) web.Enabled = Converter.CastToBool(a.Value);
+				else if (name == "readonly" && control is EditBox) ((EditBox)control).ReadOnly = Converter.CastToBool(a.Value);
 			}
 		}
 
