@@ -630,13 +630,12 @@ namespace Welririx.Billing
                             }
                         }
 
-                        if (result.IsSuccess)
+                        if (result.IsSuccess && bIsValidDateRange)
                         {
 
                         bool bIsValid = true;
-                        // The entitlement check runs even if the date range failed, because it is
-                        // gated only on result.IsSuccess; DisplayMessage adds no failure of its
-                        // own.
+                        // The entitlement check and the save run only for a valid date range;
+                        // DisplayMessage adds no failure of its own, so the range decides.
                         result += ValidateEntitlementContactInputs(objAccountContact, objAccount, out bIsValid);
                         if (result.IsSuccess)
                         {

@@ -56,6 +56,18 @@ namespace Welririx.Billing.Tests
 		}
 
 		[Fact]
+		public void CapacityToDateBeforeFromDateIsRefusedBesideTheField()
+		{
+			var browser = OpenAdd(4);
+			browser.PostBack("btnSave", "OnClickSaveContact", Values("ebLastName", "Quinn", "ebFirstName", "Oscar", "ebCapacity", "TENANT",
+				"ebCapacityFromDate", "05/01/2025", "ebCapacityToDate", "01/01/2025"));
+			Assert.Equal("AccountContactsCreateContactIdentityTabPane.aspx", browser.Page);
+			Assert.Contains("ebCapacityToDate_msg\">The capacity To date cannot be before the From date.", browser.Html);
+			browser.Click("Cancel");
+			Assert.DoesNotContain("Quinn", GridText(browser, "gdAccountContacts"));
+		}
+
+		[Fact]
 		public void SavingTheSamePersonAgainOffersTheExistingContact()
 		{
 			var browser = OpenAdd(3);
