@@ -8,7 +8,8 @@ namespace Welririx.Billing
 {
 	/// <summary>
 	/// The start page: ?AccountKey=N creates ManageAccountContactsApplet through the platform, calls its
-	/// InitView(N) and shows the window it opened. When the applet closes, the browser comes back here
+	/// InitView(N) and shows the window it opened; with &amp;ContactsForBulkAccounts=M it calls
+	/// InitView(N, true, true, true, M), the first-time bulk creation mode when M is above 0. When the applet closes, the browser comes back here
 	/// and the page says how it closed.
 	/// </summary>
 	public class Default : System.Web.UI.Page
@@ -21,7 +22,7 @@ namespace Welririx.Billing
 			AppletHost host = AppletHost.Current;
 			if (!IsPostBack && Request.QueryString["AccountKey"] != null)
 			{
-				Open(Request.QueryString["AccountKey"]);
+				Open(Request.QueryString["AccountKey"], Request.QueryString["ContactsForBulkAccounts"]);
 				return;
 			}
 			if (!IsPostBack && host.Closed)
@@ -34,15 +35,16 @@ namespace Welririx.Billing
 
 		protected void OnClickOpen(object sender, EventArgs e)
 		{
-			Open(tbAccountKey.Text);
+			Open(tbAccountKey.Text, null);
 		}
 
-		void Open(string accountKey)
+		void Open(string accountKey, string contactsForBulkAccounts)
 		{
 			AppletHost host = AppletHost.Current;
 			host.Reset();
-			Result result = host.Start("Welririx.Billing.ManageAccountContactsApplet", new CurrentUser(), null,
-				new object[] { Converter.CastToInt(accountKey) });
+			Result result = host.Start("Welririx.Billing.ManageAccountContactsApplet", new CurrentUser(), null, contactsForBulkAccounts == null
+				? new object[] { Converter.CastToInt(accountKey) }
+				: new object[] { Converter.CastToInt(accountKey), true, true, true, Converter.CastToInt(contactsForBulkAccounts) });
 			if (result.IsSuccess && host.Top != null)
 				Response.Redirect(host.CurrentUrl, false);
 			else if (result.IsSuccess)

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Welririx.Billing.Tests
 {
-	/// <summary>Deleting contacts in the summary (J5), Done and Cancel (J11).</summary>
+	/// <summary>Deleting contacts in the summary (J5), Done and Cancel (J11), Cancel in bulk mode (J18).</summary>
 	[Collection("Site")]
 	public class SavingTests
 	{
@@ -59,6 +59,21 @@ namespace Welririx.Billing.Tests
 			Assert.Contains("closed without saving", browser.Text);
 			browser.Get("Default.aspx?AccountKey=4");
 			Assert.Contains("Grace Hall", GridText(browser));
+		}
+
+		[Fact]
+		public void CancelInBulkModeAsksAndYesDeletesTheStoredContacts()
+		{
+			var browser = new Browser().Get("Default.aspx?AccountKey=6&ContactsForBulkAccounts=1");
+			browser.Click("Cancel");
+			Assert.Contains("remove the contacts", MessageBox(browser));
+			browser.PostBack("__MessageBox", "No");
+			Assert.Contains("Henry Ward", GridText(browser));
+			browser.Click("Cancel");
+			browser.PostBack("__MessageBox", "Yes");
+			Assert.Equal("Default.aspx", browser.Page);
+			browser.Get("Default.aspx?AccountKey=6");
+			Assert.Equal("AccountContactsCreateContactIdentityTabPane.aspx", browser.Page);
 		}
 
 		static void DeleteContact(Browser browser, string name)
