@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -8,8 +9,9 @@ namespace Welririx.Billing.Tests
 {
 	/// <summary>
 	/// The rebate history of a contact (J13) and adding an adjustment rollover to it (J14), opened from the
-	/// entitlement tab of the Modify Contact dialog. Ann Lee (account 2) holds the seeded rebates; the save
-	/// goes to Robert Roe, whose history no other test reads.
+	/// entitlement tab of the Modify Contact dialog. Ann Lee (account 2) holds the seeded rebates, and the
+	/// first test adds a rollover dated today to them at its end; the other save goes to Robert Roe, whose
+	/// history no other test reads.
 	/// </summary>
 	[Collection("Site")]
 	public class RebateTests
@@ -20,9 +22,6 @@ namespace Welririx.Billing.Tests
 			var browser = OpenHistory("Ann Lee");
 			Assert.Equal("Lee,Ann M", browser.Field("ebContactID"));
 			AssertShown(browser, 7, 44.90m, 8m);
-
-			browser.Click("Show Current Fiscal Year");
-			AssertShown(browser, 3, 18.15m, 3m);
 
 			browser.PostBack("lblShowByFiscalYear", "OnClickShowByFiscalYear", Values("ebShowByFiscalYear", "2025"));
 			AssertShown(browser, 4, 26.75m, 5m);
@@ -48,6 +47,19 @@ namespace Welririx.Billing.Tests
 			AssertShown(browser, 3, 18.15m, 3m);
 			browser.Click("Show All Fiscal Years");
 			AssertShown(browser, 7, 44.90m, 8m);
+
+			string today = DateTime.Today.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
+			browser.Click("Add Adjustment/Rollover");
+			browser.PostBack("btnSave", "OnSaveRebateTransaction", Values("ebRolloverDate", today, "ebRebateGroup", "RES", "ebRolloverAmount", "1.50"));
+			browser.Click("Show Current Fiscal Year");
+			Assert.Contains(Rows(browser, "gdRebateTransactions"), r => r.Contains(today));
+			Assert.DoesNotContain(Rows(browser, "gdRebateTransactions"), r => r.Contains("10/01/2025"));
+			browser.PostBack("lblShowByRebateGroup", "OnClickShowByRebateGroup", Values("ebShowByRebateGroup", "RES"));
+			Assert.Contains(Rows(browser, "gdRebateTransactions"), r => r.Contains(today));
+			Assert.DoesNotContain(Rows(browser, "gdRebateTransactions"), r => r.Contains("07/01/2025"));
+			browser.Click("Show All Rebate Groups");
+			browser.PostBack("lblShowByFiscalYear", "OnClickShowByFiscalYear", Values("ebShowByFiscalYear", "2025"));
+			AssertShown(browser, 4, 26.75m, 5m);
 		}
 
 		[Fact]
@@ -79,14 +91,15 @@ namespace Welririx.Billing.Tests
 		public void UnknownRebateGroupIsRefused()
 		{
 			var browser = OpenHistory("Ann Lee");
+			int rows = Rows(browser, "gdRebateTransactions").Count;
 			browser.Click("Add Adjustment/Rollover");
-			browser.PostBack("btnSave", "OnSaveRebateTransaction", Values("ebRebateGroup", "NOSUCH", "ebRolloverAmount", "1.00"));
+			browser.PostBack("btnSave", "OnSaveRebateTransaction", Values("ebRebateGroup", "C*", "ebRolloverAmount", "1.00"));
 			Assert.Equal("AccountContactsAddRebateTransaction.aspx", browser.Page);
 			Assert.Contains("The rebate group is not valid.", Regex.Match(browser.Html, "id=\"ebRebateGroup_msg\">([^<]*)<").Groups[1].Value);
 
 			browser.Click("Close");
 			Assert.Equal("ManageRebateHistory.aspx", browser.Page);
-			AssertShown(browser, 7, 44.90m, 8m);
+			Assert.Equal(rows, Rows(browser, "gdRebateTransactions").Count);
 		}
 
 		/// <summary>Default.aspx?AccountKey=2, edit the contact, its entitlement tab, Show Rebate History.</summary>

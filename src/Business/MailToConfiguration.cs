@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using Welririx.Core;
 using Welririx.Core.Data;
@@ -40,26 +39,6 @@ namespace Welririx.Billing
 			MailToConfigurationKey = DataStore.GetInt(p_row, KeyColumn);
 			// The care-of text keeps its trailing blank ("C/O "): it is put straight before the names.
 			CareOfString = DataStore.GetString(p_row, "CareOfString");
-		}
-	}
-
-	/// <summary>The stored mail-to configurations.</summary>
-	[Serializable]
-	public class MailToConfigurationCollection : ComponentCollection<IMailToConfiguration>
-	{
-		protected override IEnumerable<IMailToConfiguration> LoadItems()
-		{
-			List<IMailToConfiguration> l_items = new List<IMailToConfiguration>();
-			lock (Welririx.Core.Data.DataStore.SyncRoot)
-			{
-				foreach (DataRow l_row in Welririx.Core.Data.DataStore.Table(MailToConfiguration.TableName).Rows)
-				{
-					MailToConfiguration l_objItem = new MailToConfiguration { CurrentUser = CurrentUser };
-					l_objItem.Fill(l_row);
-					l_items.Add(l_objItem);
-				}
-			}
-			return l_items;
 		}
 	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Text.RegularExpressions;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
@@ -15,8 +14,7 @@ namespace Welririx.Billing
 		/// Loads the latest version in effect today of each rebate group and adds one row per group
 		/// (gcRebateGroupKey, gcRebateGroupCode, gcDescription, gcEffectiveDate) to the table, which is
 		/// emptied first and created when null. An empty code or description selects all; a code is
-		/// matched exactly (ignoring case) unless it holds a wild card (% or *); a description is
-		/// matched as a part of the text, or as a pattern with wild cards. No row means no such group.
+		/// matched exactly (ignoring case), a description as a part of the text. No row means no such group.
 		/// </summary>
 		Result GetLatestRebateGroups(string p_sRebateGroupCode, string p_sDescription, ref DataTable p_dtRebateGroups);
 	}
@@ -91,24 +89,12 @@ namespace Welririx.Billing
 
 		static bool MatchesCode(string p_sCode, string p_sWanted)
 		{
-			if (p_sWanted.Length == 0) return true;
-			if (p_sWanted.IndexOfAny(new char[] { '%', '*' }) < 0)
-				return String.Equals(p_sCode, p_sWanted, StringComparison.OrdinalIgnoreCase);
-			return Like(p_sCode, p_sWanted);
+			return p_sWanted.Length == 0 || String.Equals(p_sCode, p_sWanted, StringComparison.OrdinalIgnoreCase);
 		}
 
 		static bool MatchesDescription(string p_sDescription, string p_sWanted)
 		{
-			if (p_sWanted.Length == 0) return true;
-			if (p_sWanted.IndexOfAny(new char[] { '%', '*' }) < 0)
-				return p_sDescription.IndexOf(p_sWanted, StringComparison.OrdinalIgnoreCase) >= 0;
-			return Like(p_sDescription, p_sWanted);
-		}
-
-		static bool Like(string p_sText, string p_sPattern)
-		{
-			string l_sRegex = "^" + Regex.Escape(p_sPattern.Replace('*', '%')).Replace("%", ".*") + "$";
-			return Regex.IsMatch(p_sText, l_sRegex, RegexOptions.IgnoreCase);
+			return p_sWanted.Length == 0 || p_sDescription.IndexOf(p_sWanted, StringComparison.OrdinalIgnoreCase) >= 0;
 		}
 	}
 }
