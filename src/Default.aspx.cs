@@ -9,8 +9,8 @@ namespace Welririx.Billing
 	/// <summary>
 	/// The start page: ?AccountKey=N creates ManageAccountContactsApplet through the platform, calls its
 	/// InitView(N) and shows the window it opened; with &amp;ContactsForBulkAccounts=M it calls
-	/// InitView(N, true, true, true, M), the first-time bulk creation mode when M is above 0. When the applet closes, the browser comes back here
-	/// and the page says how it closed.
+	/// InitView(N, true, true, true, M), the first-time bulk creation mode when M is above 0. When the
+	/// applet closes, the browser comes back here and the page says how it closed.
 	/// </summary>
 	public class Default : System.Web.UI.Page
 	{

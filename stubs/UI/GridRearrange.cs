@@ -2,7 +2,6 @@
 // rows of the opener's grid it was opened for, by that grid's shown columns, and lets the user move a row
 // up or down; OK puts the rows of the table behind the opener's GridState in the new order and hands that
 // GridState to the opener's GridRearrangeClosed; Cancel changes nothing.
-using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
