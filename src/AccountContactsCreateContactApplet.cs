@@ -259,10 +259,10 @@ namespace Welririx.Billing
                 {
                     try
                     {
-                        // The round trip through "MM/dd/yyyy" drops the time of day. Text that
-                        // does not parse is reported next to the field and leaves the date at its
-                        // null default.
-                        objAccountContact.Contact.SeasonalEffectiveFrom = Convert.ToDateTime(Convert.ToDateTime(oSeasonalFromDate).ToString("MM/dd/yyyy"));
+                        // The text is read month first whatever the server's culture, and .Date
+                        // drops the time of day. Text that does not parse is reported next to the
+                        // field and leaves the date at its null default.
+                        objAccountContact.Contact.SeasonalEffectiveFrom = Convert.ToDateTime(oSeasonalFromDate, System.Globalization.CultureInfo.InvariantCulture).Date;
                     }
                     catch
                     {
@@ -294,7 +294,7 @@ namespace Welririx.Billing
                 {
                     try
                     {
-                        objAccountContact.Contact.SeasonalEffectiveTo = Convert.ToDateTime(Convert.ToDateTime(oSeasonalToDate).ToString("MM/dd/yyyy"));
+                        objAccountContact.Contact.SeasonalEffectiveTo = Convert.ToDateTime(oSeasonalToDate, System.Globalization.CultureInfo.InvariantCulture).Date;
                     }
                     catch
                     {
@@ -844,6 +844,7 @@ namespace Welririx.Billing
                         {
                             // loads up the existing contact
                             objAccountContact.Contact.ContactKey = iContactKey;
+                            result += objAccountContact.Contact.LoadByKey();
                             // The duplicate key is cleared once it is used, so a repeated
                             // confirmation cannot send the same contact twice.
                             ClearStateValue(m_SVDuplicateContactKey);
@@ -1559,7 +1560,7 @@ namespace Welririx.Billing
                 {
                     try
                     {
-                        p_objContact.SeasonalEffectiveFrom = Convert.ToDateTime(Convert.ToDateTime(oSeasonalFromDate).ToString("MM/dd/yyyy"));
+                        p_objContact.SeasonalEffectiveFrom = Convert.ToDateTime(oSeasonalFromDate, System.Globalization.CultureInfo.InvariantCulture).Date;
                     }
                     catch
                     {
@@ -1579,7 +1580,7 @@ namespace Welririx.Billing
                     {
                         try
                         {
-                            p_objContact.SeasonalEffectiveTo = Convert.ToDateTime(Convert.ToDateTime(oSeasonalToDate).ToString("MM/dd/yyyy"));
+                            p_objContact.SeasonalEffectiveTo = Convert.ToDateTime(oSeasonalToDate, System.Globalization.CultureInfo.InvariantCulture).Date;
                         }
                         catch
                         {

@@ -171,7 +171,7 @@ namespace Welririx.Billing
 					{
 						l_ResultObj += DisplayMessage(m_INVALIDEXPIREREASON, GetDecoratedName(m_EXPIREREASONEditBox));
 					}
-					else
+					else if (l_ResultObj.IsSuccess)
 					{
 						// The dialog closes only when a matching reason is found, and it returns
 						// the date from the edit box and the code of the reason that was loaded.

@@ -458,11 +458,11 @@ namespace Welririx.Billing
                 {
                     try
                     {
-                        // Converting to text and back drops the time of day. For example,
-                        // 03/15/2024 14:30 becomes 03/15/2024 00:00. Text that cannot be parsed
-                        // leaves the date at its default and shows a validation message on the
-                        // box.
-                        objAccountContact.Contact.SeasonalEffectiveFrom = Convert.ToDateTime(Convert.ToDateTime(objEffectiveDateValue).ToString("MM/dd/yyyy"));
+                        // The text is read month first whatever the server's culture, and .Date
+                        // drops the time of day: 03/15/2024 14:30 becomes 03/15/2024 00:00. Text
+                        // that cannot be parsed leaves the date at its default and shows a
+                        // validation message on the box.
+                        objAccountContact.Contact.SeasonalEffectiveFrom = Convert.ToDateTime(objEffectiveDateValue, System.Globalization.CultureInfo.InvariantCulture).Date;
                     }
                     catch
                     {
@@ -508,7 +508,7 @@ namespace Welririx.Billing
                 {
                     try
                     {
-                        objAccountContact.Contact.SeasonalEffectiveTo = Convert.ToDateTime(Convert.ToDateTime(objEffectiveDateValue).ToString("MM/dd/yyyy"));
+                        objAccountContact.Contact.SeasonalEffectiveTo = Convert.ToDateTime(objEffectiveDateValue, System.Globalization.CultureInfo.InvariantCulture).Date;
                     }
                     catch
                     {
@@ -1911,7 +1911,7 @@ namespace Welririx.Billing
             {
                 try
                 {
-                    p_objContact.SeasonalEffectiveFrom = Convert.ToDateTime(Convert.ToDateTime(objSeasonalFromDate).ToString("MM/dd/yyyy"));
+                    p_objContact.SeasonalEffectiveFrom = Convert.ToDateTime(objSeasonalFromDate, System.Globalization.CultureInfo.InvariantCulture).Date;
                 }
                 catch
                 {
@@ -1933,7 +1933,7 @@ namespace Welririx.Billing
                 {
                     try
                     {
-                        p_objContact.SeasonalEffectiveTo = Convert.ToDateTime(Convert.ToDateTime(objSeasonalToDate).ToString("MM/dd/yyyy"));
+                        p_objContact.SeasonalEffectiveTo = Convert.ToDateTime(objSeasonalToDate, System.Globalization.CultureInfo.InvariantCulture).Date;
                     }
                     catch
                     {

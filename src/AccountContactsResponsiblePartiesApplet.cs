@@ -525,7 +525,7 @@ namespace Welririx.Billing {
 					p_sPreviewName = "";
 
 					for (int i=0;i<arrNames.Length - 1;i++) {
-						p_sPreviewName = p_sPreviewName + arrNames[i].Trim();
+						p_sPreviewName = p_sPreviewName + (i > 0 ? stringAmpersand : "") + arrNames[i].Trim();
 					}
 				} else{
 					// First Name Overflowing

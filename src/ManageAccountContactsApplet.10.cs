@@ -899,9 +899,9 @@ namespace Welririx.Billing
             {
                 try
                 {
-                    // Formatting the date as MM/dd/yyyy and parsing it again drops the time of
-                    // day. For example, 3/7/2024 14:30 becomes 3/7/2024 00:00.
-                    p_objContact.SeasonalEffectiveFrom = Convert.ToDateTime(Convert.ToDateTime(oSeasonalEffectiveFrom).ToString("MM/dd/yyyy"));
+                    // The text is read month first whatever the server's culture, and .Date drops
+                    // the time of day. For example, 3/7/2024 14:30 becomes 3/7/2024 00:00.
+                    p_objContact.SeasonalEffectiveFrom = Convert.ToDateTime(oSeasonalEffectiveFrom, System.Globalization.CultureInfo.InvariantCulture).Date;
                 }
                 catch
                 {
@@ -916,7 +916,7 @@ namespace Welririx.Billing
                 {
                     try
                     {
-                        p_objContact.SeasonalEffectiveTo = Convert.ToDateTime(Convert.ToDateTime(oSeasonalEffectiveTo).ToString("MM/dd/yyyy"));
+                        p_objContact.SeasonalEffectiveTo = Convert.ToDateTime(oSeasonalEffectiveTo, System.Globalization.CultureInfo.InvariantCulture).Date;
                     }
                     catch
                     {

@@ -547,10 +547,10 @@ namespace Welririx.Billing
 
         if (r.IsSuccess)
         {
-          string sAllContactIdentityKeys = NullDefault.StringDefault;
-          GetAccountContactsStateValue(m_SVArrLstContactIdentities, out sAllContactIdentityKeys);
+          ArrayList alAllContactIdentityKeys;
+          GetArrayListFromSession(m_SVArrLstContactIdentities, out alAllContactIdentityKeys);
 
-          if (sAllContactIdentityKeys.Length == NullDefault.IntDefault)
+          if (alAllContactIdentityKeys.Count == NullDefault.IntDefault)
           {
             SaveStateValue(m_SVContactAddressPreview, NullDefault.StringDefault);
           }
@@ -668,10 +668,10 @@ namespace Welririx.Billing
       const string SEPARATOR = " & ";
       const string ELLIPSES = "..";
 
-      // The check reserves room for " & Others" (9 characters) before adding a name. With an
-      // existing preview of 40 characters and a new name of 30: 30 + 40 + 6 + 3 = 79 <= 80, so the
-      // name is added and the preview becomes 40 + 3 + 30 = 73.
-      if ((p_sFullName.Length + p_sPreviewName.Length +
+      // The check reserves room for the name's own " & " and for " & Others" (9 characters)
+      // before adding a name. With an existing preview of 40 characters and a new name of 25:
+      // 25 + 40 + 3 + 6 + 3 = 77 <= 80, so the name is added and the preview becomes 68.
+      if ((p_sFullName.Length + p_sPreviewName.Length + (p_sPreviewName.Length > 0 ? SEPARATOR.Length : 0) +
         OTHERS.Length + SEPARATOR.Length) <= 80)
       {
         if (p_sPreviewName.Length > 0)

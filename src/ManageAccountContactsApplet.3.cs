@@ -1336,11 +1336,11 @@ namespace Welririx.Billing
 				{
 					try
 					{
-						// Round-tripping through "MM/dd/yyyy" drops the time part. Parsing that
-						// string back relies on the current culture accepting month-first dates.
-						// For example, 3/5/2024 14:30 becomes 03/05/2024 at midnight.
+						// The text is read month first whatever the server's culture, and .Date
+						// drops the time part. For example, 3/5/2024 14:30 becomes 03/05/2024 at
+						// midnight.
 						l_AccountContact.Contact.SeasonalEffectiveTo = 
-							System.Convert.ToDateTime(System.Convert.ToDateTime(l_objSeasonalToDateEditBox).ToString("MM/dd/yyyy"));
+							System.Convert.ToDateTime(l_objSeasonalToDateEditBox, System.Globalization.CultureInfo.InvariantCulture).Date;
 					}
 					catch
 					{

@@ -44,12 +44,13 @@ namespace Welririx.Billing
                 {
                     try
                     {
-                        // Formatting to "MM/dd/yyyy" and parsing again drops the time of day, so
-                        // only the date is stored. Any parse failure leaves the field at the
-                        // DateTimeDefault set above and adds a message instead.
+                        // The text is read month first whatever the server's culture, and .Date
+                        // drops the time of day, so only the date is stored. Any parse failure
+                        // leaves the field at the DateTimeDefault set above and adds a message
+                        // instead.
                         objAccountContact.Contact.SeasonalEffectiveFrom 
-                            = Convert.ToDateTime(Convert.ToDateTime(
-                                controlObject).ToString("MM/dd/yyyy"));
+                            = Convert.ToDateTime(
+                                controlObject, System.Globalization.CultureInfo.InvariantCulture).Date;
                     }
                     catch
                     {

@@ -193,7 +193,8 @@ namespace Welririx.Billing
 			Result result							= Result.Success;
 			DataRow dr								= p_dtResponsiblePartys.NewRow();
 			// NewRow has already taken the next auto-increment ID, so this read gets the row's own
-			// temporary negative ID. gcResponsiblePartyKey stays DBNull until the party is stored.
+			// temporary negative ID. It is kept as gcResponsiblePartyKey too, because the new logs
+			// below and SynchronizeResponsiblePartys find the party's logs by that key.
 			result									+= this.FillResponsibleParty(ref dr, Converter.CastToInt(dr["gcResponsiblePartyID"]),
 				p_sResponsibleParty, p_dEffectiveDate, Converter.CastToString(AccountContactMode.ADD));
 			if (result.IsSuccess)
@@ -463,9 +464,9 @@ namespace Welririx.Billing
 				//If there is only one party, it cannot be removed.
 				string currentLinkText					= NullDefault.StringDefault;
 				string currentOnClickLinkMethod			= NullDefault.StringDefault;
-				// This counts every row in the table, including rows marked DELETE. With one row
-				// or fewer, the Remove label has no text and no click handler.
-				if (p_dtResponsiblePartys.Rows.Count > 1)
+				// This counts the parties shown, not rows marked DELETE. With one party or fewer,
+				// the Remove label has no text and no click handler.
+				if (p_drArray.Length > 1)
 				{
 					currentLinkText					= "Remove";
 					currentOnClickLinkMethod		= "OnClickResponsiblePartyRemove";
@@ -509,8 +510,8 @@ namespace Welririx.Billing
 			Result result								= Result.Success;
 			try
 			{
-				// A NullDefault.IntDefault key leaves gcResponsiblePartyKey as it is, so new
-				// parties keep DBNull there.
+				// A NullDefault.IntDefault key leaves gcResponsiblePartyKey as it is. A new party
+				// gets its temporary negative ID here.
 				if (p_iResponsiblePartyKey != NullDefault.IntDefault)
 				{
 					p_drResponsibleParty["gcResponsiblePartyKey"]	= p_iResponsiblePartyKey;
@@ -654,8 +655,8 @@ namespace Welririx.Billing
 		
 		/// <summary>
 		/// LoadByKey runs first so that the values from the row afterwards overwrite what was
-		/// loaded. Reversing this order would discard the user's edits. Rows with a DBNull key,
-		/// which are new parties, skip the load.
+		/// loaded. Reversing this order would discard the user's edits. A new party's temporary
+		/// negative key finds no stored row, and the save then inserts it.
 		/// </summary>
 		private Result SynchronizeResponsibleParty(ref IResponsibleParty p_objResponsibleParty, DataRow p_drResponsibleParty)
 		{

@@ -73,7 +73,7 @@ namespace Welririx.Billing
 									as IResponsiblePartyLog;
 								
 								// Fill the ResponsiblePartyLog Component
-								SynchronizeResponsiblePartyLog(ref objResponsiblePartyLog, childRow);
+								objResult += SynchronizeResponsiblePartyLog(ref objResponsiblePartyLog, childRow);
 								
 								objResult += objResponsibleParty.ResponsiblePartyLogResponsiblePartyKey.Add(objResponsiblePartyLog);
 							}
@@ -255,16 +255,16 @@ namespace Welririx.Billing
 							
 							iContactIdentityKeyPreview = Converter.CastToInt(oCIKPreview);
 							
-							// This fill's result is not added to objResult, so a failure here is
-							// not reported.
-							FillResponsiblePartyLog(ref childRow,
+							// A failed fill is reported, and its row is not added.
+							objResult += FillResponsiblePartyLog(ref childRow,
 								NullDefault.IntDefault,
 								iContactIdentityKeyPreview,
 								iResponsiblePartyKey, p_dEffectiveDate,
 								NullDefault.DateTimeDefault,
 								Converter.CastToString(AccountContactMode.New));
 							
-							p_dtResponsiblePartyLogs.Rows.Add(childRow);
+							if (objResult.IsSuccess)
+								p_dtResponsiblePartyLogs.Rows.Add(childRow);
 						}
 					}
 					

@@ -444,7 +444,7 @@ namespace Welririx.Billing
                         // key.
                         string NOACCOUNTContactCreated = "Account Contact Required";
                         res += ServerApplication.Strings.LoadLocalString(ref NOACCOUNTContactCreated, this, "NOACCOUNTContactCreated");
-                        res = OpenMessageBox(NOACCOUNTContactCreated, CmdShowMessageBox.MessageBoxType.OKOnly);
+                        res += OpenMessageBox(NOACCOUNTContactCreated, CmdShowMessageBox.MessageBoxType.OKOnly);
                     }
                 }
                 else
@@ -526,9 +526,9 @@ namespace Welririx.Billing
                     if (res.IsSuccess)
                     {
                         string strFilterExpression = GetFilterExpression(false);
-                        // The result of AddAccountContacts is not added to res, so a failure there
-                        // does not stop the display and state save that follow.
-                        AddAccountContacts(objContact.ContactKey, objContact.Identity.IdentityKey, strFullName, strContactAddress, dtmFromDate, dtmToDate, iEntitlementPercent, strAccountContactValues, strFilterExpression, dsAccountContactsInformation.Tables[m_ACCOUNTCONTACTS]);
+                        // A failure in AddAccountContacts stops the display and state save that
+                        // follow.
+                        res += AddAccountContacts(objContact.ContactKey, objContact.Identity.IdentityKey, strFullName, strContactAddress, dtmFromDate, dtmToDate, iEntitlementPercent, strAccountContactValues, strFilterExpression, dsAccountContactsInformation.Tables[m_ACCOUNTCONTACTS]);
                     }
                     if (res.IsSuccess)
                     {                        

@@ -67,6 +67,32 @@ namespace Welririx.Billing.Tests
 			Assert.DoesNotContain("Quinn", GridText(browser, "gdAccountContacts"));
 		}
 
+		/// <summary>The seasonal boxes take MM/DD, also when the server's culture puts the day first: a second site runs in en_GB.</summary>
+		[Fact]
+		public void SeasonalDatesAreReadMonthFirstOnADayFirstServer()
+		{
+			int port = SiteFixture.Port + 2;
+			SiteFixture.Run("start.sh", port, "en_GB.UTF-8");
+			try
+			{
+				var browser = OpenAdd(3, port);
+				browser.PostBack(Pane, "OnClickSeasonalInformationTab|tbSeasonalInformation", Values(
+					"ebLastName", "Dayfirst", "ebFirstName", "Una", "ebCapacity", "TENANT", "ebCapacityFromDate", "02/01/2026"));
+				browser.PostBack("ebSeasonalToDate", "OnChangeSeasonalEffectiveToDate", Values(
+					"ebSeasonalAddressLine1", "5 Beach Rd", "ebSeasonalCity", "Naples", "ebSeasonalFromDate", "12/01", "ebSeasonalToDate", "03/31"));
+				Assert.DoesNotContain("Enter a valid seasonal date", browser.Html);
+				browser.Click("Save");
+				browser.PostBack("gdAccountContacts", "OnClickAccountContactUpdate|" + RowKey(browser, "gdAccountContacts", "Una Dayfirst"));
+				browser.PostBack(Pane, "OnClickSeasonalInformationTab|tbSeasonalInformation");
+				Assert.Equal("12/01", browser.Field("ebSeasonalFromDate"));
+				Assert.Equal("03/31", browser.Field("ebSeasonalToDate"));
+			}
+			finally
+			{
+				SiteFixture.Run("start.sh stop", port);
+			}
+		}
+
 		[Fact]
 		public void SavingTheSamePersonAgainOffersTheExistingContact()
 		{
@@ -223,9 +249,9 @@ namespace Welririx.Billing.Tests
 			Assert.Contains("ebVerifiedDate_msg\">A value is required.", browser.Html);
 		}
 
-		static Browser OpenAdd(int accountKey)
+		static Browser OpenAdd(int accountKey, int port = 0)
 		{
-			var browser = new Browser().Get("Default.aspx?AccountKey=" + accountKey);
+			var browser = new Browser(port).Get("Default.aspx?AccountKey=" + accountKey);
 			browser.Click("Add");
 			Assert.Equal("AccountContactsCreateContactIdentityTabPane.aspx", browser.Page);
 			browser.PostBack(Pane, "OnClickContactInformationTab|tbContactInformation");

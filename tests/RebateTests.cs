@@ -51,6 +51,8 @@ namespace Welririx.Billing.Tests
 			string today = DateTime.Today.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
 			browser.Click("Add Adjustment/Rollover");
 			browser.PostBack("btnSave", "OnSaveRebateTransaction", Values("ebRolloverDate", today, "ebRebateGroup", "RES", "ebRolloverAmount", "1.50"));
+			browser.PostBack("lblShowByFiscalYear", "OnClickShowByFiscalYear", Values("ebShowByFiscalYear", "2025"));
+			AssertShown(browser, 4, 26.75m, 5m);
 			browser.Click("Show Current Fiscal Year");
 			Assert.Contains(Rows(browser, "gdRebateTransactions"), r => r.Contains(today));
 			Assert.DoesNotContain(Rows(browser, "gdRebateTransactions"), r => r.Contains("10/01/2025"));
@@ -58,8 +60,8 @@ namespace Welririx.Billing.Tests
 			Assert.Contains(Rows(browser, "gdRebateTransactions"), r => r.Contains(today));
 			Assert.DoesNotContain(Rows(browser, "gdRebateTransactions"), r => r.Contains("07/01/2025"));
 			browser.Click("Show All Rebate Groups");
-			browser.PostBack("lblShowByFiscalYear", "OnClickShowByFiscalYear", Values("ebShowByFiscalYear", "2025"));
-			AssertShown(browser, 4, 26.75m, 5m);
+			Assert.Contains(Rows(browser, "gdRebateTransactions"), r => r.Contains(today));
+			Assert.DoesNotContain(Rows(browser, "gdRebateTransactions"), r => r.Contains("10/01/2025"));
 		}
 
 		[Fact]

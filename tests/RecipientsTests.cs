@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web;
 using Xunit;
@@ -51,6 +52,44 @@ namespace Welririx.Billing.Tests
 			Assert.Contains("Effective 07/01/2024", area);
 			Assert.DoesNotContain("Ann Lee &amp; Robert Roe<", area);
 			Assert.Contains("Carol Diaz", area);
+		}
+
+		[Fact]
+		public void LastPartyShownOffersNoRemoveAfterTheOthersAreRemoved()
+		{
+			var browser = new Browser().Get("Default.aspx?AccountKey=2");
+			string carol = Row(browser, "lblResponsibleParty", "Carol Diaz<");
+			var others = Regex.Matches(Area(browser, "RESPONSIBLE PARTY"), "lblResponsiblePartyNames(-?\\d+)\"").Cast<Match>()
+				.Select(m => m.Groups[1].Value).Where(row => row != carol).ToList();
+			Assert.NotEmpty(others);
+			foreach (string row in others)
+			{
+				browser.PostBack("lblResponsiblePartyRemove" + row, "OnClickResponsiblePartyRemove");
+				browser.PostBack("__MessageBox", "Yes");
+			}
+			Assert.Contains("Carol Diaz", Area(browser, "RESPONSIBLE PARTY"));
+			Assert.DoesNotContain("Remove</a>", Area(browser, "RESPONSIBLE PARTY"));
+		}
+
+		/// <summary>Names over the preview's 90 characters: the names kept stay joined by " & " before Others.</summary>
+		[Fact]
+		public void ResponsiblePartyPreviewOfLongNamesEndsWithOthers()
+		{
+			var browser = new Browser().Get("Default.aspx?AccountKey=4");
+			string[,] names = { { "Christabella", "Wellingtonshire" }, { "Maximilianus", "Ravenscroftsons" }, { "Evangelinette", "Ashbourneworth" } };
+			for (int i = 0; i < names.GetLength(0); i++)
+			{
+				browser.Click("Add");
+				browser.PostBack("tbContactDetail", "OnClickContactInformationTab|tbContactInformation");
+				browser.PostBack("btnSave", "OnClickSaveContact", Values("ebFirstName", names[i, 0], "ebLastName", names[i, 1],
+					"ebCapacity", "TENANT", "ebCapacityFromDate", "10/01/2022"));
+				Assert.Equal("ManageAccountContacts.aspx", browser.Page);
+			}
+			browser.Click("Add New");
+			for (int i = 0; i < names.GetLength(0); i++)
+				MoveRight(browser, "gridLeftAccountContacts", "btnMoveRight", "OnClickContactsMoveRight", names[i, 0] + " " + names[i, 1]);
+			MoveRight(browser, "gridLeftAccountContacts", "btnMoveRight", "OnClickContactsMoveRight", "Frank Moore");
+			Assert.Equal("Christabella Wellingtonshire & Maximilianus Ravenscroftsons & Others", browser.Field("ebLine1Preview"));
 		}
 
 		[Fact]

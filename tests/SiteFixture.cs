@@ -19,12 +19,12 @@ namespace Welririx.Billing.Tests
 
 		public SiteFixture()
 		{
-			Run("start.sh");
+			Run("start.sh", Port);
 		}
 
 		public void Dispose()
 		{
-			Run("start.sh stop");
+			Run("start.sh stop", Port);
 		}
 
 		static string FindTop()
@@ -34,14 +34,16 @@ namespace Welririx.Billing.Tests
 			return dir;
 		}
 
-		static void Run(string command)
+		/// <summary>Runs start.sh for a site on the port (its FastCGI server on the next one), in the locale given or the caller's.</summary>
+		public static void Run(string command, int port, string locale = null)
 		{
 			var info = new ProcessStartInfo("bash", "-c \"./" + command + "\"")
 			{
 				WorkingDirectory = Top, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
 			};
-			info.EnvironmentVariables["PORT"] = Port.ToString();
-			info.EnvironmentVariables["FCGI_PORT"] = (Port + 1).ToString();
+			info.EnvironmentVariables["PORT"] = port.ToString();
+			info.EnvironmentVariables["FCGI_PORT"] = (port + 1).ToString();
+			if (locale != null) info.EnvironmentVariables["LC_ALL"] = locale;
 			using (Process p = Process.Start(info))
 			{
 				string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
@@ -61,10 +63,10 @@ namespace Welririx.Billing.Tests
 		public string Html { get; private set; }
 		public Uri Address { get; private set; }
 
-		public Browser()
+		public Browser(int port = 0)
 		{
 			var handler = new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = true };
-			m_client = new HttpClient(handler) { BaseAddress = new Uri("http://127.0.0.1:" + SiteFixture.Port + "/"), Timeout = TimeSpan.FromSeconds(120) };
+			m_client = new HttpClient(handler) { BaseAddress = new Uri("http://127.0.0.1:" + (port == 0 ? SiteFixture.Port : port) + "/"), Timeout = TimeSpan.FromSeconds(120) };
 		}
 
 		public Browser Get(string path)
