@@ -111,7 +111,8 @@ namespace Welririx.Billing {
         if (sessionValueCurrentDate != null) {            
           DateTime dCurrentDate = Convert.ToDateTime(sessionValueCurrentDate);
           EditBox eb = (EditBox)FindControl(m_ID_ebEffective);
-          eb.Text = dCurrentDate.ToShortDateString();
+          // Written month first, as the box reads it, whatever the server's culture.
+          eb.Text = dCurrentDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
         } else {
           res += new Result(this, ResultCodesApplet.NULLSessionValue, ResultSeverity.Error, 
             "Unable to retrieve CurrentEffectiveDate value from session in InitialLoad().");

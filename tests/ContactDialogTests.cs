@@ -67,14 +67,22 @@ namespace Welririx.Billing.Tests
 			Assert.DoesNotContain("Quinn", GridText(browser, "gdAccountContacts"));
 		}
 
-		/// <summary>The seasonal boxes take MM/DD, also when the server's culture puts the day first: a second site runs in en_GB.</summary>
+		/// <summary>
+		/// The date boxes take dates month first, also when the server's culture puts the day first: a second site runs in
+		/// en_GB, where the summary shows 05/01/2019 as 01/05/2019.
+		/// </summary>
 		[Fact]
-		public void SeasonalDatesAreReadMonthFirstOnADayFirstServer()
+		public void DatesKeepTheirDayAndMonthOnADayFirstServer()
 		{
 			int port = SiteFixture.Port + 2;
 			SiteFixture.Run("start.sh", port, "en_GB.UTF-8");
 			try
 			{
+				var summary = new Browser(port).Get("Default.aspx?AccountKey=3");
+				summary.PostBack(Regex.Match(summary.Html, "lblResponsiblePartyEdit-?\\d+").Value, "OnClickResponsiblePartyEdit");
+				summary.PostBack("btnSave", "OnClickSaveResponsiblePartyInfo");
+				Assert.Matches("lblResponsiblePartyEffectiveDate-?\\d+\"[^>]*>Effective 01/05/2019<", summary.Html);
+
 				var browser = OpenAdd(3, port);
 				browser.PostBack(Pane, "OnClickSeasonalInformationTab|tbSeasonalInformation", Values(
 					"ebLastName", "Dayfirst", "ebFirstName", "Una", "ebCapacity", "TENANT", "ebCapacityFromDate", "02/01/2026"));
