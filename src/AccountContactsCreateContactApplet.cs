@@ -1379,11 +1379,12 @@ namespace Welririx.Billing
 
             // The string sent to the caller is bar-separated in this order: contact key, capacity
             // code, from date, to date, percentage, then the eight entitlement values. Dates use
-            // the MM/dd/yyyy pattern. The caller splits on position, so the order must not change.
+            // the MM/dd/yyyy pattern with "/" whatever the culture. The caller splits on position,
+            // so the order must not change.
             sContactInformation = p_objAccountContact.Contact.ContactKey + ConstString.Bar +
                                   p_objAccountContact.Capacity.Code + ConstString.Bar +
-                                  p_objAccountContact.CapacityFromDateTime.ToString("MM/dd/yyyy") + ConstString.Bar +
-                                  p_objAccountContact.CapacityToDateTime.ToString("MM/dd/yyyy") + ConstString.Bar +
+                                  p_objAccountContact.CapacityFromDateTime.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + ConstString.Bar +
+                                  p_objAccountContact.CapacityToDateTime.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + ConstString.Bar +
                                   p_objAccountContact.EntitlementPercentage;
             Result result = Result.Success;
 

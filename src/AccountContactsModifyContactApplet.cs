@@ -1636,11 +1636,11 @@ namespace Welririx.Billing
             
             // Builds a pipe-separated list: key, capacity, from date, to date, percentage, then
             // eight values. For example: 42|OWN|01/01/2024|12/31/2024|50|1|0|0|0|0|0|0|0|. The
-            // dates use MM/dd/yyyy in the current culture.
+            // dates use MM/dd/yyyy with "/" whatever the culture, as the caller reads them.
             strContactInformation =  p_objAccountContact.Contact.ContactKey + "|"
                                    + p_objAccountContact.Capacity.Code + "|"
-                                   + p_objAccountContact.CapacityFromDateTime.ToString("MM/dd/yyyy") + "|"
-                                   + p_objAccountContact.CapacityToDateTime.ToString("MM/dd/yyyy") + "|"
+                                   + p_objAccountContact.CapacityFromDateTime.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + "|"
+                                   + p_objAccountContact.CapacityToDateTime.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + "|"
                                    + p_objAccountContact.EntitlementPercentage;
 
             Result result = Result.Success;

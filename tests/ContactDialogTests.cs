@@ -69,19 +69,19 @@ namespace Welririx.Billing.Tests
 
 		/// <summary>
 		/// The date boxes take dates month first, also when the server's culture puts the day first: a second site runs in
-		/// en_GB, where the summary shows 05/01/2019 as 01/05/2019.
+		/// de_DE, where 05/01/2019 shows as 01.05.2019 and 03/31 as 03.31.
 		/// </summary>
 		[Fact]
 		public void DatesKeepTheirDayAndMonthOnADayFirstServer()
 		{
 			int port = SiteFixture.Port + 2;
-			SiteFixture.Run("start.sh", port, "en_GB.UTF-8");
+			SiteFixture.Run("start.sh", port, "de_DE.UTF-8");
 			try
 			{
 				var summary = new Browser(port).Get("Default.aspx?AccountKey=3");
 				summary.PostBack(Regex.Match(summary.Html, "lblResponsiblePartyEdit-?\\d+").Value, "OnClickResponsiblePartyEdit");
 				summary.PostBack("btnSave", "OnClickSaveResponsiblePartyInfo");
-				Assert.Matches("lblResponsiblePartyEffectiveDate-?\\d+\"[^>]*>Effective 01/05/2019<", summary.Html);
+				Assert.Matches("lblResponsiblePartyEffectiveDate-?\\d+\"[^>]*>Effective 01.05.2019<", summary.Html);
 
 				var browser = OpenAdd(3, port);
 				browser.PostBack(Pane, "OnClickSeasonalInformationTab|tbSeasonalInformation", Values(
@@ -92,8 +92,8 @@ namespace Welririx.Billing.Tests
 				browser.Click("Save");
 				browser.PostBack("gdAccountContacts", "OnClickAccountContactUpdate|" + RowKey(browser, "gdAccountContacts", "Una Dayfirst"));
 				browser.PostBack(Pane, "OnClickSeasonalInformationTab|tbSeasonalInformation");
-				Assert.Equal("12/01", browser.Field("ebSeasonalFromDate"));
-				Assert.Equal("03/31", browser.Field("ebSeasonalToDate"));
+				Assert.Equal("12.01", browser.Field("ebSeasonalFromDate"));
+				Assert.Equal("03.31", browser.Field("ebSeasonalToDate"));
 			}
 			finally
 			{
