@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Welririx.Billing.Tests
 {
-	/// <summary>Address certification (J16): it does not run in the program (the licence is refused), so it is called directly.</summary>
+	/// <summary>Address certification: it does not run in the program (the licence is refused), so it is called directly.</summary>
 	public class CassTests
 	{
 		[Fact]

@@ -6,8 +6,8 @@ using Xunit;
 namespace Welririx.Billing.Tests
 {
 	/// <summary>
-	/// The Create Contact dialog (J3 add, J2 first contact, J15 contact search) and the Modify Contact dialog
-	/// (J4 modify, J12 entitlement). The summary's Done is never pressed here, so the account contacts are
+	/// The Create Contact dialog (add, first contact, contact search) and the Modify Contact dialog
+	/// (modify, entitlement). The summary's Done is never pressed here, so the account contacts are
 	/// not stored; the dialogs store contacts and entitlements of people no other test asserts on.
 	/// </summary>
 	[Collection("Site")]

@@ -8,7 +8,7 @@ using Xunit;
 namespace Welririx.Billing.Tests
 {
 	/// <summary>
-	/// The rebate history of a contact (J13) and adding an adjustment rollover to it (J14), opened from the
+	/// The rebate history of a contact and adding an adjustment rollover to it, opened from the
 	/// entitlement tab of the Modify Contact dialog. Ann Lee (account 2) holds the seeded rebates, and the
 	/// first test adds a rollover dated today to them at its end; the other save goes to Robert Roe, whose
 	/// history no other test reads.

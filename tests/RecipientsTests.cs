@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Welririx.Billing.Tests
 {
-	/// <summary>The responsible party (J7) and the bill, copy and notice recipients (J8-J10) of account 2, each saved with Done; the dialogs' refusals.</summary>
+	/// <summary>The responsible party and the bill, copy and notice recipients of account 2, each saved with Done; the dialogs' refusals.</summary>
 	[Collection("Site")]
 	public class RecipientsTests
 	{

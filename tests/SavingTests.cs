@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Welririx.Billing.Tests
 {
-	/// <summary>Deleting contacts in the summary (J5), Done and Cancel (J11), Cancel in bulk mode (J18).</summary>
+	/// <summary>Deleting contacts in the summary, Done and Cancel, Cancel in bulk mode.</summary>
 	[Collection("Site")]
 	public class SavingTests
 	{

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Welririx.Billing.Tests
 {
-	/// <summary>Opening an account's contacts from the start page (J1) and the historic contacts toggle (J6).</summary>
+	/// <summary>Opening an account's contacts from the start page and the historic contacts toggle.</summary>
 	[Collection("Site")]
 	public class SummaryTests
 	{

@@ -281,7 +281,7 @@ namespace Welririx.UI.Web.Controls
 			}
 		}
 
-		string Header(AppletView view)
+		string HeaderHtml(AppletView view)
 		{
 			var sb = new StringBuilder();
 			if (!string.IsNullOrEmpty(view.Title)) sb.Append("<h2 class=\"wx-title\">" + HttpUtility.HtmlEncode(view.Title) + "</h2>");
@@ -306,7 +306,7 @@ namespace Welririx.UI.Web.Controls
 			if (m_redirected) return;
 			if (Applet != null && Form != null)
 			{
-				Form.Controls.AddAt(0, new LiteralControl(Header(Applet.View)));
+				Form.Controls.AddAt(0, new LiteralControl(HeaderHtml(Applet.View)));
 				Form.Controls.Add(new LiteralControl(MessageBox(Applet.View)));
 			}
 			base.Render(writer);
