@@ -94,7 +94,7 @@ namespace Welririx.Billing
 			string p_sFullName, string p_sCapacity, DateTime p_dCapacityFrom, DateTime p_dCapacityTo, int p_iEntitlementPercentage,
 			string p_sEntitlementValue, out int p_iOldContactKey)
 		{
-			Result isMatchResult					= Result.Success;
+			Result result					= Result.Success;
 			p_iOldContactKey						= NullDefault.IntDefault;
 			//Get the DataTable and use the Find. Quick
 			DataRow dr								= p_dtAccountContacts.Rows.Find(p_iAccountContactID);
@@ -107,11 +107,11 @@ namespace Welririx.Billing
 				// Passing NullDefault.IntDefault as the first key argument leaves the row's
 				// existing ID as it is.
 				dr.BeginEdit();
-				isMatchResult					+= FillAccountContact(ref dr, NullDefault.IntDefault, p_iContactKey, p_iIdentityKey,
+				result					+= FillAccountContact(ref dr, NullDefault.IntDefault, p_iContactKey, p_iIdentityKey,
 					p_sFullName, p_sCapacity, p_dCapacityFrom, p_dCapacityTo,
 					p_iEntitlementPercentage, p_sEntitlementValue,
 					Converter.CastToString(AccountContactMode.EDIT));
-				if (isMatchResult.IsSuccess)
+				if (result.IsSuccess)
 				{
 					dr.EndEdit();
 					//Accept changes to the DataTable, so that the changes can later on be detected, if for example, in the
@@ -120,7 +120,7 @@ namespace Welririx.Billing
 					p_dtAccountContacts.AcceptChanges();
 				}
 			}
-			return isMatchResult;
+			return result;
 		}
 
 		/// <summary>
@@ -214,17 +214,17 @@ namespace Welririx.Billing
 			// key. DeleteResponsibleParty matches ADD-mode parties by gcResponsiblePartyID for
 			// this reason.
 			int intResponsiblePartyKey				= Converter.CastToInt(dr["gcResponsiblePartyID"]);
-			int objContactIdentityKey;
+			int iContactIdentityKey;
 			foreach (object val in alIdentity)
 			{
 				drNewLog							= p_dtResponsiblePartyLogs.NewRow();
 
-				objContactIdentityKey				= Converter.CastToInt(val);
+				iContactIdentityKey				= Converter.CastToInt(val);
 
 					// The key argument is NullDefault.IntDefault, so gcResponsiblePartyLogKey
 					// stays DBNull on new logs. The expiry date is NullDefault.DateTimeDefault.
 					FillResponsiblePartyLog(ref drNewLog, NullDefault.IntDefault,
-						objContactIdentityKey,
+						iContactIdentityKey,
 						intResponsiblePartyKey,
 						p_dEffectiveDate,
 						NullDefault.DateTimeDefault,
@@ -260,8 +260,8 @@ namespace Welririx.Billing
 			colID.ReadOnly							= true;
 			colID.AutoIncrement						= true;
 			//IDs are negative to distinguish them from DB-stored records.
-			colID.AutoIncrementSeed					= (long)-1000;
-			colID.AutoIncrementStep					= (long) 1;
+			colID.AutoIncrementSeed					= -1000;
+			colID.AutoIncrementStep					= 1;
 			colID.Unique							= true;
 			//Bind the ID field to the table.
 			primaryKeyColumn[0]						= colID;
@@ -306,8 +306,8 @@ namespace Welririx.Billing
 			colID.AutoIncrement						= true;
 			// Log IDs start at 1000 and count up. They are only local row IDs. Stored log keys are
 			// kept in gcResponsiblePartyLogKey.
-			colID.AutoIncrementSeed					= (long)1000;
-			colID.AutoIncrementStep					= (long) 1;
+			colID.AutoIncrementSeed					= 1000;
+			colID.AutoIncrementStep					= 1;
 			colID.Unique							= true;
 			//Bind the ID field to the table.
 			primaryKeyColumn[0]						= colID;
@@ -425,11 +425,11 @@ namespace Welririx.Billing
 
 			//Sort Expression.
 			string sortExpression					= "gcEffectiveDate DESC, gcResponsiblePartyKey DESC";
-			DataRow[] p_drArray						= p_dtResponsiblePartys.Select(filterCriteria, sortExpression);
+			DataRow[] drArray						= p_dtResponsiblePartys.Select(filterCriteria, sortExpression);
 
 			StringBuilder partyStringBuilder;
 			string nameString;
-			foreach(DataRow dr in p_drArray)
+			foreach(DataRow dr in drArray)
 			{
 				//Build the name string for each party, depending on individual or company.
 				partyStringBuilder					= new StringBuilder();
@@ -466,7 +466,7 @@ namespace Welririx.Billing
 				string currentOnClickLinkMethod			= NullDefault.StringDefault;
 				// This counts the parties shown, not rows marked DELETE. With one party or fewer,
 				// the Remove label has no text and no click handler.
-				if (p_drArray.Length > 1)
+				if (drArray.Length > 1)
 				{
 					currentLinkText					= "Remove";
 					currentOnClickLinkMethod		= "OnClickResponsiblePartyRemove";
@@ -565,14 +565,14 @@ namespace Welririx.Billing
 			return result;
 		}
 		
-		private string GetResponsiblePartyFilterExpression(bool p_bIncludeFuttureParties)
+		private string GetResponsiblePartyFilterExpression(bool p_bIncludeFutureParties)
 		{
 			StringBuilder filterExpression              = new StringBuilder();
 			filterExpression							= filterExpression.Append("gcResponsiblePartyMode"+
 				" <> '"+Converter.CastToString(AccountContactMode.DELETE)+"'");
 
 			//Only display parties effect on or before today.
-			if (!p_bIncludeFuttureParties)
+			if (!p_bIncludeFutureParties)
 			{
 				// DateTime.Today is put into the filter as text in the current culture's format,
 				// inside quotes.
@@ -586,11 +586,11 @@ namespace Welririx.Billing
 			Result result								= Result.Success;
 			// The order is set before Load so that the rows arrive newest first, matching the sort
 			// used for display.
-			result										+= ((IComponentCollection)p_objAccount.ResponsibleStrings).SetOrderBy
+			result										+= p_objAccount.ResponsibleStrings.SetOrderBy
 				("EffectiveDate", OrderByDirection.DESCENDING, "ResponsiblePartyKey", OrderByDirection.DESCENDING);
-			result										+= ((IReadOnlyComponent)p_objAccount.ResponsibleStrings).Load();
+			result										+= p_objAccount.ResponsibleStrings.Load();
 			DataRow dr;
-			foreach (IResponsibleParty objResponsibleParty in (IComponentCollection)p_objAccount.ResponsibleStrings)
+			foreach (IResponsibleParty objResponsibleParty in p_objAccount.ResponsibleStrings)
 			{
 				dr										= p_dtResponsiblePartys.NewRow();
 				result									+= this.FillResponsibleParty(ref dr, objResponsibleParty.ResponsiblePartyKey,
@@ -618,22 +618,22 @@ namespace Welririx.Billing
 		private Result LoadResponsiblePartyLog(IAccount p_objAccount, DataTable p_dtResponsiblePartyLogs)
 		{
 			Result result								= Result.Success;
-			result										+= ((IComponentCollection)p_objAccount.ResponsiblePartyLogAccountKey).SetOrderBy
+			result										+= p_objAccount.ResponsiblePartyLogAccountKey.SetOrderBy
 				("EffectiveDate", OrderByDirection.DESCENDING, "ResponsiblePartyLogKey", OrderByDirection.DESCENDING);
-			result										+= ((IReadOnlyComponent)p_objAccount.ResponsiblePartyLogAccountKey).Load();
+			result										+= p_objAccount.ResponsiblePartyLogAccountKey.Load();
 			// The collection is used before this check, so the check does not protect the Load
 			// call above.
 			if (p_objAccount.ResponsiblePartyLogAccountKey != null)
 			{
 				DataRow dr;
-				foreach (IResponsiblePartyLog objResponsibleParty in (IComponentCollection)p_objAccount.ResponsiblePartyLogAccountKey)
+				foreach (IResponsiblePartyLog objResponsiblePartyLog in p_objAccount.ResponsiblePartyLogAccountKey)
 				{
 					dr = p_dtResponsiblePartyLogs.NewRow();
 					result									+= this.FillResponsiblePartyLog(ref dr,
-						objResponsibleParty.ResponsiblePartyLogKey, objResponsibleParty.Identity.IdentityKey,
-						objResponsibleParty.ResponsibleParty.ResponsiblePartyKey,
-						objResponsibleParty.EffectiveDate,
-						objResponsibleParty.ExpireDate,
+						objResponsiblePartyLog.ResponsiblePartyLogKey, objResponsiblePartyLog.Identity.IdentityKey,
+						objResponsiblePartyLog.ResponsibleParty.ResponsiblePartyKey,
+						objResponsiblePartyLog.EffectiveDate,
+						objResponsiblePartyLog.ExpireDate,
 						Converter.CastToString(AccountContactMode.NONE));
 					if (!result.IsSuccess)
 					{

@@ -273,15 +273,15 @@ namespace Welririx.Billing
 				Result l_rResult = Result.Success;
 				
 				// Rows.Find works only because the table has a primary key on the ID column.
-				DataRow l_drAccountContact = p_dtSendBillCopiesTos.Rows.Find(p_iSendBillCopiesToID);
-				if (l_drAccountContact != null)
+				DataRow l_drSendCopiesTo = p_dtSendBillCopiesTos.Rows.Find(p_iSendBillCopiesToID);
+				if (l_drSendCopiesTo != null)
 				{
-					l_drAccountContact.BeginEdit();
-					l_rResult += FillSendBillCopiesTo(ref l_drAccountContact, p_sSendToLine1, p_sSendToLine2, p_dFromDate, 
+					l_drSendCopiesTo.BeginEdit();
+					l_rResult += FillSendBillCopiesTo(ref l_drSendCopiesTo, p_sSendToLine1, p_sSendToLine2, p_dFromDate, 
 						p_dToDate, p_iSendCopiesQuantity);
 					if (l_rResult.IsSuccess)
 					{
-						l_drAccountContact.EndEdit();
+						l_drSendCopiesTo.EndEdit();
 						// Commits the edit, so the table never holds pending changes between
 						// requests.
 						p_dtSendBillCopiesTos.AcceptChanges();
@@ -300,11 +300,11 @@ namespace Welririx.Billing
 			{
 				Result l_rResult = Result.Success;
 				
-				DataRow l_drAccountContact = p_dtSendBillCopiesTos.Rows.Find(p_iSendBillCopiesToID);
-				if (l_drAccountContact != null)
+				DataRow l_drSendCopiesTo = p_dtSendBillCopiesTos.Rows.Find(p_iSendBillCopiesToID);
+				if (l_drSendCopiesTo != null)
 				{
-					l_drAccountContact.BeginEdit();
-					l_rResult += FillSendBillCopiesToAddress(ref l_drAccountContact, p_objContact.ContactKey, 
+					l_drSendCopiesTo.BeginEdit();
+					l_rResult += FillSendBillCopiesToAddress(ref l_drSendCopiesTo, p_objContact.ContactKey, 
 						p_objContact.AddressLine1, p_objContact.AddressLine2, p_objContact.City, p_objContact.State, 
 						p_objContact.Country, p_objContact.PostalCode, p_objContact.SeasonalAddressLine1, 
 						p_objContact.SeasonalAddressLine2, p_objContact.SeasonalCity, p_objContact.SeasonalState, 
@@ -312,7 +312,7 @@ namespace Welririx.Billing
 						p_objContact.SeasonalEffectiveTo);
 					if (l_rResult.IsSuccess)
 					{
-						l_drAccountContact.EndEdit();
+						l_drSendCopiesTo.EndEdit();
 						p_dtSendBillCopiesTos.AcceptChanges();
 					}
 				}
@@ -332,13 +332,13 @@ namespace Welririx.Billing
 				
 				try
 				{
-					foreach (DataRow l_drAccountContact in p_dtSendBillCopiesTos.Rows)
+					foreach (DataRow l_drSendCopiesTo in p_dtSendBillCopiesTos.Rows)
 					{
 						// The cell holds a boxed Int32, so Equals matches only an equal int. A
 						// DBNull cell never matches.
-						if (l_drAccountContact["gcAddressContactKey"].Equals(p_iOldAddressContact))
+						if (l_drSendCopiesTo["gcAddressContactKey"].Equals(p_iOldAddressContact))
 						{
-							DataRow l_drRow = l_drAccountContact;
+							DataRow l_drRow = l_drSendCopiesTo;
 							l_rResult += FillSendBillCopiesToAddress(ref l_drRow, p_objContact.ContactKey, 
 								p_objContact.AddressLine1, p_objContact.AddressLine2, p_objContact.City, 
 								p_objContact.State, p_objContact.Country, p_objContact.PostalCode, 
@@ -373,7 +373,7 @@ namespace Welririx.Billing
 					p_dToDate, p_iSendNoticesQuantity);
 				if (l_rResult.IsSuccess)
 				{
-					l_rResult += FillSendNoticesToAdddress(ref l_drNewSendNoticesTo, p_objContact.ContactKey, 
+					l_rResult += FillSendNoticesToAddress(ref l_drNewSendNoticesTo, p_objContact.ContactKey, 
 						p_objContact.AddressLine1, p_objContact.AddressLine2, p_objContact.City, p_objContact.State, 
 						p_objContact.Country, p_objContact.PostalCode, p_objContact.SeasonalAddressLine1, 
 						p_objContact.SeasonalAddressLine2, p_objContact.SeasonalCity, p_objContact.SeasonalState, 
@@ -424,9 +424,9 @@ namespace Welririx.Billing
 			
 			
 			
-			DataColumn l_dcSendCopiesQuantity = new DataColumn("gcSendNoticesQuantity", typeof(int));
+			DataColumn l_dcSendNoticesQuantity = new DataColumn("gcSendNoticesQuantity", typeof(int));
 			// A new row asks for one copy unless FillSendNoticesTo is given a quantity.
-			l_dcSendCopiesQuantity.DefaultValue = 1;
+			l_dcSendNoticesQuantity.DefaultValue = 1;
 			
 			
 			try
@@ -438,7 +438,7 @@ namespace Welririx.Billing
 				p_dtSendNoticesTos.Columns.Add(new DataColumn("gcSendToLine2", typeof(System.String)));
 				p_dtSendNoticesTos.Columns.Add(new DataColumn("gcFromDate", typeof(System.DateTime)));
 				p_dtSendNoticesTos.Columns.Add(new DataColumn("gcToDate", typeof(System.DateTime)));
-				p_dtSendNoticesTos.Columns.Add(l_dcSendCopiesQuantity);
+				p_dtSendNoticesTos.Columns.Add(l_dcSendNoticesQuantity);
 				
 				
 				

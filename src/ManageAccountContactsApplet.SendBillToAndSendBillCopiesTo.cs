@@ -29,7 +29,7 @@ namespace Welririx.Billing
 		{
 			// Each column that holds DBNull is skipped, so the matching property keeps whatever
 			// value the object already had rather than being cleared.
-			Result m_result = Result.Success;
+			Result result = Result.Success;
 
 			// Any cast or conversion failure ends up in the catch below. Properties assigned
 			// before the failing column stay set on the object.
@@ -138,10 +138,10 @@ namespace Welririx.Billing
 			{
 				// The failure is turned into a warning Result instead of being rethrown, so
 				// callers must check IsSuccess to notice it.
-				m_result = m_result + new Result(this, ResultID.NotSuccess_UnableToSet, ResultSeverity.Warning, "Unable to synchronize the SendBillTo Class with SendBillTo DataRow in SynchronizeSendBillTo().");
+				result = result + new Result(this, ResultID.NotSuccess_UnableToSet, ResultSeverity.Warning, "Unable to synchronize the SendBillTo Class with SendBillTo DataRow in SynchronizeSendBillTo().");
 			}
 
-			return m_result;
+			return result;
 		}
 
 		/// <summary>
@@ -154,14 +154,14 @@ namespace Welririx.Billing
 		{
 			// Results are combined with +, so one failing step leaves the whole Result
 			// unsuccessful for the rest of the method.
-			Result m_result = Result.Success;
+			Result result = Result.Success;
 
 			// First we clear the SendBillTo collection.
-			m_result = m_result + p_objAccount.SendBillsStrings.Clear();
+			result = result + p_objAccount.SendBillsStrings.Clear();
 
 			// The collection is cleared before it is rebuilt, so it ends up holding exactly the
 			// table's rows. If the clear fails, nothing is added.
-			if (m_result.IsSuccess)
+			if (result.IsSuccess)
 			{
 				// Rows are added in table order. A table with no rows leaves the account with an
 				// empty collection.
@@ -175,21 +175,21 @@ namespace Welririx.Billing
 					{
 						// The component is filled from the row before it is added, so a row that
 						// fails to sync is never added.
-						m_result = m_result + this.SynchronizeSendBillTo(ref objSendBillTo, dataRow);
+						result = result + this.SynchronizeSendBillTo(ref objSendBillTo, dataRow);
 
-						if (m_result.IsSuccess)
+						if (result.IsSuccess)
 						{
 							// Add the new SendBillTo to the collection.
-							m_result = m_result + p_objAccount.SendBillsStrings.Add(objSendBillTo);
+							result = result + p_objAccount.SendBillsStrings.Add(objSendBillTo);
 						}
 					}
 					else
 					{
-						m_result = m_result + new Result(this, ResultID.NotSuccess_UnableToCreateComponent, ResultSeverity.Warning, "Unable to create AccountContact component in SynchronizeSendBillTos().");
+						result = result + new Result(this, ResultID.NotSuccess_UnableToCreateComponent, ResultSeverity.Warning, "Unable to create AccountContact component in SynchronizeSendBillTos().");
 					}
 
 					// If the app is still on success, keep looping.
-					if (!m_result.IsSuccess)
+					if (!result.IsSuccess)
 					{
 						// Looping stops at the first failure. The collection is left holding only
 						// the rows processed before it, because the clear has already happened.
@@ -199,10 +199,10 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				m_result = m_result + new Result(this, ResultID.NotSuccess_UnableToClear, ResultSeverity.Warning, "Unable to clear the SendBillTo collection in SynchronizeSendBillTos().");
+				result = result + new Result(this, ResultID.NotSuccess_UnableToClear, ResultSeverity.Warning, "Unable to clear the SendBillTo collection in SynchronizeSendBillTos().");
 			}
 
-			return m_result;
+			return result;
 		}
 		#endregion
 
@@ -220,7 +220,7 @@ namespace Welririx.Billing
 		private Result UpdateSendBillTo(int p_iSendBillToID, DataTable p_dtSendBillTos, string p_sSendToLine1, string p_sSendToLine2, DateTime p_dEffectiveDate)
 		{
 			// If no row has this ID, nothing changes and Success is still returned.
-			Result m_result = Result.Success;
+			Result result = Result.Success;
 
 			// find the row to update
 			DataRow dataRow = p_dtSendBillTos.Rows.Find(p_iSendBillToID);
@@ -231,9 +231,9 @@ namespace Welririx.Billing
 				dataRow.BeginEdit();
 
 				// update the row
-				m_result = m_result + this.FillSendBillTo(ref dataRow, p_sSendToLine1, p_sSendToLine2, p_dEffectiveDate);
+				result = result + this.FillSendBillTo(ref dataRow, p_sSendToLine1, p_sSendToLine2, p_dEffectiveDate);
 
-				if (m_result.IsSuccess)
+				if (result.IsSuccess)
 				{
 					// The row and table changes below run only after a successful fill.
 					dataRow.EndEdit();
@@ -243,7 +243,7 @@ namespace Welririx.Billing
 				}
 			}
 
-			return m_result;
+			return result;
 		}
 
 		/// <summary>
@@ -257,7 +257,7 @@ namespace Welririx.Billing
 		{
 			// Same pattern as UpdateSendBillTo, but only the address columns are copied from the
 			// contact.
-			Result m_result = Result.Success;
+			Result result = Result.Success;
 
 			// find the row to update
 			DataRow dataRow = p_dtSendBillTos.Rows.Find(p_iSendBillToID);
@@ -268,7 +268,7 @@ namespace Welririx.Billing
 				dataRow.BeginEdit();
 
 				// update the row
-				m_result = m_result + this.FillSendBillToAddress(ref dataRow, 
+				result = result + this.FillSendBillToAddress(ref dataRow, 
 					p_objContact.ContactKey, 
 					p_objContact.AddressLine1, 
 					p_objContact.AddressLine2, 
@@ -285,7 +285,7 @@ namespace Welririx.Billing
 					p_objContact.SeasonalEffectiveFrom, 
 					p_objContact.SeasonalEffectiveTo);
 
-				if (m_result.IsSuccess)
+				if (result.IsSuccess)
 				{
 					dataRow.EndEdit();
 
@@ -294,7 +294,7 @@ namespace Welririx.Billing
 				}
 			}
 
-			return m_result;
+			return result;
 		}
 
 		/// <summary>
@@ -308,7 +308,7 @@ namespace Welririx.Billing
 		/// <returns>Result indicating success or failure.</returns>
 		private Result ValidateSendBillToAddress(DataTable p_dtSendBillTos, int p_iOldAddressContact, Welririx.Resources.IContact p_objContact)
 		{
-			Result m_result = Result.Success;
+			Result result = Result.Success;
 			
 			// Every row that points at the old contact is refilled, not just the first match.
 			foreach (DataRow dataRow in p_dtSendBillTos.Rows)
@@ -319,11 +319,11 @@ namespace Welririx.Billing
 				{
 					// The foreach variable cannot be passed by ref, so it is copied to a local
 					// first.
-					DataRow m_drSendBillTo = dataRow;
+					DataRow drSendBillTo = dataRow;
 
 					// The new contact's key replaces the old one, so later calls with the old key
 					// find no rows.
-					m_result = m_result + this.FillSendBillToAddress(ref m_drSendBillTo, 
+					result = result + this.FillSendBillToAddress(ref drSendBillTo, 
 						p_objContact.ContactKey, 
 						p_objContact.AddressLine1, 
 						p_objContact.AddressLine2, 
@@ -346,7 +346,7 @@ namespace Welririx.Billing
 			// afterwards, so RowState cannot be used to spot edits.
 			p_dtSendBillTos.AcceptChanges();
 
-			return m_result;
+			return result;
 		}
 		#endregion
 
@@ -367,18 +367,18 @@ namespace Welririx.Billing
 		{
 			// NewRow already holds the auto-increment ID and the column defaults (account key,
 			// quantity 1) before it is filled.
-			Result m_result = Result.Success;
+			Result result = Result.Success;
 
 			// create a new row
 			DataRow dataRow = p_dtSendBillCopiesTos.NewRow();
 
 			// prepare the new row
-			m_result = m_result + this.FillSendBillCopiesTo(ref dataRow, p_sSendToLine1, p_sSendToLine2, p_dFromDate, p_dToDate, p_iSendCopiesQuantity);
+			result = result + this.FillSendBillCopiesTo(ref dataRow, p_sSendToLine1, p_sSendToLine2, p_dFromDate, p_dToDate, p_iSendCopiesQuantity);
 
 			// The address is filled only if the names and dates were set without error.
-			if (m_result.IsSuccess)
+			if (result.IsSuccess)
 			{
-				m_result = m_result + this.FillSendBillCopiesToAddress(ref dataRow, 						      							         
+				result = result + this.FillSendBillCopiesToAddress(ref dataRow, 						      							         
 					p_objContact.ContactKey, 
 					p_objContact.AddressLine1, 
 					p_objContact.AddressLine2, 
@@ -397,7 +397,7 @@ namespace Welririx.Billing
 			}
 
 			// A row that fails to fill is never inserted, so the table is left unchanged.
-			if (m_result.IsSuccess)
+			if (result.IsSuccess)
 			{
 				// insert the new row at the top
 				p_dtSendBillCopiesTos.Rows.InsertAt(dataRow, 0);
@@ -406,7 +406,7 @@ namespace Welririx.Billing
 				p_dtSendBillCopiesTos.AcceptChanges();
 			}
 
-			return m_result;
+			return result;
 		}
 
 		/// <summary>
@@ -418,53 +418,53 @@ namespace Welririx.Billing
 		{
 			// The out table is assigned before the try, so callers get a table object even when
 			// adding columns fails.
-			Result m_result = Result.Success;
+			Result result = Result.Success;
 
 			// create the table object which is needed to work with tables
 			p_dtSendBillCopiesTos = new DataTable(m_SENDCOPIESTOS);
             
 			// Define and setup the primary key columns
-			DataColumn[] m_tmppkDataColumns = new DataColumn[1];
+			DataColumn[] primaryKeyColumns = new DataColumn[1];
 
 			// Create the primary key column
-			DataColumn m_tmpColumn = new DataColumn("gcSendBillCopiesToID", typeof(int));
+			DataColumn colID = new DataColumn("gcSendBillCopiesToID", typeof(int));
 
 			// The ID comes only from auto-increment and cannot be set by callers.
-			m_tmpColumn.ReadOnly = true;
-			m_tmpColumn.AutoIncrement = true;
+			colID.ReadOnly = true;
+			colID.AutoIncrement = true;
 			// The first row gets ID 1000, the next 1001, and so on. The ID is used as a suffix in
 			// control names on the page.
-			m_tmpColumn.AutoIncrementSeed = 1000;
-			m_tmpColumn.AutoIncrementStep = 1;
+			colID.AutoIncrementSeed = 1000;
+			colID.AutoIncrementStep = 1;
 			// A unique ID keeps the per-row label names distinct.
-			m_tmpColumn.Unique = true;
+			colID.Unique = true;
 
-			m_tmppkDataColumns[0] = m_tmpColumn;
+			primaryKeyColumns[0] = colID;
             
-			DataColumn m_tmpFKColumn = new DataColumn("gcAccountKey", typeof(int));
+			DataColumn colAccountKey = new DataColumn("gcAccountKey", typeof(int));
             
 			// Each new row gets this account key unless it is overwritten.
-			m_tmpFKColumn.DefaultValue = p_iAccountKey;
+			colAccountKey.DefaultValue = p_iAccountKey;
 
 			// used in Add to set a default value
-			DataColumn m_tmpCopiesQuantityColumn = new DataColumn("gcSendCopiesQuantity", typeof(int));
+			DataColumn colCopiesQuantity = new DataColumn("gcSendCopiesQuantity", typeof(int));
 
 			// The quantity starts at 1. FillSendBillCopiesTo leaves it alone when handed
 			// NullDefault.IntDefault.
-			m_tmpCopiesQuantityColumn.DefaultValue = 1;
+			colCopiesQuantity.DefaultValue = 1;
 
 			try
 			{
 				// Column names must match those read by the fill, display and address-building
 				// methods.
-				p_dtSendBillCopiesTos.Columns.Add(m_tmpColumn); // SendBillCopiesToID
-				p_dtSendBillCopiesTos.Columns.Add(m_tmpFKColumn); // Account ID
+				p_dtSendBillCopiesTos.Columns.Add(colID); // SendBillCopiesToID
+				p_dtSendBillCopiesTos.Columns.Add(colAccountKey); // Account ID
 				p_dtSendBillCopiesTos.Columns.Add(new DataColumn("gcAddressContactKey", typeof(int))); // AddressContact ID
 				p_dtSendBillCopiesTos.Columns.Add(new DataColumn("gcSendToLine1", typeof(string)));
 				p_dtSendBillCopiesTos.Columns.Add(new DataColumn("gcSendToLine2", typeof(string)));
 				p_dtSendBillCopiesTos.Columns.Add(new DataColumn("gcFromDate", typeof(DateTime)));
 				p_dtSendBillCopiesTos.Columns.Add(new DataColumn("gcToDate", typeof(DateTime)));
-				p_dtSendBillCopiesTos.Columns.Add(m_tmpCopiesQuantityColumn);
+				p_dtSendBillCopiesTos.Columns.Add(colCopiesQuantity);
 				p_dtSendBillCopiesTos.Columns.Add(new DataColumn("gcAddressLine1", typeof(string)));
 				p_dtSendBillCopiesTos.Columns.Add(new DataColumn("gcAddressLine2", typeof(string)));
 				p_dtSendBillCopiesTos.Columns.Add(new DataColumn("gcCity", typeof(string)));
@@ -481,17 +481,17 @@ namespace Welririx.Billing
 				p_dtSendBillCopiesTos.Columns.Add(new DataColumn("gcSeasonalToDate", typeof(DateTime)));
 			
 				//Set the Primary Key column.
-				p_dtSendBillCopiesTos.PrimaryKey = m_tmppkDataColumns;
+				p_dtSendBillCopiesTos.PrimaryKey = primaryKeyColumns;
 				// The primary key is set after the columns are added. Rows.Find in the update and
 				// delete methods depends on it.
 				p_dtSendBillCopiesTos.AcceptChanges();
 			}
 			catch
 			{
-				m_result = m_result + new Result(this, ResultID.NotSuccess_UnableToCreateDataTable, ResultSeverity.Warning, "Unable to create SendBillCopiesTos DataTable in CreateSendBillCopiesTo().");
+				result = result + new Result(this, ResultID.NotSuccess_UnableToCreateDataTable, ResultSeverity.Warning, "Unable to create SendBillCopiesTos DataTable in CreateSendBillCopiesTo().");
 			}
 
-			return m_result;
+			return result;
 		}
 
 		/// <summary>
@@ -503,7 +503,7 @@ namespace Welririx.Billing
 		private Result DeleteSendBillCopiesTo(int p_iSendBillCopiesToID, DataTable p_dtSendBillCopiesTos)
 		{
 			// A missing ID changes nothing and still returns Success.
-			Result m_result = Result.Success;
+			Result result = Result.Success;
 
 			// Find the row to delete
 			DataRow dataRow = p_dtSendBillCopiesTos.Rows.Find(p_iSendBillCopiesToID);
@@ -518,7 +518,7 @@ namespace Welririx.Billing
 				p_dtSendBillCopiesTos.AcceptChanges();
 			}
 
-			return m_result;
+			return result;
 		}
 
 		/// <summary>
@@ -532,7 +532,7 @@ namespace Welririx.Billing
 		{
 			// Results add up across rows, so after a failure the later IsSuccess checks skip their
 			// text.
-			Result m_result = Result.Success;
+			Result result = Result.Success;
 
 			// create a new group area
 			GroupArea gaSendBillCopiesTo = this.AddGroupArea("gaSendBillCopiesTo", "SEND BILL COPIES TO", @"\Billing\Account Contacts\32x32_SendCopiesTo.gif");
@@ -543,99 +543,99 @@ namespace Welririx.Billing
 			// build the text to display in the panel
 			foreach (DataRow dataRow in p_dtSendBillCopiesTos.Rows)
 			{
-				StringBuilder builder = new StringBuilder("");
+				StringBuilder sbNames = new StringBuilder("");
                 
-				string m_sNames = NullDefault.StringDefault;
+				string sNames = NullDefault.StringDefault;
 				// SendToLine1 is always shown. SendToLine2 is added below it only when it is not
 				// DBNull.
-				m_result = m_result + this.BuildNameString(Converter.CastToString(dataRow["gcSendToLine1"]), out m_sNames);
+				result = result + this.BuildNameString(Converter.CastToString(dataRow["gcSendToLine1"]), out sNames);
             
-				if (m_result.IsSuccess)
+				if (result.IsSuccess)
 				{
-					builder = builder.Append(m_sNames);
+					sbNames = sbNames.Append(sNames);
 				}
 
 				if (dataRow["gcSendToLine2"] != System.DBNull.Value)
 				{
-					builder = builder.Append("<br>");
+					sbNames = sbNames.Append("<br>");
 
-					m_sNames = NullDefault.StringDefault;
-					m_result = m_result + this.BuildNameString(Converter.CastToString(dataRow["gcSendToLine2"]), out m_sNames);
+					sNames = NullDefault.StringDefault;
+					result = result + this.BuildNameString(Converter.CastToString(dataRow["gcSendToLine2"]), out sNames);
             
-					if (m_result.IsSuccess)
+					if (result.IsSuccess)
 					{
-						builder = builder.Append(m_sNames);
+						sbNames = sbNames.Append(sNames);
 					}
 				}
 
-				string m_sAddress = NullDefault.StringDefault;
-				// The address line is added only when the builder succeeds and returns non-empty
+				string sAddress = NullDefault.StringDefault;
+				// The address line is added only when the sbNames succeeds and returns non-empty
 				// text.
-				m_result = m_result + this.BuildContactAddressString(dataRow, out m_sAddress);
+				result = result + this.BuildContactAddressString(dataRow, out sAddress);
 
-				if (m_result.IsSuccess && m_sAddress.Length > 0)
+				if (result.IsSuccess && sAddress.Length > 0)
 				{
-					builder = builder.Append("<br>");
-					builder = builder.Append(m_sAddress);
+					sbNames = sbNames.Append("<br>");
+					sbNames = sbNames.Append(sAddress);
 				}
 				
 				// Name
-				Label lblSendBillCopiesToNames = AddLabel("lblSendBillCopiesToNames" + Converter.CastToString(dataRow["gcSendBillCopiesToID"]), Converter.CastToString(builder), NullDefault.StringDefault, 240);
+				Label lblSendBillCopiesToNames = AddLabel("lblSendBillCopiesToNames" + Converter.CastToString(dataRow["gcSendBillCopiesToID"]), Converter.CastToString(sbNames), NullDefault.StringDefault, 240);
 				// Add the Send bill copies to name to the control
 				gaSendBillCopiesTo.PositionedControls.AddAtPosition(lblSendBillCopiesToNames, 1, iRow);
 
 				// effective date
-				StringBuilder builder2 = new StringBuilder("");
+				StringBuilder sbEffectiveDate = new StringBuilder("");
             
 				// Dates appear only when a from date exists. A to date without a from date shows
 				// nothing, for example "Effective 1/5/2020 To 2/5/2020".
 				if (dataRow["gcFromDate"] != System.DBNull.Value)
 				{
-					builder2 = builder2.Append("Effective ");
-					builder2 = builder2.Append(Convert.ToDateTime(dataRow["gcFromDate"]).ToShortDateString());
+					sbEffectiveDate = sbEffectiveDate.Append("Effective ");
+					sbEffectiveDate = sbEffectiveDate.Append(Convert.ToDateTime(dataRow["gcFromDate"]).ToShortDateString());
 
 					if (dataRow["gcToDate"] != System.DBNull.Value)
 					{
-						builder2 = builder2.Append(" To ");
-						builder2 = builder2.Append(Convert.ToDateTime(dataRow["gcToDate"]).ToShortDateString());
+						sbEffectiveDate = sbEffectiveDate.Append(" To ");
+						sbEffectiveDate = sbEffectiveDate.Append(Convert.ToDateTime(dataRow["gcToDate"]).ToShortDateString());
 					}
 				}
                 
-				string m_sSeasonalAddress = NullDefault.StringDefault;
-				m_result = m_result + this.BuildContactSeasonalAddressString(dataRow, out m_sSeasonalAddress);
+				string sSeasonalAddress = NullDefault.StringDefault;
+				result = result + this.BuildContactSeasonalAddressString(dataRow, out sSeasonalAddress);
             
-				if (m_result.IsSuccess && m_sSeasonalAddress.Length > 0)
+				if (result.IsSuccess && sSeasonalAddress.Length > 0)
 				{
-					builder2 = builder2.Append("<br>");
-					builder2 = builder2.Append("Seasonal ");
-					builder2 = builder2.Append(m_sSeasonalAddress);
+					sbEffectiveDate = sbEffectiveDate.Append("<br>");
+					sbEffectiveDate = sbEffectiveDate.Append("Seasonal ");
+					sbEffectiveDate = sbEffectiveDate.Append(sSeasonalAddress);
 				}
 
-				Label lblSendBillCopiesToEffectiveDate = AddLabel("lblSendBillCopiesToEffectiveDate" + Converter.CastToString(dataRow["gcSendBillCopiesToID"]), Converter.CastToString(builder2), NullDefault.StringDefault, 180);
+				Label lblSendBillCopiesToEffectiveDate = AddLabel("lblSendBillCopiesToEffectiveDate" + Converter.CastToString(dataRow["gcSendBillCopiesToID"]), Converter.CastToString(sbEffectiveDate), NullDefault.StringDefault, 180);
 				// Add the effective date to the control
 				gaSendBillCopiesTo.PositionedControls.AddAtPosition(lblSendBillCopiesToEffectiveDate, 2, iRow);
 
-				StringBuilder builder3 = new StringBuilder();
+				StringBuilder sbQuantity = new StringBuilder();
             
 				// A DBNull quantity leaves this label empty.
 				if (dataRow["gcSendCopiesQuantity"] != System.DBNull.Value)
 				{
-					builder3 = builder3.Append("(");
-					builder3 = builder3.Append(dataRow["gcSendCopiesQuantity"]);
+					sbQuantity = sbQuantity.Append("(");
+					sbQuantity = sbQuantity.Append(dataRow["gcSendCopiesQuantity"]);
                 
 					// A quantity of 1 reads "(1 Copy Requested)". Any other value, such as 3,
 					// reads "(3 Copies Requested)".
 					if (Converter.CastToInt(dataRow["gcSendCopiesQuantity"]) == 1)
 					{
-						builder3 = builder3.Append(" Copy Requested)");
+						sbQuantity = sbQuantity.Append(" Copy Requested)");
 					}
 					else 
 					{
-						builder3 = builder3.Append(" Copies Requested)");
+						sbQuantity = sbQuantity.Append(" Copies Requested)");
 					}
 				}
 
-				Label lblSendBillCopiesToQuantity = AddLabel("lblSendBillCopiesToQuantity" + Converter.CastToString(dataRow["gcSendBillCopiesToID"]), Converter.CastToString(builder3), NullDefault.StringDefault, 130);
+				Label lblSendBillCopiesToQuantity = AddLabel("lblSendBillCopiesToQuantity" + Converter.CastToString(dataRow["gcSendBillCopiesToID"]), Converter.CastToString(sbQuantity), NullDefault.StringDefault, 130);
 				// Add the copies quantity td to the control
 				gaSendBillCopiesTo.PositionedControls.AddAtPosition(lblSendBillCopiesToQuantity, 3, iRow);
 
@@ -691,12 +691,12 @@ namespace Welririx.Billing
 
 			// The group area is attached only on success. The labels are created either way but
 			// are not shown when it fails.
-			if (m_result.IsSuccess)
+			if (result.IsSuccess)
 			{
 				p_gaAccountContactsMain.PositionedControls.Add(gaSendBillCopiesTo);
 			}
 
-			return m_result;
+			return result;
 		}
 
 		/// <summary>
@@ -713,7 +713,7 @@ namespace Welririx.Billing
 		{
 			// NullDefault sentinel values become DBNull, so they are stored as "no value" rather
 			// than as the sentinel.
-			Result m_result = Result.Success;
+			Result result = Result.Success;
 
 			try
 			{
@@ -766,10 +766,10 @@ namespace Welririx.Billing
 			{
 				// The full exception text is carried in the warning Result instead of being
 				// thrown.
-				m_result = m_result + new Result(this, ResultID.NotSuccess_UnableToSet, ResultSeverity.Warning, e.ToString());
+				result = result + new Result(this, ResultID.NotSuccess_UnableToSet, ResultSeverity.Warning, e.ToString());
 			}
 
-			return m_result;
+			return result;
 		}
 
 		/// <summary>
@@ -792,7 +792,7 @@ namespace Welririx.Billing
 		{
 			// Every address column is overwritten. Sentinel inputs clear the column to DBNull
 			// rather than keeping the old value.
-			Result m_result = Result.Success;
+			Result result = Result.Success;
 
 			try
 			{
@@ -952,10 +952,10 @@ namespace Welririx.Billing
 			{
 				// Columns assigned before an exception keep their new values. Only the Result
 				// shows that the fill was incomplete.
-				m_result = m_result + new Result(this, ResultID.NotSuccess_UnableToSet, ResultSeverity.Warning, e.ToString());
+				result = result + new Result(this, ResultID.NotSuccess_UnableToSet, ResultSeverity.Warning, e.ToString());
 			}
 
-			return m_result;
+			return result;
 		}
 		#endregion
 		#endregion

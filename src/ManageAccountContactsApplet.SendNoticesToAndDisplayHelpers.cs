@@ -22,7 +22,7 @@ namespace Welririx.Billing
         /// argument equal to its NullDefault sentinel is stored as DBNull, so an unset value reads
         /// as empty in the grid. Nothing is stored in those columns as the sentinel itself.
         /// </summary>
-        private Result FillSendNoticesToAdddress(
+        private Result FillSendNoticesToAddress(
             ref DataRow p_drSendNoticesTo,
             Int32 p_iAddressContactKey,
             String p_sAddressLine1,
@@ -225,7 +225,7 @@ namespace Welririx.Billing
                     if (result.IsSuccess)
                     {
 
-                        result += FillSendNoticesToAdddress(ref drSendNoticesTo,
+                        result += FillSendNoticesToAddress(ref drSendNoticesTo,
                             objSendNoticesTo.AddressContact.ContactKey,
                             objSendNoticesTo.AddressLine1,
                             objSendNoticesTo.AddressLine2,
@@ -415,13 +415,13 @@ namespace Welririx.Billing
                 try
                 {
                     // Each row gets a fresh component, so no state carries over between rows.
-                    foreach (DataRow drResponsibleParty in p_dtSendNoticesTos.Rows)
+                    foreach (DataRow drSendNoticesTo in p_dtSendNoticesTos.Rows)
                     {
                         ISendNoticesTo objSendNoticesTo = (NewComponent(m_SENDNOTICESTOMoniker, this.CurrentUser)) as ISendNoticesTo;
 
                         if (objSendNoticesTo != null)
                         {
-                            result += SynchronizeSendNoticesTo(ref objSendNoticesTo, drResponsibleParty);
+                            result += SynchronizeSendNoticesTo(ref objSendNoticesTo, drSendNoticesTo);
 
                             if (result.IsSuccess)
                             {
@@ -506,7 +506,7 @@ namespace Welririx.Billing
             {
                 rwSendNoticesTo.BeginEdit();
 
-                result += FillSendNoticesToAdddress(ref rwSendNoticesTo, p_objContact.ContactKey, p_objContact.AddressLine1, p_objContact.AddressLine2, p_objContact.City, p_objContact.State, p_objContact.Country, p_objContact.PostalCode, p_objContact.SeasonalAddressLine1, p_objContact.SeasonalAddressLine2, p_objContact.SeasonalCity, p_objContact.SeasonalState, p_objContact.SeasonalCountry, p_objContact.SeasonalPostalCode, p_objContact.SeasonalEffectiveFrom, p_objContact.SeasonalEffectiveTo);
+                result += FillSendNoticesToAddress(ref rwSendNoticesTo, p_objContact.ContactKey, p_objContact.AddressLine1, p_objContact.AddressLine2, p_objContact.City, p_objContact.State, p_objContact.Country, p_objContact.PostalCode, p_objContact.SeasonalAddressLine1, p_objContact.SeasonalAddressLine2, p_objContact.SeasonalCity, p_objContact.SeasonalState, p_objContact.SeasonalCountry, p_objContact.SeasonalPostalCode, p_objContact.SeasonalEffectiveFrom, p_objContact.SeasonalEffectiveTo);
 
                 if (result.IsSuccess)
                 {
@@ -540,7 +540,7 @@ namespace Welririx.Billing
                         // row, so the fill updates the table directly.
                         DataRow drNewSendNoticesTo = drPreviousSendNoticesTo;
 
-                        result += FillSendNoticesToAdddress(ref drNewSendNoticesTo, p_objContact.ContactKey, p_objContact.AddressLine1, p_objContact.AddressLine2, p_objContact.City, p_objContact.State, p_objContact.Country, p_objContact.PostalCode, p_objContact.SeasonalAddressLine1, p_objContact.SeasonalAddressLine2, p_objContact.SeasonalCity, p_objContact.SeasonalState, p_objContact.SeasonalCountry, p_objContact.SeasonalPostalCode, p_objContact.SeasonalEffectiveFrom, p_objContact.SeasonalEffectiveTo);
+                        result += FillSendNoticesToAddress(ref drNewSendNoticesTo, p_objContact.ContactKey, p_objContact.AddressLine1, p_objContact.AddressLine2, p_objContact.City, p_objContact.State, p_objContact.Country, p_objContact.PostalCode, p_objContact.SeasonalAddressLine1, p_objContact.SeasonalAddressLine2, p_objContact.SeasonalCity, p_objContact.SeasonalState, p_objContact.SeasonalCountry, p_objContact.SeasonalPostalCode, p_objContact.SeasonalEffectiveFrom, p_objContact.SeasonalEffectiveTo);
                     }
                 }
 
