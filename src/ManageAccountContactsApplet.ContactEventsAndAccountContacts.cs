@@ -341,7 +341,7 @@ namespace Welririx.Billing
             {
                 // The identity search filter is reset so the next open of the modal starts with no
                 // condition.
-                SaveStateValue(m_SVSelectIdentityWhereConditon, NullDefault.StringDefault);
+                SaveStateValue(m_SVSelectIdentityWhereCondition, NullDefault.StringDefault);
                 result += CloseModalView();
             }
             return result;
@@ -384,7 +384,7 @@ namespace Welririx.Billing
                         // collection while a foreach runs over it throws.
                         objAccount.Contacts.Clear();
                     }
-                    SaveStateValue(m_SVSelectIdentityWhereConditon, NullDefault.StringDefault);
+                    SaveStateValue(m_SVSelectIdentityWhereCondition, NullDefault.StringDefault);
                     result += CloseModalView();
                 }
             }

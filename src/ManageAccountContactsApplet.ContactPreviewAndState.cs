@@ -191,15 +191,15 @@ namespace Welririx.Billing
         {
           bool bNameLengthExceeded = false;
           BuildPreviewNameString(sFullName, ref sPreviewName, out bNameLengthExceeded);
-          ArrayList objAllContactKeys = (ArrayList)GetStateValue(m_SVContactIdentityKeyPreview);
-          if (objAllContactKeys == null)
+          ArrayList alContactIdentityKeys = (ArrayList)GetStateValue(m_SVContactIdentityKeyPreview);
+          if (alContactIdentityKeys == null)
           {
-            objAllContactKeys = new ArrayList();
+            alContactIdentityKeys = new ArrayList();
           }
           // The key is added to a list in state. A null state value starts a new list, so the
           // first contact is recorded.
-          objAllContactKeys.Add(p_objContact.Identity.IdentityKey);
-          SaveStateValue(m_SVContactIdentityKeyPreview, objAllContactKeys);
+          alContactIdentityKeys.Add(p_objContact.Identity.IdentityKey);
+          SaveStateValue(m_SVContactIdentityKeyPreview, alContactIdentityKeys);
         }
         SaveStateValue(m_SVContactIdentityPreview, sPreviewName);
       }
@@ -213,18 +213,18 @@ namespace Welririx.Billing
     /// </summary>
     private void CheckServiceAddress(IContact p_objContact, out bool p_bIsServiceAddress)
     {
-      bool bIsOriginalContactAddress = false;
-      IContact contactOrginal = (IContact)NewComponent(m_CONTACTMoniker, this.CurrentUser);
-      SetServiceAddress(contactOrginal);
+      bool bIsServiceAddress = false;
+      IContact objServiceAddress = (IContact)NewComponent(m_CONTACTMoniker, this.CurrentUser);
+      SetServiceAddress(objServiceAddress);
 
-      if (p_objContact.AddressLine1.Trim().Equals(contactOrginal.AddressLine1) &&
-          p_objContact.City.Trim().Equals(contactOrginal.City) &&
-          p_objContact.State.Trim().Equals(contactOrginal.State) &&
-          p_objContact.PostalCode.Trim().Equals(contactOrginal.PostalCode))
+      if (p_objContact.AddressLine1.Trim().Equals(objServiceAddress.AddressLine1) &&
+          p_objContact.City.Trim().Equals(objServiceAddress.City) &&
+          p_objContact.State.Trim().Equals(objServiceAddress.State) &&
+          p_objContact.PostalCode.Trim().Equals(objServiceAddress.PostalCode))
       {
-        bIsOriginalContactAddress = true;
+        bIsServiceAddress = true;
       }
-      p_bIsServiceAddress = bIsOriginalContactAddress;
+      p_bIsServiceAddress = bIsServiceAddress;
     }
 
     /// <summary>
@@ -235,21 +235,21 @@ namespace Welririx.Billing
     {
       Result r = Result.Success;
       bool bIsOriginalContactAddress = false;
-      IContact contactOrginal = (IContact)NewComponent(m_CONTACTMoniker, this.CurrentUser);
-      if (contactOrginal != null)
+      IContact objOriginalContact = (IContact)NewComponent(m_CONTACTMoniker, this.CurrentUser);
+      if (objOriginalContact != null)
       {
-        contactOrginal.ContactKey = p_objContact.ContactKey;
-        r += contactOrginal.LoadByKey();
+        objOriginalContact.ContactKey = p_objContact.ContactKey;
+        r += objOriginalContact.LoadByKey();
         if (r.IsSuccess)
         {
           if (!r.IsNoDataFound)
           {
-            if (p_objContact.AddressLine1.Trim().Equals(contactOrginal.AddressLine1) &&
-                p_objContact.AddressLine2.Trim().Equals(contactOrginal.AddressLine2) &&
-                p_objContact.City.Trim().Equals(contactOrginal.City) &&
-                p_objContact.State.Trim().Equals(contactOrginal.State) &&
-                p_objContact.PostalCode.Trim().Equals(contactOrginal.PostalCode) &&
-                p_objContact.Country.Trim().Equals(contactOrginal.Country))
+            if (p_objContact.AddressLine1.Trim().Equals(objOriginalContact.AddressLine1) &&
+                p_objContact.AddressLine2.Trim().Equals(objOriginalContact.AddressLine2) &&
+                p_objContact.City.Trim().Equals(objOriginalContact.City) &&
+                p_objContact.State.Trim().Equals(objOriginalContact.State) &&
+                p_objContact.PostalCode.Trim().Equals(objOriginalContact.PostalCode) &&
+                p_objContact.Country.Trim().Equals(objOriginalContact.Country))
             {
               bIsOriginalContactAddress = true;
             }
@@ -567,15 +567,15 @@ namespace Welririx.Billing
     /// </summary>
     private void RemoveStateValue(string p_sStateValue, string p_sSeparator)
     {
-      int nRemoveLastContactIdentity = NullDefault.IntDefault;
+      int nLastSeparatorIndex = NullDefault.IntDefault;
       string sCurrentValue = NullDefault.StringDefault;
       GetAccountContactsStateValue(p_sStateValue, out sCurrentValue);
       if (sCurrentValue.Length > 0)
       {
-        nRemoveLastContactIdentity = sCurrentValue.LastIndexOf(p_sSeparator);
-        if (nRemoveLastContactIdentity > NullDefault.IntDefault)
+        nLastSeparatorIndex = sCurrentValue.LastIndexOf(p_sSeparator);
+        if (nLastSeparatorIndex > NullDefault.IntDefault)
         {
-          sCurrentValue = sCurrentValue.Substring(0, nRemoveLastContactIdentity);
+          sCurrentValue = sCurrentValue.Substring(0, nLastSeparatorIndex);
         }
         else
         {
@@ -705,8 +705,8 @@ namespace Welririx.Billing
     private Welririx.Core.Result ClearSessions()
     {
       Result r = Result.Success;
-      this.SaveStateValue(m_SVSelectIdentityWhereConditon, NullDefault.StringDefault);
-      this.ClearStateValue(m_SVSelectIdentityWhereConditon);
+      this.SaveStateValue(m_SVSelectIdentityWhereCondition, NullDefault.StringDefault);
+      this.ClearStateValue(m_SVSelectIdentityWhereCondition);
       this.ClearStateValue(m_SVContactAddressPreview);
       this.ClearStateValue(m_SVServiceAddressSaved);
       this.ClearStateValue(m_SVArrLstContactIdentities);
@@ -753,8 +753,7 @@ namespace Welririx.Billing
       if (objServiceAddress != null)
       {
         ArrayList arrMailingAddress = (ArrayList)objServiceAddress;
-        int nArrMailingAddressCount = arrMailingAddress.Count;
-        if (nArrMailingAddressCount > 3)
+        if (arrMailingAddress.Count > 3)
         {
           p_objContact.AddressLine1 = Converter.CastToString(arrMailingAddress[0]);
           p_objContact.City = Converter.CastToString(arrMailingAddress[1]);
@@ -795,10 +794,10 @@ namespace Welririx.Billing
     private Welririx.Core.Result DisplayMessage(string p_strMsgID, string p_sControlID)
     {
       Result r = Result.Success;
-      string resStr = p_strMsgID;
+      string sMessage = p_strMsgID;
 
       // Load local string
-      r += ServerApplication.Strings.LoadLocalString(ref resStr, this, p_strMsgID, false);
+      r += ServerApplication.Strings.LoadLocalString(ref sMessage, this, p_strMsgID, false);
       if (r.IsSuccess)
       {
         // An empty control ID shows a message box. Otherwise the message is attached as a
@@ -806,11 +805,11 @@ namespace Welririx.Billing
         if (p_sControlID.Equals(NullDefault.StringDefault))
         {
           // Open the message box
-          r += OpenMessageBox(resStr, CmdShowMessageBox.MessageBoxType.Error);
+          r += OpenMessageBox(sMessage, CmdShowMessageBox.MessageBoxType.Error);
         }
         else
         {
-          r += this.Page.AddCommand(new CmdSetValidationMsg(p_sControlID, resStr));
+          r += this.Page.AddCommand(new CmdSetValidationMsg(p_sControlID, sMessage));
         }
         if (!r.IsSuccess)
         {
@@ -827,9 +826,9 @@ namespace Welririx.Billing
     private Welririx.Core.Result DisplayMessage(string p_sMsgID, string p_sTitle, EventDelegate p_Delegate)
     {
       Result r = Result.Success;
-      string sStr = p_sMsgID;
+      string sMessage = p_sMsgID;
       // Load local string
-      r += ServerApplication.Strings.LoadLocalString(ref sStr, this, p_sMsgID, false);
+      r += ServerApplication.Strings.LoadLocalString(ref sMessage, this, p_sMsgID, false);
       if (r.IsSuccess)
       {
         // The delegate is compared with an empty string, not checked for null. A null p_Delegate
@@ -837,12 +836,12 @@ namespace Welririx.Billing
         if (p_Delegate.Equals(NullDefault.StringDefault))
         {
           // Open the message box
-          r += VisualApplet.OpenMessageBox(p_sTitle, sStr, Page);
+          r += VisualApplet.OpenMessageBox(p_sTitle, sMessage, Page);
         }
         else
         {
           // Open the message box
-          r += OpenMessageBox(sStr, CmdShowMessageBox.MessageBoxType.Custom, p_Delegate, CmdShowMessageBox.MessageBoxButton.Yes, CmdShowMessageBox.MessageBoxButton.No);
+          r += OpenMessageBox(sMessage, CmdShowMessageBox.MessageBoxType.Custom, p_Delegate, CmdShowMessageBox.MessageBoxButton.Yes, CmdShowMessageBox.MessageBoxButton.No);
         }
       }
       return r;
@@ -897,15 +896,15 @@ namespace Welririx.Billing
     /// This always returns a list, which is empty when nothing is stored. The returned list is the
     /// same instance as the one held in state.
     /// </summary>
-    private void GetArrayListFromSession(string p_sArrayListState, out ArrayList p_arrListName)
+    private void GetArrayListFromSession(string p_sArrayListState, out ArrayList p_alList)
     {
-      object objxListName = GetStateValue(p_sArrayListState);
-      ArrayList arrListName = new ArrayList();
-      if (objxListName != null)
+      object objStateValue = GetStateValue(p_sArrayListState);
+      ArrayList alList = new ArrayList();
+      if (objStateValue != null)
       {
-        arrListName = (ArrayList)objxListName;
+        alList = (ArrayList)objStateValue;
       }
-      p_arrListName = arrListName;
+      p_alList = alList;
     }
 
     private Welririx.Core.Result ClearAccountContactIdentity()

@@ -1044,7 +1044,7 @@ namespace Welririx.Billing
 				}
 				// The condition set is kept in state so the same search can be rebuilt later. It
 				// is saved before LoadContacts runs, even if that call then fails.
-				this.SaveStateValue(m_SVSelectIdentityWhereConditon, ops);
+				this.SaveStateValue(m_SVSelectIdentityWhereCondition, ops);
 
 				// Load the data based on the condition
 				l_Result +=LoadContacts(ops);

@@ -456,10 +456,10 @@ namespace Welririx.Billing
         {
             Result res = Result.Success;
 
-            object dsAccountContactsInformation = GetStateValue(m_SVAccountContactsInformation);
-            if (dsAccountContactsInformation != null)
+            object oAccountContactsInformation = GetStateValue(m_SVAccountContactsInformation);
+            if (oAccountContactsInformation != null)
             {
-                DataSet AccountContactsInformation = (DataSet)dsAccountContactsInformation;
+                DataSet dsAccountContactsInformation = (DataSet)oAccountContactsInformation;
 
                 IAccount objAccount = CompList.GetByID(m_ACCOUNT) as IAccount;
                 if (objAccount != null)
@@ -472,7 +472,7 @@ namespace Welririx.Billing
                     // data is shown unchanged.
                     if (sIdentityKey.Trim().Length > 0)
                     {
-                        res += AddAccountContactsInformation(sIdentityKey, objAccount.OpenDate, ref AccountContactsInformation);
+                        res += AddAccountContactsInformation(sIdentityKey, objAccount.OpenDate, ref dsAccountContactsInformation);
                     }
                     if (res.IsSuccess == true)
                     {
@@ -484,7 +484,7 @@ namespace Welririx.Billing
                     }
                     if (res.IsSuccess == true)
                     {
-                        res += DisplayAccountContactsInformation(AccountContactsInformation);
+                        res += DisplayAccountContactsInformation(dsAccountContactsInformation);
                     }
 
                     // This key is cleared on every path once the account is found, including when
@@ -603,7 +603,7 @@ namespace Welririx.Billing
 
                 switch (objLabel.ID)
                 {
-                    case m_SEARCHIDENTIYMESSAGELabel:
+                    case m_SEARCHIDENTITYMESSAGELabel:
                         if (iResponsiblePartyCount > 0)
                         {
                             sMessageKey = NullDefault.StringDefault;
@@ -657,30 +657,30 @@ namespace Welririx.Billing
 
             dbWhere.Clear();
 
-            IContactIdentity ObjIdentity = CompList.GetByID(m_CONTACTIDENTITY) as IContactIdentity;
-            if (ObjIdentity != null)
+            IContactIdentity objIdentity = CompList.GetByID(m_CONTACTIDENTITY) as IContactIdentity;
+            if (objIdentity != null)
             {
-                if (ObjIdentity.LastName.Trim().Length > 0)
+                if (objIdentity.LastName.Trim().Length > 0)
                 {
                     dbWhere.Add(new IDOperativeByCommonID("Resources",
                                                                         p_sPrefix + "." + "LastName",
                                                                         ComparisonOperator.BeginsWith,
-                                                                        ObjIdentity.LastName.Trim()));
+                                                                        objIdentity.LastName.Trim()));
                 }
-                if (ObjIdentity.FirstName.Trim().Length > 0)
+                if (objIdentity.FirstName.Trim().Length > 0)
                 {
                     dbWhere.Add(new IDOperativeByCommonID("Resources",
                                                                         p_sPrefix + "." + "FirstName",
                                                                         ComparisonOperator.BeginsWith,
-                                                                        ObjIdentity.FirstName.Trim()));
+                                                                        objIdentity.FirstName.Trim()));
                 }
                 // A birth date is used only when it differs from the null default date.
-                if (ObjIdentity.Birthdate != NullDefault.DateTimeDefault)
+                if (objIdentity.Birthdate != NullDefault.DateTimeDefault)
                 {
                     dbWhere.Add(new IDOperativeByCommonID("Resources",
                                                                         p_sPrefix + "." + "BirthDate",
                                                                         ComparisonOperator.BeginsWith,
-                                                                        ObjIdentity.Birthdate));
+                                                                        objIdentity.Birthdate));
                 }
             }
             return (res);
@@ -696,14 +696,14 @@ namespace Welririx.Billing
         {
             Result res = Result.Success;
 
-            ArrayList alPassivedContactIdentityKeys = null;
-            GetArrayListFromSession(m_SVArrLstContactIdentities, out alPassivedContactIdentityKeys);
+            ArrayList alContactIdentityKeys = null;
+            GetArrayListFromSession(m_SVArrLstContactIdentities, out alContactIdentityKeys);
 
             DataSetPager dsResults;
             IContactCollection iccContactCollection = NewComponent(m_CONTACTSMoniker, CurrentUser) as IContactCollection;
             if (iccContactCollection != null)
             {
-                res += iccContactCollection.GetContacts(dbWhere, alPassivedContactIdentityKeys, out dsResults);
+                res += iccContactCollection.GetContacts(dbWhere, alContactIdentityKeys, out dsResults);
                 if (res.IsSuccess == true)
                 {
                     DataTable dtContacts = new DataTable();

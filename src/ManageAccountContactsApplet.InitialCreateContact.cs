@@ -84,11 +84,11 @@ namespace Welririx.Billing
 				{
 					l_objResult += this.OpenModalWindow( this.PageUrl, 1000, 836, "Account Contacts" );
 
-               string l_strCode = NullDefault.StringDefault;
-               DateTime l_datTFrom = NullDefault.DateTimeDefault;
-               DateTime l_datTTo = NullDefault.DateTimeDefault;
-               string l_strContactCode = NullDefault.StringDefault;
-               int l_intContactRelationTypeKey = NullDefault.IntDefault;
+               string l_strCapacityCode = NullDefault.StringDefault;
+               DateTime l_datCapacityFrom = NullDefault.DateTimeDefault;
+               DateTime l_datCapacityTo = NullDefault.DateTimeDefault;
+               string l_strEntitlementValue = NullDefault.StringDefault;
+               int l_intEntitlementPercentage = NullDefault.IntDefault;
 
 					// A fresh contact receives the details read for the key in the first parameter
 					// before they are copied into the account contact.
@@ -96,7 +96,7 @@ namespace Welririx.Billing
 				
 					if( null!=l_objContact ) 
 					{
-						l_objResult += this.GetContactInformation( Converter.CastToString( p_parameters[0] ),ref l_objContact, out l_strCode, out l_datTFrom, out l_datTTo, out l_intContactRelationTypeKey, out l_strContactCode );
+						l_objResult += this.GetContactInformation( Converter.CastToString( p_parameters[0] ),ref l_objContact, out l_strCapacityCode, out l_datCapacityFrom, out l_datCapacityTo, out l_intEntitlementPercentage, out l_strEntitlementValue );
 					}
 					else
 					{
@@ -107,11 +107,11 @@ namespace Welririx.Billing
 					// contact was created and read; the preview state is saved either way.
 					if ( l_objResult.IsSuccess )
 					{
-                  l_accountContact.Capacity.Code = l_strCode;
-                  l_accountContact.CapacityFromDateTime = l_datTFrom;
-                  l_accountContact.CapacityToDateTime = l_datTTo;
-                  l_accountContact.EntitlementPercentage = l_intContactRelationTypeKey;
-                  l_objResult += this.AssignEntitlementValuesToAccountContact( l_accountContact, l_strContactCode );
+                  l_accountContact.Capacity.Code = l_strCapacityCode;
+                  l_accountContact.CapacityFromDateTime = l_datCapacityFrom;
+                  l_accountContact.CapacityToDateTime = l_datCapacityTo;
+                  l_accountContact.EntitlementPercentage = l_intEntitlementPercentage;
+                  l_objResult += this.AssignEntitlementValuesToAccountContact( l_accountContact, l_strEntitlementValue );
 						l_objResult += l_accountContact.Contact.CopyFrom( l_objContact );
 					}
 
@@ -132,17 +132,17 @@ namespace Welririx.Billing
       {
          Result l_objResult = Result.Success;
 
-         int l_ContactRows = p_dtAccountContacts.Rows.Count;
+         int l_intContactRowCount = p_dtAccountContacts.Rows.Count;
 
-         if ( l_ContactRows > 0 ) 
+         if ( l_intContactRowCount > 0 ) 
          {
             try 
             {
-               p_dtAccountContacts.Rows.RemoveAt( l_ContactRows-1 );
+               p_dtAccountContacts.Rows.RemoveAt( l_intContactRowCount-1 );
             } 
-            catch(Exception p_exNew) 
+            catch(Exception l_ex) 
             {
-               l_objResult += new Result( this, ResultCodesApplet.FAILEDOperation, ResultSeverity.ERROR, p_exNew.Message );
+               l_objResult += new Result( this, ResultCodesApplet.FAILEDOperation, ResultSeverity.ERROR, l_ex.Message );
             }
          }
          return l_objResult;

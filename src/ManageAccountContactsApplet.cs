@@ -75,7 +75,7 @@ namespace Welririx.Billing
         const string m_CONTACTSGrid = "grdContacts";
         const string m_CREATEIDENTITYMESSAGELabel = "lblCreateIdentityMessage";
         const string m_PREVIEWMESSAGELabel = "lblPreviewMessage";
-        const string m_SEARCHIDENTIYMESSAGELabel = "lblSearchIdentityMessage";
+        const string m_SEARCHIDENTITYMESSAGELabel = "lblSearchIdentityMessage";
 
         const string m_SeasonalFromDateEditBox = "ebSeasonalFromDate";
         const string m_SeasonalToDateEditBox = "ebSeasonalToDate";
@@ -88,7 +88,7 @@ namespace Welririx.Billing
         const string m_SVShowAccountNumber = "ShowAccountNumber";
         const string m_SVShowAddress = "ShowAddress";
         const string m_SVAccountContactInformationID = "AccountContactInformationID";
-        const string m_SVSelectIdentityWhereConditon = "SelectIdentityWhereCondition";
+        const string m_SVSelectIdentityWhereCondition = "SelectIdentityWhereCondition";
         const string m_SVServiceAddress = "ServiceAddress";
         
         const string m_SVArrLstContactIdentities = "ArrayListContactIdentities";        
@@ -218,7 +218,7 @@ namespace Welririx.Billing
             ClearStateValue(m_SVShowAddress);
             ClearStateValue(m_SVAccountContactInformationID);
             ClearStateValue(m_SVServiceAddress);
-            ClearStateValue(m_SVSelectIdentityWhereConditon);
+            ClearStateValue(m_SVSelectIdentityWhereCondition);
             ClearStateValue(m_SVArrLstContactIdentities);
             ClearStateValue(m_SVContactIdentityPreview);
             ClearStateValue(m_SVContactIdentityKeyPreview);

@@ -91,7 +91,7 @@ namespace Welririx.Billing
     private const String m_SVSHOWALLFISCALYEAR = "ShowAllFiscalYear";
     private const String m_SVSHOWCURRENTFISCALYEAR = "ShowCurrentFiscalYear";
     /// <summary>
-    /// Holds the code of the last filter link clicked. OnCloseAdjusmentRollover matches against
+    /// Holds the code of the last filter link clicked. OnCloseAdjustmentRollover matches against
     /// these exact strings to rerun that filter, so both places must use the same codes.
     /// </summary>
     private const String m_SVCURRENTCLICKEDLINK = "CurrentClickedLink";
@@ -251,7 +251,7 @@ namespace Welririx.Billing
             SaveStateValue(m_SVSHOWALLFISCALYEAR, "N");
             t_ret += MakeHideUnderLineForLinks(m_SHOWALLBYFISCALYEARLabel);
             SaveStateValue(m_SVSHOWCURRENTFISCALYEAR, "Y");
-            t_ret += MakeUnderLineVisisbleforLinks(m_SHOWBYCURRENTFISCALYEARLabel);
+            t_ret += MakeUnderLineVisibleForLinks(m_SHOWBYCURRENTFISCALYEARLabel);
           }
         }
         else
@@ -296,7 +296,7 @@ namespace Welririx.Billing
                 SaveStateValue(m_SVSHOWCURRENTFISCALYEAR, "N");
                 t_ret += MakeHideUnderLineForLinks(m_SHOWBYCURRENTFISCALYEARLabel);
                 SaveStateValue(m_SVSHOWALLFISCALYEAR, "Y");
-                t_ret += MakeUnderLineVisisbleforLinks(m_SHOWALLBYFISCALYEARLabel);
+                t_ret += MakeUnderLineVisibleForLinks(m_SHOWALLBYFISCALYEARLabel);
               }
             }
           }
@@ -340,7 +340,7 @@ namespace Welririx.Billing
                   // and the current year link are enabled.
                   SaveStateValue(m_SVSHOWALLFISCALYEAR, "Y");
                   SaveStateValue(m_SVSHOWCURRENTFISCALYEAR, "Y");
-                  t_ret += MakeUnderLineVisisbleforLinks(m_SHOWALLBYFISCALYEARLabel, m_SHOWBYCURRENTFISCALYEARLabel);
+                  t_ret += MakeUnderLineVisibleForLinks(m_SHOWALLBYFISCALYEARLabel, m_SHOWBYCURRENTFISCALYEARLabel);
                 }
               }
             }
@@ -528,7 +528,7 @@ namespace Welririx.Billing
               {
                 // "Y" marks the group filter as applied and enables "show all groups".
                 SaveStateValue(m_SVSHOWALLREBATEGROUP, "Y");
-                t_ret += MakeUnderLineVisisbleforLinks(m_SHOWALLBYREBATEGROUPLabel);
+                t_ret += MakeUnderLineVisibleForLinks(m_SHOWALLBYREBATEGROUPLabel);
               }
             }
           }
@@ -591,10 +591,10 @@ namespace Welririx.Billing
     public Result OnClickPopupRebateGroup()
     {
       Result t_ret = Result.Success;
-      Object t_objWorkOrderTypeCode = GetControlValueContaining(m_SHOWBYREBATEGROUPEditBox);
-      if (t_objWorkOrderTypeCode != null)
+      Object t_objShowByRebateGroup = GetControlValueContaining(m_SHOWBYREBATEGROUPEditBox);
+      if (t_objShowByRebateGroup != null)
       {
-        t_ret += CallChildApplet(m_REBATEGROUPPOPUPAPPLETMoniker, OnCloseSetRebateGroupCode, Converter.CastToString(t_objWorkOrderTypeCode));
+        t_ret += CallChildApplet(m_REBATEGROUPPOPUPAPPLETMoniker, OnCloseSetRebateGroupCode, Converter.CastToString(t_objShowByRebateGroup));
       }
       return t_ret;
     }
@@ -629,7 +629,7 @@ namespace Welririx.Billing
       IRebateTransactionCollection t_objRebateTransactionCol = CompList.GetByID(m_REBATETRANSACTIONS) as IRebateTransactionCollection;
       if (t_objRebateTransactionCol != null)
       {
-        t_ret += CallChildApplet(m_ACCOUNTCONTACTSADDREBATETRANSACTIONAPPLETMoniker, OnCloseAdjusmentRollover, t_objRebateTransactionCol.Identity);
+        t_ret += CallChildApplet(m_ACCOUNTCONTACTSADDREBATETRANSACTIONAPPLETMoniker, OnCloseAdjustmentRollover, t_objRebateTransactionCol.Identity);
       }
       else
         t_ret += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object RebateTransactionCollection in CompList in OnClickAddAdjustmentRollover().");
@@ -643,7 +643,7 @@ namespace Welririx.Billing
     /// so the grid and totals show the new row under the same filter. An unknown code, or no saved
     /// code, leaves the view as it is.
     /// </summary>
-    public Result OnCloseAdjusmentRollover(params object[] p_objParams)
+    public Result OnCloseAdjustmentRollover(params object[] p_objParams)
     {
       Result t_ret = Result.Success;
       if (GetStateValue(m_SVCURRENTCLICKEDLINK) != null)
@@ -763,10 +763,10 @@ namespace Welririx.Billing
     /// These two helpers toggle the InfoViewerEnable attribute on the link labels. false disables a
     /// link and true enables it. The control IDs are decorated so they match the client-side names.
     /// </summary>
-    private Result MakeHideUnderLineForLinks(params String[] p_objControlIDs)
+    private Result MakeHideUnderLineForLinks(params String[] p_arrControlIDs)
     {
       Result t_ret = Result.Success;
-      foreach (String t_strLabelName in p_objControlIDs)
+      foreach (String t_strLabelName in p_arrControlIDs)
       {
         t_ret += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName(t_strLabelName), "InfoViewerEnable", false));
       }
@@ -774,11 +774,11 @@ namespace Welririx.Billing
     }
     #endregion
     
-    #region  MakeUnderLineVisisbleforLinks
-    private Result MakeUnderLineVisisbleforLinks(params String[] p_objControlIDs)
+    #region  MakeUnderLineVisibleForLinks
+    private Result MakeUnderLineVisibleForLinks(params String[] p_arrControlIDs)
     {
       Result t_ret = Result.Success;
-      foreach (String t_strLabelName in p_objControlIDs)
+      foreach (String t_strLabelName in p_arrControlIDs)
       {
         t_ret += Page.AddCommand(new CmdSetControlAttribute(GetDecoratedName(t_strLabelName), "InfoViewerEnable", true));
       }
@@ -809,19 +809,19 @@ namespace Welririx.Billing
             t_ret += t_objContactIdentity.LoadByKey();
             if (t_ret.IsSuccess)
             {
-              StringBuilder t_strName = new StringBuilder();
+              StringBuilder t_sbName = new StringBuilder();
               if (t_objContactIdentity.LastName.Length > 0)
               {
-                t_strName.Append(t_objContactIdentity.LastName);
-                t_strName.Append(",");
+                t_sbName.Append(t_objContactIdentity.LastName);
+                t_sbName.Append(",");
               }
               if (t_objContactIdentity.FirstName.Length > 0)
               {
-                t_strName.Append(t_objContactIdentity.FirstName);
-                t_strName.Append(" ");
+                t_sbName.Append(t_objContactIdentity.FirstName);
+                t_sbName.Append(" ");
               }
-              t_strName.Append(t_objContactIdentity.MiddleName);
-              t_ebContactName.Text = t_strName.ToString();
+              t_sbName.Append(t_objContactIdentity.MiddleName);
+              t_ebContactName.Text = t_sbName.ToString();
             }
           }
           else
@@ -973,11 +973,11 @@ namespace Welririx.Billing
     private Result DisplayMessage(String p_sMsgID, String p_strControlID)
     {
       Result t_ret = Result.Success;
-      String t_sMsgID = p_sMsgID;
-      t_ret += ServerApplication.Strings.LoadLocalString(ref t_sMsgID, this, p_sMsgID);
+      String t_sMessage = p_sMsgID;
+      t_ret += ServerApplication.Strings.LoadLocalString(ref t_sMessage, this, p_sMsgID);
       if (!p_strControlID.Equals(NullDefault.StringDefault))
       {
-        t_ret += Page.AddCommand(new CmdSetValidationMsg(p_strControlID, t_sMsgID));
+        t_ret += Page.AddCommand(new CmdSetValidationMsg(p_strControlID, t_sMessage));
       }
       return t_ret;
     }
