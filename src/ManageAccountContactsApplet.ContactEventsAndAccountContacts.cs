@@ -64,7 +64,7 @@ namespace Welririx.Billing
             else
             {
                 result += new Result(
-                    (object) this, 0, ResultSeverity.Error,
+                    this, 0, ResultSeverity.Error,
                     "AccountContact component is null in " +
                     "OnChangeSeasonalEffectiveFromDate");
             }
@@ -102,7 +102,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result((object) this, 0, ResultSeverity.Error,
+                result += new Result(this, 0, ResultSeverity.Error,
                 "AccountContact component is null in " +
                 "SwapContactInformation");
             }
@@ -140,7 +140,7 @@ namespace Welririx.Billing
                 else
                 {
                     result += new Result(
-                        (object)this, 0, ResultSeverity.Error,
+                        this, 0, ResultSeverity.Error,
                         "AccountContact component is null in " +
                         "SwapSeasonalInformation");
                 }
@@ -234,7 +234,7 @@ namespace Welririx.Billing
                 }
                 catch (Exception exception)
                 {
-                    result += new Result((object)this, 3,
+                    result += new Result(this, 3,
                         ResultSeverity.Error, exception.Message);
                 }
 
@@ -421,7 +421,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result((object) this, 4,
+                        result += new Result(this, 4,
                         ResultSeverity.Error,
                             "Control "
                             + m_ACCOUNTNUMBEREditBox
@@ -441,7 +441,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result((object)this, 4,
+                        result += new Result(this, 4,
                           ResultSeverity.Error,
                             "Control "
                             + m_ACCOUNTADDRESSEditBox
@@ -464,7 +464,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result((object)this, 3,
+                result += new Result(this, 3,
               ResultSeverity.Error,
                     "Unable to retrieve state " + "values in DisplayAccountInformation().");
             }
@@ -506,10 +506,10 @@ namespace Welririx.Billing
                         drResponsiblePartys[0]["gcResponsibleParty"]);
 
                 //Account.Customer can only hold 85 Char
-                if (strResponsiblePartyName.Length > 85)
+                if (strResponsiblePartyName.Length > Account.CustomerLength)
                 {
                     p_objAccount.Customer 
-                        = strResponsiblePartyName.Substring(0, 85).Trim();
+                        = strResponsiblePartyName.Substring(0, Account.CustomerLength).Trim();
                 }
                 else
                 {
@@ -552,7 +552,7 @@ namespace Welririx.Billing
             // A duplicate identity returns an error and leaves the table unchanged.
             if (drAccountContacts.Length > 0)
             {
-                result += new Result((object)this, 3, ResultSeverity.Error,
+                result += new Result(this, 3, ResultSeverity.Error,
                   "Could not add duplicate Identity "
                     + "as Account Contact in " + "AddAccountContacts().");
             }
@@ -652,7 +652,7 @@ namespace Welririx.Billing
             {
                 // Any failure, such as a missing source column, leaves p_dtDisplayAccountContacts
                 // partly filled; callers must check the result before using it.
-                result += new Result((object)this, 3, ResultSeverity.Error,
+                result += new Result(this, 3, ResultSeverity.Error,
                     "Unable to create " + "AccountContacts DataTable in BuildAccountContacts().");
             }
             return result;
@@ -734,7 +734,7 @@ namespace Welririx.Billing
             }
             catch
             {
-                result += new Result((object)this, 3, ResultSeverity.Error,
+                result += new Result(this, 3, ResultSeverity.Error,
                     "Unable to create " + "AccountContacts DataTable in CreateAccountContacts().");
             }
 
@@ -881,7 +881,7 @@ namespace Welririx.Billing
             }
             catch
             {
-                result += new Result((object)this, 3, ResultSeverity.Error,
+                result += new Result(this, 3, ResultSeverity.Error,
                     "Unable to delete AccountContact" + " in DeleteAccountContact().");
             }
 
@@ -928,7 +928,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result((object)this, 4, ResultSeverity.Error,
+                        result += new Result(this, 4, ResultSeverity.Error,
                           "Unable to find " + "AccountContacts Grid " + "Control in DisplayAccountContacts().");
                     }
                 }
@@ -995,7 +995,7 @@ namespace Welririx.Billing
             }
             catch
             {
-                result += new Result((object)this, 3, ResultSeverity.Error,
+                result += new Result(this, 3, ResultSeverity.Error,
                     "Unable to fill the " + "AccountContact DataRow in FillAccountContact().");
             }
 
@@ -1021,7 +1021,7 @@ namespace Welririx.Billing
             }
             catch
             {
-                result += new Result((object)this, 3, ResultSeverity.Error,
+                result += new Result(this, 3, ResultSeverity.Error,
                     "Unable to get the existing " + "AccountContacts records in GetActiveAccountContactsCount().");
             }
 
@@ -1123,7 +1123,7 @@ namespace Welririx.Billing
                         }
                         catch
                         {
-                            result += new Result((object)this, 3,
+                            result += new Result(this, 3,
                                 ResultSeverity.Error,
                                 "Unable to load the " + "AccountContacts DataTable in LoadAccountContacts().");
                         }
@@ -1248,7 +1248,7 @@ namespace Welririx.Billing
             }
             catch
             {
-                result += new Result((object)this, 3, ResultSeverity.Error,
+                result += new Result(this, 3, ResultSeverity.Error,
                     "Unable to synchronize " + "AccountContact class with the AccountContact DataRow " + "in SynchronizeAccountContact().");
             }
 

@@ -43,7 +43,7 @@ namespace Welririx.Billing
 					DataSet l_dsAccountContactsInformation = (DataSet)l_objSVAccountContactsInformation;
 					int l_intAccountContactInformationID = Converter.CastToInt(l_objSVAccountContactInformationID);
 
-					IContact	l_idtContact = null;
+					IContact	l_objContact = null;
 
 					int			l_intIdentityKey		= NullDefault.IntDefault;
 					string		l_strInformalName	    = NullDefault.StringDefault;
@@ -75,12 +75,12 @@ namespace Welririx.Billing
 
 					#region if Identity Key is valid	
 					// The contact is only looked up for identity keys greater than 1. For any
-					// other key l_idtContact stays null, and the address update below is skipped
+					// other key l_objContact stays null, and the address update below is skipped
 					// by the same test.
 					if (l_Result.IsSuccess && (l_intIdentityKey > 1))
 					{
 						l_Result += GetIdentityInformation(l_intIdentityKey, false, 
-							l_dsAccountContactsInformation.Tables[m_ACCOUNTCONTACTS], out l_idtContact);
+							l_dsAccountContactsInformation.Tables[m_ACCOUNTCONTACTS], out l_objContact);
 					}
 					#endregion
 
@@ -103,7 +103,7 @@ namespace Welririx.Billing
 						if (l_intIdentityKey > 1)
 						{
 							l_Result += UpdateSendBillCopiesToAddress(l_intAccountContactInformationID, 
-								l_dsAccountContactsInformation.Tables[m_SENDCOPIESTOS], l_idtContact);
+								l_dsAccountContactsInformation.Tables[m_SENDCOPIESTOS], l_objContact);
 						}
 					}
 					#endregion
@@ -277,11 +277,11 @@ namespace Welririx.Billing
 					// A fresh contact component is created and filled from the key. This differs
 					// from the edit close handler, which goes through GetIdentityInformation
 					// against the AccountContacts table.
-					IContact l_idtContact = (NewComponent(m_CONTACTMoniker, CurrentUser) as IContact);
+					IContact l_objContact = (NewComponent(m_CONTACTMoniker, CurrentUser) as IContact);
 
-					if (l_idtContact != null)
+					if (l_objContact != null)
 					{
-						l_Result += GetContactInformation(l_intIdentityKey, ref l_idtContact);
+						l_Result += GetContactInformation(l_intIdentityKey, ref l_objContact);
 					}
 					else
 					{
@@ -296,7 +296,7 @@ namespace Welririx.Billing
 					{
 						l_Result += UpdateSendBillCopiesToAddress(l_intAccountContactInformationID,
 							l_dsAccountContactsInformation.Tables[m_SENDCOPIESTOS],
-							l_idtContact);
+							l_objContact);
 					}
 					#endregion
 
@@ -347,13 +347,13 @@ namespace Welririx.Billing
 				DataSet l_dsAccountContactsInformation = (DataSet)l_objSVAccountContactsInformation;
 				
 				ArrayList l_alIdentityKey = new ArrayList();
-				ArrayList l_alExcludeAccountContactID =  new ArrayList();
+				ArrayList l_alExistingFromDates =  new ArrayList();
 				
 				// The exclusion list is built from the gcFromDate column of SendNoticesTo with no
 				// filter, so it covers every row.
 				l_Result += GetColumnValues("gcFromDate", NullDefault.StringDefault, 
 					l_dsAccountContactsInformation.Tables[m_SENDNOTICESTOS], 
-					out l_alExcludeAccountContactID);
+					out l_alExistingFromDates);
 
 				if (l_Result.IsSuccess)
 				{
@@ -373,7 +373,7 @@ namespace Welririx.Billing
 				{
 					l_Result += CallChildApplet(m_SENDTO_ADDEDITApplet, 
 						new Welririx.UI.Web.Events.EventDelegate(this.OnCloseSendNoticesToAddNew),
-						l_alIdentityKey, l_alExcludeAccountContactID,
+						l_alIdentityKey, l_alExistingFromDates,
 						AccountContactsRecipientType.SendNoticesTo);
 				}
 
@@ -409,7 +409,7 @@ namespace Welririx.Billing
 				if (l_objSVAccountContactsInformation != null)
 				{
 					DataSet l_dsAccountContactsInformation = (DataSet)l_objSVAccountContactsInformation;
-					IContact	l_idtContact				= null;
+					IContact	l_objContact				= null;
 
 					int			l_intIdentityKey			= NullDefault.IntDefault;
 					string		l_strInformalName			= NullDefault.StringDefault;
@@ -446,7 +446,7 @@ namespace Welririx.Billing
 							//Load Identity information into Identity component 
 							l_Result += GetIdentityInformation(l_intIdentityKey, false, 
 								l_dsAccountContactsInformation.Tables[m_ACCOUNTCONTACTS],
-								out l_idtContact);
+								out l_objContact);
 						}
 						else
 						{
@@ -463,7 +463,7 @@ namespace Welririx.Billing
 						// never null at this point, because the default key was rejected earlier.
 						l_Result += AddSendNoticesTo(l_dsAccountContactsInformation.Tables[m_SENDNOTICESTOS],
 							l_strInformalName, l_strRecipientID, l_dteFromDate, l_dteToDate,l_intQuantity,
-							l_idtContact);
+							l_objContact);
 					}
 					#endregion
 
@@ -518,7 +518,7 @@ namespace Welririx.Billing
 					DataSet l_dsAccountContactsInformation = (DataSet)l_objSVAccountContactsInformation;					
 					
 					ArrayList l_alIdentityKey = new ArrayList();
-					ArrayList l_alExcludeAccountContactID =  new ArrayList();
+					ArrayList l_alExistingFromDates =  new ArrayList();
 
 					// These defaults are passed on to the applet for any column that is DBNull, or
 					// when no row matches the ID.
@@ -532,7 +532,7 @@ namespace Welririx.Billing
 					#region  Load the Datatable: AccountContacts Ids in the Dataset associated with the state value =>m_SVAccountContactsInformation including parent records into ArrayList List :
 					l_Result += GetColumnValues("gcFromDate", NullDefault.StringDefault, 
 						l_dsAccountContactsInformation.Tables[m_SENDNOTICESTOS], 
-						out l_alExcludeAccountContactID);
+						out l_alExistingFromDates);
 
 					#region get the recipient identity key list
 					if (l_Result.IsSuccess)
@@ -593,7 +593,7 @@ namespace Welririx.Billing
 						// edit mode. The add call sends only the two lists and the recipient type.
 						l_Result += CallChildApplet(m_SENDTO_ADDEDITApplet, 
 							new Welririx.UI.Web.Events.EventDelegate(this.OnCloseSendNoticesToEdit),
-							l_alIdentityKey, l_alExcludeAccountContactID,
+							l_alIdentityKey, l_alExistingFromDates,
 							l_strSendToLine1, l_strSendToLine2, l_dteFromDate, l_dteToDate, l_intSendNoticeQty,
 							AccountContactsRecipientType.SendNoticesTo);
 
@@ -637,7 +637,7 @@ namespace Welririx.Billing
 					DataSet l_dsAccountContactsInformation = (DataSet)l_objSVAccountContactsInformation;
 					int l_intAccountContactInformationID = Converter.CastToInt(l_objSVAccountContactInformationID);
 					
-					IContact	l_idtContact		 = null;
+					IContact	l_objContact		 = null;
 					int			l_intIdentityKey		 = NullDefault.IntDefault;
 					string		l_strSendToLine1		 = NullDefault.StringDefault;
 					string		l_strSendToLine2		 = NullDefault.StringDefault;
@@ -671,7 +671,7 @@ namespace Welririx.Billing
 						if (l_intIdentityKey > 1)
 						{
 							l_Result += GetIdentityInformation(l_intIdentityKey, false, 
-								l_dsAccountContactsInformation.Tables[m_ACCOUNTCONTACTS], out l_idtContact);
+								l_dsAccountContactsInformation.Tables[m_ACCOUNTCONTACTS], out l_objContact);
 						}
 					}
 					#endregion
@@ -692,10 +692,10 @@ namespace Welririx.Billing
 					{
 						if (l_intIdentityKey > 1)
 						{
-							// This repeats the key test from above, so l_idtContact is non-null
+							// This repeats the key test from above, so l_objContact is non-null
 							// whenever it is used here.
 							l_Result += UpdateSendNoticesToAddress(l_intAccountContactInformationID, 
-								l_dsAccountContactsInformation.Tables[m_SENDNOTICESTOS], l_idtContact);
+								l_dsAccountContactsInformation.Tables[m_SENDNOTICESTOS], l_objContact);
 						}
 					}
 					#endregion
@@ -858,11 +858,11 @@ namespace Welririx.Billing
 					int l_intIdentityKey = Converter.CastToInt(p_parameters[0]);
 					#endregion
 
-					IContact l_idtContact = (NewComponent(m_CONTACTMoniker, CurrentUser) as IContact);
+					IContact l_objContact = (NewComponent(m_CONTACTMoniker, CurrentUser) as IContact);
 
-					if (l_idtContact != null)
+					if (l_objContact != null)
 					{
-						l_Result += GetContactInformation(l_intIdentityKey, ref l_idtContact);
+						l_Result += GetContactInformation(l_intIdentityKey, ref l_objContact);
 					}
 					else
 					{
@@ -875,7 +875,7 @@ namespace Welririx.Billing
 					{
 						l_Result += UpdateSendNoticesToAddress(l_intAccountContactInformationID,
 							l_dsAccountContactsInformation.Tables[m_SENDNOTICESTOS],
-							l_idtContact);
+							l_objContact);
 					}
 					#endregion
 
@@ -991,7 +991,7 @@ namespace Welririx.Billing
 			DBOperativeCollection ops = new DBOperativeCollection();
 			// Every condition is built with this alias and a "Contact.*" path, so the field paths
 			// have to exist under that alias.
-			string l_stryAliasName = "Resources";
+			string l_strAliasName = "Resources";
 
 			// Get the   Contact object
 			IContact l_Contact = CompList.GetByID(m_CONTACT) as IContact;
@@ -1012,35 +1012,35 @@ namespace Welririx.Billing
 
 				if (eveningPhone.Length > 0)
 				{
-					ops.Add(new IDOperativeByCommonID(l_stryAliasName, "Contact.EveningPhone", ComparisonOperator.Like, eveningPhone));
+					ops.Add(new IDOperativeByCommonID(l_strAliasName, "Contact.EveningPhone", ComparisonOperator.Like, eveningPhone));
 				}
 				if (dayPhone.Length > 0)
 				{
-					ops.Add(new IDOperativeByCommonID(l_stryAliasName, "Contact.DayPhone", ComparisonOperator.Like, dayPhone));
+					ops.Add(new IDOperativeByCommonID(l_strAliasName, "Contact.DayPhone", ComparisonOperator.Like, dayPhone));
 				}
 				if (eMail.Length > 0)
 				{
-					ops.Add(new IDOperativeByCommonID(l_stryAliasName, "Contact.EMailAddress", ComparisonOperator.Like, eMail));
+					ops.Add(new IDOperativeByCommonID(l_strAliasName, "Contact.EMailAddress", ComparisonOperator.Like, eMail));
 				}
 				if (lastName.Length > 0)
 				{
-					ops.Add(new IDOperativeByCommonID(l_stryAliasName, "Contact.Identity.LastName", ComparisonOperator.Like, lastName));
+					ops.Add(new IDOperativeByCommonID(l_strAliasName, "Contact.Identity.LastName", ComparisonOperator.Like, lastName));
 				}
 				if (city.Length > 0)
 				{
-					ops.Add(new IDOperativeByCommonID(l_stryAliasName, "Contact.City", ComparisonOperator.Like, city));
+					ops.Add(new IDOperativeByCommonID(l_strAliasName, "Contact.City", ComparisonOperator.Like, city));
 				}
 				if (firstName.Length > 0)
 				{
-					ops.Add(new IDOperativeByCommonID(l_stryAliasName, "Contact.Identity.FirstName", ComparisonOperator.Like, firstName));
+					ops.Add(new IDOperativeByCommonID(l_strAliasName, "Contact.Identity.FirstName", ComparisonOperator.Like, firstName));
 				}
 				if (state.Length > 0)
 				{
-					ops.Add(new IDOperativeByCommonID(l_stryAliasName, "Contact.State", ComparisonOperator.Like, state));
+					ops.Add(new IDOperativeByCommonID(l_strAliasName, "Contact.State", ComparisonOperator.Like, state));
 				}
 				if (zipCode.Length > 0)
 				{
-					ops.Add(new IDOperativeByCommonID(l_stryAliasName, "Contact.PostalCode", ComparisonOperator.Like, zipCode));
+					ops.Add(new IDOperativeByCommonID(l_strAliasName, "Contact.PostalCode", ComparisonOperator.Like, zipCode));
 				}
 				// The condition set is kept in state so the same search can be rebuilt later. It
 				// is saved before LoadContacts runs, even if that call then fails.

@@ -78,16 +78,16 @@ namespace Welririx.Billing
 					// Cast state values to DataSet
 					DataSet AccountContactsDS = (DataSet) AccountContactsInformation;
 					// Create parameter variables with default values
-					string AccountStatus = NullDefault.StringDefault;
-					DateTime AccountStatusEffectiveDate = NullDefault.DateTimeDefault;
+					string ResponsiblePartyName = NullDefault.StringDefault;
+					DateTime EffectiveDate = NullDefault.DateTimeDefault;
 
 					// Cast parameters to their corresponding types
 					try
 					{
 						// Index 1 is read even though only Length > 0 is checked. A one-element
 						// array throws here, and the catch turns that into a Critical result.
-						AccountStatus = Converter.CastToString(p_parameters[0]);
-						AccountStatusEffectiveDate = Convert.ToDateTime(p_parameters[1]);
+						ResponsiblePartyName = Converter.CastToString(p_parameters[0]);
+						EffectiveDate = Convert.ToDateTime(p_parameters[1]);
 					}
 					catch
 					{
@@ -97,7 +97,7 @@ namespace Welririx.Billing
 					if (myResult.IsSuccess)
 					{
 						// Changes the party and log tables of the DataSet taken from state.
-						myResult += AddResponsibleParty(AccountContactsDS.Tables[m_RESPONSIBLEPARTYS], AccountContactsDS.Tables[m_RESPONSIBLEPARTYLOGS], AccountStatus, AccountStatusEffectiveDate);
+						myResult += AddResponsibleParty(AccountContactsDS.Tables[m_RESPONSIBLEPARTYS], AccountContactsDS.Tables[m_RESPONSIBLEPARTYLOGS], ResponsiblePartyName, EffectiveDate);
 					}
 
 					if (myResult.IsSuccess)
@@ -146,8 +146,8 @@ namespace Welririx.Billing
 					ArrayList AccountContactIdentityKeys = new ArrayList();
 					ArrayList RPEffectivedates = new ArrayList();
 					// Create parameter variables with default values
-					string AccountStatus = NullDefault.StringDefault;
-					DateTime AccountStatusEffectiveDate = NullDefault.DateTimeDefault;
+					string ResponsiblePartyName = NullDefault.StringDefault;
+					DateTime EffectiveDate = NullDefault.DateTimeDefault;
 					// Get account
 					IAccount AccountComponent = CompList.GetByID(m_ACCOUNT) as IAccount;
 					// Create parameter variables with default values
@@ -184,11 +184,11 @@ namespace Welririx.Billing
 								// Get all values
 								if(selectedRow["gcResponsibleParty"] != DBNull.Value)
 								{
-									AccountStatus = Converter.CastToString(selectedRow["gcResponsibleParty"]);
+									ResponsiblePartyName = Converter.CastToString(selectedRow["gcResponsibleParty"]);
 								}
 								if(selectedRow["gcEffectiveDate"] != DBNull.Value)
 								{
-									AccountStatusEffectiveDate = Convert.ToDateTime(selectedRow["gcEffectiveDate"]);
+									EffectiveDate = Convert.ToDateTime(selectedRow["gcEffectiveDate"]);
 								}
 								if(selectedRow["gcResponsiblePartyKey"] != DBNull.Value)
 								{
@@ -212,7 +212,7 @@ namespace Welririx.Billing
 						if(myResult.IsSuccess)
 						{
 							//Pass values to open edit applet
-							myResult += CallChildApplet(m_RESPONSIBLEPARTY_ADDEDITApplet, new EventDelegate(OnCloseResponsiblePartyEdit), AccountContactIdentityKeys, Relationships, RPEffectivedates, AccountStatus, AccountStatusEffectiveDate, AccountComponent.OpenDate);
+							myResult += CallChildApplet(m_RESPONSIBLEPARTY_ADDEDITApplet, new EventDelegate(OnCloseResponsiblePartyEdit), AccountContactIdentityKeys, Relationships, RPEffectivedates, ResponsiblePartyName, EffectiveDate, AccountComponent.OpenDate);
 							// The row ID is stored only after the child applet is opened, because
 							// OnCloseResponsiblePartyEdit reads it back from state. Without it,
 							// the close handler reports a Critical result instead of updating the
@@ -241,27 +241,27 @@ namespace Welririx.Billing
 				// Get state values
 				object AccountContactsInformation = GetStateValue(m_SVAccountContactsInformation);
 				// Get selected row
-				object Row = GetStateValue(m_SVAccountContactInformationID);
+				object RowID = GetStateValue(m_SVAccountContactInformationID);
 				if (AccountContactsInformation != null)
 				{
 					// The row ID is saved only when the edit applet is opened, so it is null if
 					// the edit click did not get that far.
-					if (Row != null)
+					if (RowID != null)
 					{
 						// Cast state values to DataSet
 						DataSet AccountContactsDS = (DataSet) AccountContactsInformation;
 						// Cast row to int
-						int AccountContactInformationID = Converter.CastToInt(Row);
+						int AccountContactInformationID = Converter.CastToInt(RowID);
 
 						// Create parameter variables with default values
-						string AccountStatus = NullDefault.StringDefault;
-						DateTime AccountStatusEffectiveDate = NullDefault.DateTimeDefault;
+						string ResponsiblePartyName = NullDefault.StringDefault;
+						DateTime EffectiveDate = NullDefault.DateTimeDefault;
 
 						// Cast parameters to their corresponding types
 						try
 						{
-							AccountStatus = Converter.CastToString(p_parameters[0]);
-							AccountStatusEffectiveDate = Convert.ToDateTime(p_parameters[1]);
+							ResponsiblePartyName = Converter.CastToString(p_parameters[0]);
+							EffectiveDate = Convert.ToDateTime(p_parameters[1]);
 						}
 						catch
 						{
@@ -270,7 +270,7 @@ namespace Welririx.Billing
 
 						if (myResult.IsSuccess)
 						{
-							myResult += UpdateResponsibleParty(AccountContactInformationID, AccountContactsDS.Tables[m_RESPONSIBLEPARTYS], AccountContactsDS.Tables[m_RESPONSIBLEPARTYLOGS], AccountStatus, AccountStatusEffectiveDate);
+							myResult += UpdateResponsibleParty(AccountContactInformationID, AccountContactsDS.Tables[m_RESPONSIBLEPARTYS], AccountContactsDS.Tables[m_RESPONSIBLEPARTYLOGS], ResponsiblePartyName, EffectiveDate);
 						}
 
 						if (myResult.IsSuccess)
@@ -614,16 +614,16 @@ namespace Welririx.Billing
 				// Get state values
 				object AccountContactsInformation = GetStateValue(m_SVAccountContactsInformation);
 				// Get selected row
-				object Row = GetStateValue(m_SVAccountContactInformationID);
+				object RowID = GetStateValue(m_SVAccountContactInformationID);
 				if (AccountContactsInformation != null)
 				{
-					if (Row != null)
+					if (RowID != null)
 					{
 						// Cast state values to DataSet
 						DataSet AccountContactsDS = (DataSet) AccountContactsInformation;
 						// Cast state values to int
-						int AccountContactInformationID = Converter.CastToInt(Row);
-						IContact Address = null;
+						int AccountContactInformationID = Converter.CastToInt(RowID);
+						IContact SelectedIdentity = null;
 						// Create parameter variables with default values
 						int IdentityKey = NullDefault.IntDefault;
 						string Line1 = NullDefault.StringDefault;
@@ -648,7 +648,7 @@ namespace Welririx.Billing
 							// The address lookup runs only for keys greater than 1. Otherwise only
 							// the lines and date are updated and the address is left as it was.
 							if(IdentityKey > 1)
-								myResult += GetIdentityInformation(IdentityKey, false, AccountContactsDS.Tables[m_ACCOUNTCONTACTS], out Address);
+								myResult += GetIdentityInformation(IdentityKey, false, AccountContactsDS.Tables[m_ACCOUNTCONTACTS], out SelectedIdentity);
 						}
 
 						// Called method to save values
@@ -661,10 +661,10 @@ namespace Welririx.Billing
 
 						if (myResult.IsSuccess)
 						{
-							// Uses the same key check as the lookup above, so a null Address is
+							// Uses the same key check as the lookup above, so a null SelectedIdentity is
 							// never passed to the update.
 							if(IdentityKey > 1)
-								myResult += UpdateSendBillToAddress(AccountContactInformationID, AccountContactsDS.Tables[m_SENDBILLSTOS], Address);
+								myResult += UpdateSendBillToAddress(AccountContactInformationID, AccountContactsDS.Tables[m_SENDBILLSTOS], SelectedIdentity);
 						}
 
 						if (myResult.IsSuccess)
@@ -779,27 +779,27 @@ namespace Welririx.Billing
 				object AccountContactsInformation = GetStateValue(m_SVAccountContactsInformation);
 
 				// Get selected row
-				object Row = GetStateValue(m_SVAccountContactInformationID);
+				object RowID = GetStateValue(m_SVAccountContactInformationID);
 				if (AccountContactsInformation != null)
 				{
-					if (Row != null)
+					if (RowID != null)
 					{
 						// Create Component
-						IContact Address = null;
+						IContact SelectedIdentity = null;
 						// Cast state values to DataSet
 						DataSet AccountContactsDS = (DataSet) AccountContactsInformation;
 						// Cast to int
-						int AccountContactInformationID = Converter.CastToInt(Row);
+						int AccountContactInformationID = Converter.CastToInt(RowID);
 						// The picker returns the chosen identity key as the first parameter.
 						int IdentityKey = Converter.CastToInt(p_parameters[0]);
 
 						// A new contact component is created and then filled by
 						// GetContactInformation through the ref argument.
-						Address = NewComponent(m_CONTACTMoniker, CurrentUser) as IContact;
+						SelectedIdentity = NewComponent(m_CONTACTMoniker, CurrentUser) as IContact;
 
-						if (Address != null)
+						if (SelectedIdentity != null)
 						{
-							myResult += GetContactInformation(IdentityKey, ref Address);
+							myResult += GetContactInformation(IdentityKey, ref SelectedIdentity);
 						}
 						else
 						{
@@ -809,7 +809,7 @@ namespace Welririx.Billing
 						if (myResult.IsSuccess)
 						{
 							// Runs only if the component was created and filled without error.
-							myResult += UpdateSendBillToAddress(AccountContactInformationID, AccountContactsDS.Tables[m_SENDBILLSTOS], Address);
+							myResult += UpdateSendBillToAddress(AccountContactInformationID, AccountContactsDS.Tables[m_SENDBILLSTOS], SelectedIdentity);
 						}
 
 						if (myResult.IsSuccess)

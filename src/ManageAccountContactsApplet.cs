@@ -569,7 +569,7 @@ namespace Welririx.Billing
                         int iAccountContactsInformationID = Converter.CastToInt(p_parameters[0]);
                         int iContactKey = NullDefault.IntDefault;                        
                         string strContactCapacity = NullDefault.StringDefault;
-                        DateTime dtmContactCapcityFromDate = NullDefault.DateTimeDefault;
+                        DateTime dtmContactCapacityFromDate = NullDefault.DateTimeDefault;
                         DateTime dtmContactCapacityToDate = NullDefault.DateTimeDefault;
                         DataRow drAccountContacts = null;
                         int iEntitlementPercent = NullDefault.IntDefault;
@@ -590,7 +590,7 @@ namespace Welririx.Billing
                             }
                             if (drAccountContacts["gcAccountContactCapacityFrom"] != DBNull.Value)
                             {
-                                dtmContactCapcityFromDate = Convert.ToDateTime(drAccountContacts["gcAccountContactCapacityFrom"]);
+                                dtmContactCapacityFromDate = Convert.ToDateTime(drAccountContacts["gcAccountContactCapacityFrom"]);
                             }
                             if (drAccountContacts["gcAccountContactCapacityTo"] != DBNull.Value)
                             {
@@ -607,7 +607,7 @@ namespace Welririx.Billing
                         }
                         if (res.IsSuccess)
                         {                            
-                            res += CallChildApplet(m_ACCOUNTCONTACT_UPDATEApplet, new EventDelegate(OnCloseAccountContactUpdate), objAccount.AccountKey, iContactKey, strContactCapacity, dtmContactCapcityFromDate, dtmContactCapacityToDate, iEntitlementPercent, strEntitlementValues);
+                            res += CallChildApplet(m_ACCOUNTCONTACT_UPDATEApplet, new EventDelegate(OnCloseAccountContactUpdate), objAccount.AccountKey, iContactKey, strContactCapacity, dtmContactCapacityFromDate, dtmContactCapacityToDate, iEntitlementPercent, strEntitlementValues);
                             // The row ID is kept in state because the close handler receives only
                             // the child applet's result and needs the ID to know which row to
                             // update.
@@ -732,9 +732,9 @@ namespace Welririx.Billing
                                 // A contact is blocked from deletion while any responsible-party
                                 // log row for its identity has a mode other than a delete mode.
                                 DataRow[] drResponsiblePartyLogs = dsAccountContactsInformation.Tables[m_RESPONSIBLEPARTYLOGS].Select();
-                                foreach (DataRow dtrwResponsiblePartyLog in drResponsiblePartyLogs)
+                                foreach (DataRow drResponsiblePartyLog in drResponsiblePartyLogs)
                                 {
-                                    if (Converter.CastToInt(dtrwResponsiblePartyLog["gcContactIdentityKey"]).Equals(Converter.CastToInt(drAccountContacts["gcIdentityKey"])) && !Converter.CastToString(dtrwResponsiblePartyLog["gcResponsiblePartyLogMode"]).StartsWith(Converter.CastToString(AccountContactMode.Delete), StringComparison.OrdinalIgnoreCase))
+                                    if (Converter.CastToInt(drResponsiblePartyLog["gcContactIdentityKey"]).Equals(Converter.CastToInt(drAccountContacts["gcIdentityKey"])) && !Converter.CastToString(drResponsiblePartyLog["gcResponsiblePartyLogMode"]).StartsWith(Converter.CastToString(AccountContactMode.Delete), StringComparison.OrdinalIgnoreCase))
                                     {
                                         blnValidDelete = false;
                                     }
@@ -779,8 +779,7 @@ namespace Welririx.Billing
                             }
                             else
                             {
-                                string NODeleteAccountContact = LoadLocalString("NODeleteAccountContact");
-                                res += OpenMessageBox(NODeleteAccountContact, CmdShowMessageBox.MessageBoxType.OKOnly);
+                                res += OpenMessageBox(LoadLocalString("NODeleteAccountContact"), CmdShowMessageBox.MessageBoxType.OKOnly);
                                 GridState gsAccountContacts = (GridState)GetControlValue(GetDecoratedName(m_ACCOUNTCONTACTSGrid));
                                 gsAccountContacts.Refresh(true);
                             }
