@@ -64,7 +64,7 @@ namespace Welririx.Billing
             else
             {
                 result += new Result(
-                    this, 0, ResultSeverity.Error,
+                    this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                     "AccountContact component is null in " +
                     "OnChangeSeasonalEffectiveFromDate");
             }
@@ -102,7 +102,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 0, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                 "AccountContact component is null in " +
                 "SwapContactInformation");
             }
@@ -140,7 +140,7 @@ namespace Welririx.Billing
                 else
                 {
                     result += new Result(
-                        this, 0, ResultSeverity.Error,
+                        this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                         "AccountContact component is null in " +
                         "SwapSeasonalInformation");
                 }
@@ -234,7 +234,7 @@ namespace Welririx.Billing
                 }
                 catch (Exception exception)
                 {
-                    result += new Result(this, 3,
+                    result += new Result(this, ResultCodesApplet.FAILEDOperation,
                         ResultSeverity.Error, exception.Message);
                 }
 
@@ -421,7 +421,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, 4,
+                        result += new Result(this, ResultCodesApplet.NOTFOUNDControl,
                         ResultSeverity.Error,
                             "Control "
                             + m_ACCOUNTNUMBEREditBox
@@ -441,7 +441,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, 4,
+                        result += new Result(this, ResultCodesApplet.NOTFOUNDControl,
                           ResultSeverity.Error,
                             "Control "
                             + m_ACCOUNTADDRESSEditBox
@@ -464,7 +464,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 3,
+                result += new Result(this, ResultCodesApplet.FAILEDOperation,
               ResultSeverity.Error,
                     "Unable to retrieve state " + "values in DisplayAccountInformation().");
             }
@@ -552,7 +552,7 @@ namespace Welririx.Billing
             // A duplicate identity returns an error and leaves the table unchanged.
             if (drAccountContacts.Length > 0)
             {
-                result += new Result(this, 3, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                   "Could not add duplicate Identity "
                     + "as Account Contact in " + "AddAccountContacts().");
             }
@@ -652,7 +652,7 @@ namespace Welririx.Billing
             {
                 // Any failure, such as a missing source column, leaves p_dtDisplayAccountContacts
                 // partly filled; callers must check the result before using it.
-                result += new Result(this, 3, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                     "Unable to create " + "AccountContacts DataTable in BuildAccountContacts().");
             }
             return result;
@@ -734,7 +734,7 @@ namespace Welririx.Billing
             }
             catch
             {
-                result += new Result(this, 3, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                     "Unable to create " + "AccountContacts DataTable in CreateAccountContacts().");
             }
 
@@ -881,7 +881,7 @@ namespace Welririx.Billing
             }
             catch
             {
-                result += new Result(this, 3, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                     "Unable to delete AccountContact" + " in DeleteAccountContact().");
             }
 
@@ -928,7 +928,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, 4, ResultSeverity.Error,
+                        result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
                           "Unable to find " + "AccountContacts Grid " + "Control in DisplayAccountContacts().");
                     }
                 }
@@ -995,7 +995,7 @@ namespace Welririx.Billing
             }
             catch
             {
-                result += new Result(this, 3, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                     "Unable to fill the " + "AccountContact DataRow in FillAccountContact().");
             }
 
@@ -1021,7 +1021,7 @@ namespace Welririx.Billing
             }
             catch
             {
-                result += new Result(this, 3, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                     "Unable to get the existing " + "AccountContacts records in GetActiveAccountContactsCount().");
             }
 
@@ -1123,7 +1123,7 @@ namespace Welririx.Billing
                         }
                         catch
                         {
-                            result += new Result(this, 3,
+                            result += new Result(this, ResultCodesApplet.FAILEDOperation,
                                 ResultSeverity.Error,
                                 "Unable to load the " + "AccountContacts DataTable in LoadAccountContacts().");
                         }
@@ -1248,7 +1248,7 @@ namespace Welririx.Billing
             }
             catch
             {
-                result += new Result(this, 3, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
                     "Unable to synchronize " + "AccountContact class with the AccountContact DataRow " + "in SynchronizeAccountContact().");
             }
 

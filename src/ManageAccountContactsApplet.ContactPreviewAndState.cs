@@ -46,7 +46,7 @@ namespace Welririx.Billing
         }
         else
         {
-          r += new Result(this, 0, ResultSeverity.Error, "Contact component is null in AddContactInformation");
+          r += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Contact component is null in AddContactInformation");
         }
       }
 
@@ -257,12 +257,12 @@ namespace Welririx.Billing
         }
         else
         {
-          r += new Result(this, 1, ResultSeverity.Error, "Unable to load ContactOrginal object in CheckOriginalContactAddress");
+          r += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, "Unable to load ContactOrginal object in CheckOriginalContactAddress");
         }
       }
       else
       {
-        r += new Result(this, 0, ResultSeverity.Error, "ContactOrginal component is null in CheckOriginalContactAddress");
+        r += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "ContactOrginal component is null in CheckOriginalContactAddress");
       }
       p_bIsOriginalContactAddress = bIsOriginalContactAddress;
       return r;
@@ -346,7 +346,7 @@ namespace Welririx.Billing
       }
       else
       {
-        r += new Result(this, 0, ResultSeverity.Error, "ContactIdentity component is null in OnClearContactDetails");
+        r += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "ContactIdentity component is null in OnClearContactDetails");
       }
       return r;
     }
@@ -511,12 +511,12 @@ namespace Welririx.Billing
           }
           else
           {
-            r += new Result(this, 4, ResultSeverity.Error, "lblContactAddress control is not found in ShowContactPreview");
+            r += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "lblContactAddress control is not found in ShowContactPreview");
           }
         }
         else
         {
-          r += new Result(this, 4, ResultSeverity.Error, "lblContactIdentity control is not found in ShowContactPreview");
+          r += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "lblContactIdentity control is not found in ShowContactPreview");
         }
       }
       return r;
@@ -603,7 +603,7 @@ namespace Welririx.Billing
         }
         catch (System.Exception e)
         {
-          r += new Result(this, 3, ResultSeverity.Error, e.Message);
+          r += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, e.Message);
         }
       }
       return r;
@@ -637,7 +637,7 @@ namespace Welririx.Billing
         }
         catch (System.Exception e)
         {
-          r += new Result(this, 3, ResultSeverity.Error, e.Message);
+          r += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, e.Message);
         }
       }
       p_sCurrentValue = sCurrentValue;
@@ -780,12 +780,12 @@ namespace Welririx.Billing
           }
           catch (System.Exception e)
           {
-            r += new Result(this, 3, ResultSeverity.Error, e.Message);
+            r += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, e.Message);
           }
         }
         else
         {
-          r += new Result(this, 0, ResultSeverity.Error, "Address component is null in GetServiceAddress");
+          r += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Address component is null in GetServiceAddress");
         }
       }
       return r;
@@ -818,7 +818,7 @@ namespace Welririx.Billing
       }
       else
       {
-        r += new Result(this, 1, ResultSeverity.Error, "Unable to read resource file in DisplayMessage().");
+        r += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, "Unable to read resource file in DisplayMessage().");
       }
       return r;
     }
@@ -857,7 +857,7 @@ namespace Welririx.Billing
       }
       else
       {
-        r += new Result(this, 0, ResultSeverity.Error, "Contact component is null in ClearObject");
+        r += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Contact component is null in ClearObject");
       }
       return r;
     }
@@ -876,7 +876,7 @@ namespace Welririx.Billing
       }
       else
       {
-        r += new Result(this, 0, ResultSeverity.Error, "AccountContact component is null in ClearObject");
+        r += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "AccountContact component is null in ClearObject");
       }
 
       if (r.IsSuccess)
@@ -917,7 +917,7 @@ namespace Welririx.Billing
       }
       else
       {
-        r += new Result(this, 0, ResultSeverity.Error, "AccountContact component is null in ClearAccountContactIdentity");
+        r += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "AccountContact component is null in ClearAccountContactIdentity");
       }
       return r;
     }

@@ -68,7 +68,7 @@ namespace Welririx.Billing
 					}
 					catch(Exception)
 					{
-						l_Result += new Result(this, 3, ResultSeverity.Error, 
+						l_Result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, 
 							"Unable to get Contact Information in OnCloseSendBillCopiesToEdit().");
 					}
 					#endregion
@@ -129,7 +129,7 @@ namespace Welririx.Billing
 				}
 				else
 				{						
-					l_Result += new Result(this, 3, ResultSeverity.Error, 
+					l_Result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, 
 						"Unable to retrieve state values in OnCloseSendBillCopiesToEdit().");
 				}
 			}
@@ -184,7 +184,7 @@ namespace Welririx.Billing
 				}
 				else
 				{						
-					l_Result += new Result(this, 3, ResultSeverity.Error, 
+					l_Result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, 
 						"Unable to retrieve state values in OnClickSendBillCopiesToRemove().");
 				}
 			}
@@ -242,7 +242,7 @@ namespace Welririx.Billing
 				}
 				else
 				{						
-					l_Result += new Result(this, 3, ResultSeverity.Error, 
+					l_Result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, 
 						"Unable to retrieve state values in OnClickSendBillCopiesToSelectAddress().");
 				}
 			}
@@ -287,7 +287,7 @@ namespace Welririx.Billing
 					{
 						// A null component is reported as an error, and the IsSuccess checks that
 						// follow then skip the update, the display and the save.
-						l_Result += new Result(this, 0, ResultSeverity.Error, 
+						l_Result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
 							"Unable to create Contact component in OnCloseSendBillCopiesToSelectAddress().");
 					}
 
@@ -316,7 +316,7 @@ namespace Welririx.Billing
 				}
 				else
 				{						
-					l_Result += new Result(this, 3, ResultSeverity.Error, 
+					l_Result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, 
 						"Unable to retrieve state values in OnCloseSendBillCopiesToSelectAddress().");
 				}
 			}
@@ -381,7 +381,7 @@ namespace Welririx.Billing
 			}
 			else
 			{						
-				l_Result += new Result(this, 3, ResultSeverity.Error, 
+				l_Result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, 
 					"Unable to retrieve state values in OnClickSendNoticesToAddNew().");
 			}
 			return l_Result;
@@ -430,7 +430,7 @@ namespace Welririx.Billing
 					}
 					catch(Exception)
 					{
-						l_Result += new Result(this, 3, ResultSeverity.Error, 
+						l_Result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, 
 							"Unable to get Contact Information in OnCloseSendNoticesToAddNew().");
 					}
 					#endregion
@@ -450,7 +450,7 @@ namespace Welririx.Billing
 						}
 						else
 						{
-							l_Result += new Result(this, 3, ResultSeverity.Error, 
+							l_Result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, 
 								"Unable to retrieve Identity information in OnCloseSendNoticesToAddNew().");
 						}
 					}
@@ -483,7 +483,7 @@ namespace Welririx.Billing
 				}
 				else
 				{						
-					l_Result += new Result(this, 3, ResultSeverity.Error, 
+					l_Result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, 
 						"Unable to retrieve state values in OnCloseSendNoticesToAddNew().");
 				}
 			}
@@ -605,7 +605,7 @@ namespace Welririx.Billing
 				}
 				else
 				{						
-					l_Result += new Result(this, 3, ResultSeverity.Error, 
+					l_Result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, 
 						"Unable to retrieve state values in OnClickSendNoticesToEdit().");
 				}
 			}
@@ -658,7 +658,7 @@ namespace Welririx.Billing
 					}
 					catch(Exception)
 					{
-						l_Result += new Result(this, 3, ResultSeverity.Error, 
+						l_Result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, 
 							"Unable to get Contact Information in OnCloseSendNoticesToEdit().");
 					}
 					#endregion
@@ -716,7 +716,7 @@ namespace Welririx.Billing
 				}
 				else
 				{						
-					l_Result += new Result(this, 3, ResultSeverity.Error, 
+					l_Result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, 
 						"Unable to retrieve state values in OnCloseSendNoticesToEdit().");
 				}			
 			}
@@ -770,7 +770,7 @@ namespace Welririx.Billing
 				}
 				else
 				{						
-					l_Result += new Result(this, 3, ResultSeverity.Error, 
+					l_Result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, 
 						"Unable to retrieve state values in OnClickSendNoticesToRemove().");
 				}
 			}
@@ -825,7 +825,7 @@ namespace Welririx.Billing
 				}
 				else
 				{						
-					l_Result += new Result(this, 3, ResultSeverity.Error, 
+					l_Result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, 
 						"Unable to retrieve state values in OnClickSendNoticesToSelectAddress().");
 				}
 			}
@@ -866,7 +866,7 @@ namespace Welririx.Billing
 					}
 					else
 					{
-						l_Result += new Result(this, 0, ResultSeverity.Error, 
+						l_Result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
 							"Unable to create Contact component in OnCloseSendNoticesToSelectAddress().");
 					}
 
@@ -895,7 +895,7 @@ namespace Welririx.Billing
 				}
 				else
 				{						
-					l_Result += new Result(this, 3, ResultSeverity.Error, 
+					l_Result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, 
 						"Unable to retrieve state values in OnCloseSendNoticesToSelectAddress().");
 				}
 			}
@@ -1051,7 +1051,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				l_Result += new Result(this, 0, ResultSeverity.Error, 
+				l_Result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
 					"Contact component is null in OnClickContactSearch");
 			}
 			return l_Result;
@@ -1197,7 +1197,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					l_Result += new Result(this, 0, ResultSeverity.Error, 
+					l_Result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
 						"AccountContact component is NULL in OnClickNextCreateContactDetails");
 				}
 			}
@@ -1269,7 +1269,7 @@ namespace Welririx.Billing
 					}
 					else
 					{
-						l_Result += new Result(this, 0, ResultSeverity.Error, 
+						l_Result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
 							"AccountContact component is null in OnConfirmUpdateContact");
 					}
 				}
@@ -1311,7 +1311,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				l_Result += new Result(this, 0, ResultSeverity.Error, 
+				l_Result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
 					"AccountContact component is NULL in OnClearContactDetails");
 			}
 			return l_Result;
@@ -1352,7 +1352,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				l_Result += new Result(this, 0, ResultSeverity.Error, 
+				l_Result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
 					"AccountContact component is null in OnChangeSeasonalEffectiveToDate");
 			}
 			return l_Result;

@@ -85,7 +85,7 @@ namespace Welririx.Billing
 					}
 					else
 					{
-						objResult += new Result(this, 0, ResultSeverity.Error,
+						objResult += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
 							"Unable to create ResponsibleParty component in SynchronizeResponsiblePartys().");
 					}
 					
@@ -96,7 +96,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				objResult += new Result(this, 3, ResultSeverity.Error, 
+				objResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, 
 					"Unable to clear the ResponsibleParty collection in SynchronizeResponsiblePartys().");
 			}
 			
@@ -386,7 +386,7 @@ namespace Welririx.Billing
 			}
 			catch (Exception e)
 			{
-				objResult += new Result(this, 3, ResultSeverity.Error, e.ToString());
+				objResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, e.ToString());
 			}
 			
 			return objResult;
@@ -589,7 +589,7 @@ namespace Welririx.Billing
 			}
 			catch
 			{
-				objResult += new Result(this, 3, ResultSeverity.Error,
+				objResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
 					"Unable to fill the SendBillTo DataRow in FillSendBillTo().");
 			}
 
@@ -691,7 +691,7 @@ namespace Welririx.Billing
 			}
 			catch
 			{
-				objResult += new Result(this, 3, ResultSeverity.Error,
+				objResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
 					"Unable to fill the SendBillTo DataRow in FillSendBillToAddress().");
 			}
 
@@ -745,7 +745,7 @@ namespace Welririx.Billing
 				}
 				catch
 				{
-					objResult += new Result(this, 3, ResultSeverity.Error,
+					objResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error,
 						"Unable to load the SendBillTos DataTable in LoadSendBillTo().");
 				}
 			}

@@ -60,7 +60,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve state values in OnClickResponsiblePartyAddNew().");
+				myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve state values in OnClickResponsiblePartyAddNew().");
 			}
 			return myResult;
 		}
@@ -91,7 +91,7 @@ namespace Welririx.Billing
 					}
 					catch
 					{
-						myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to get Responsible Party Information in OnCloseResponsiblePartyAddNew().");
+						myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to get Responsible Party Information in OnCloseResponsiblePartyAddNew().");
 					}
 
 					if (myResult.IsSuccess)
@@ -110,7 +110,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve state values in OnClickResponsiblePartyAddNew().");
+					myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve state values in OnClickResponsiblePartyAddNew().");
 				}
 
 			}
@@ -223,7 +223,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve state values in OnClickResponsiblePartyAddNew().");
+					myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve state values in OnClickResponsiblePartyAddNew().");
 				}
 			}
 			return myResult;
@@ -265,7 +265,7 @@ namespace Welririx.Billing
 						}
 						catch
 						{
-							myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to get Responsible Party Information in OnCloseResponsiblePartyEdit().");
+							myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to get Responsible Party Information in OnCloseResponsiblePartyEdit().");
 						}
 
 						if (myResult.IsSuccess)
@@ -282,12 +282,12 @@ namespace Welririx.Billing
 					}
 					else
 					{
-						myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve state values in OnCloseResponsiblePartyEdit().");
+						myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve state values in OnCloseResponsiblePartyEdit().");
 					}
 				}
 				else
 				{
-					myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve state values in OnCloseResponsiblePartyEdit().");
+					myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve state values in OnCloseResponsiblePartyEdit().");
 				}
 			}
 			return myResult;
@@ -371,7 +371,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve state values in OnClickResponsiblePartyRemove().");
+					myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve state values in OnClickResponsiblePartyRemove().");
 				}
 			}
 			return myResult;
@@ -406,7 +406,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve state values in OnConfirmRemoveResponsibleParty().");
+					myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve state values in OnConfirmRemoveResponsibleParty().");
 				}
 			}
 			return myResult;
@@ -453,7 +453,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve state values in OnClickSendBillToAddNew().");
+				myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve state values in OnClickSendBillToAddNew().");
 			}
 			return myResult;
 		}
@@ -488,7 +488,7 @@ namespace Welririx.Billing
 					}
 					catch
 					{
-						myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to get Contact Information in OnCloseSendBillToAddNew().");
+						myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to get Contact Information in OnCloseSendBillToAddNew().");
 					}
 
 					if (myResult.IsSuccess)
@@ -498,7 +498,7 @@ namespace Welririx.Billing
 						if(IdentityKey != NullDefault.IntDefault)
 							myResult += GetIdentityInformation(IdentityKey, false, AccountContactsDS.Tables[m_ACCOUNTCONTACTS], out SelectedIdentity);
 						else
-							myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve Identity information in OnCloseSendBillToAddNew().");
+							myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve Identity information in OnCloseSendBillToAddNew().");
 					}
 
 					// If there are no errors, update the datatable with the column values
@@ -518,7 +518,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve state values in OnCloseSendBillToAddNew().");
+					myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve state values in OnCloseSendBillToAddNew().");
 				}
 			}
 			return myResult;
@@ -600,7 +600,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve state values in OnClickResponsiblePartyAddNew().");
+					myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve state values in OnClickResponsiblePartyAddNew().");
 				}
 			}
 			return myResult;
@@ -640,7 +640,7 @@ namespace Welririx.Billing
 						}
 						catch
 						{
-							myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to get Contact Information in OnCloseSendBillToEdit().");
+							myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to get Contact Information in OnCloseSendBillToEdit().");
 						}
 
 						if (myResult.IsSuccess)
@@ -676,12 +676,12 @@ namespace Welririx.Billing
 					}
 					else
 					{
-						myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve state values in OnCloseSendBillToEdit().");
+						myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve state values in OnCloseSendBillToEdit().");
 					}
 				}
 				else
 				{
-					myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve state values in OnCloseSendBillToEdit().");
+					myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve state values in OnCloseSendBillToEdit().");
 				}
 			}
 			return myResult;
@@ -719,7 +719,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve state values in OnClickSendBillToRemove().");
+					myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve state values in OnClickSendBillToRemove().");
 				}
 			}
 			return myResult;
@@ -764,7 +764,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve state values in OnClickSendBillToSelectAddress().");
+					myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve state values in OnClickSendBillToSelectAddress().");
 				}
 			}
 			return myResult;
@@ -803,7 +803,7 @@ namespace Welririx.Billing
 						}
 						else
 						{
-							myResult += new Result(this, 0L, ResultSeverity.Critical, "Unable to create Contact component in OnCloseSendBillToSelectAddress().");
+							myResult += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Critical, "Unable to create Contact component in OnCloseSendBillToSelectAddress().");
 						}
 
 						if (myResult.IsSuccess)
@@ -819,12 +819,12 @@ namespace Welririx.Billing
 					}
 					else
 					{
-						myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve state values in OnCloseSendBillToSelectAddress().");
+						myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve state values in OnCloseSendBillToSelectAddress().");
 					}
 				}
 				else
 				{
-					myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve state values in OnCloseSendBillToSelectAddress().");
+					myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve state values in OnCloseSendBillToSelectAddress().");
 				}
 			}
 			return myResult;
@@ -871,7 +871,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve state values in OnClickSendBillCopiesToAddNew().");
+				myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve state values in OnClickSendBillCopiesToAddNew().");
 			}
 			return myResult;
 		}
@@ -911,7 +911,7 @@ namespace Welririx.Billing
 					}
 					catch
 					{
-						myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to get Contact Information in OnCloseSendBillCopiesToAddNew().");
+						myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to get Contact Information in OnCloseSendBillCopiesToAddNew().");
 					}
 
 					if (myResult.IsSuccess)
@@ -920,7 +920,7 @@ namespace Welririx.Billing
 						if(IdentityKey != NullDefault.IntDefault)
 							myResult += GetIdentityInformation(IdentityKey, false, AccountContactsDS.Tables[m_ACCOUNTCONTACTS], out SelectedIdentity);
 						else
-							myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve Identity information in OnCloseSendBillCopiesToAddNew().");
+							myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve Identity information in OnCloseSendBillCopiesToAddNew().");
 					}
 
 					// If there are no errors, update the datatable with the column values
@@ -940,7 +940,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve state values in OnCloseSendBillToAddNew().");
+					myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve state values in OnCloseSendBillToAddNew().");
 				}
 			}
 			return myResult;
@@ -1034,7 +1034,7 @@ namespace Welririx.Billing
 				}
 				else
 				{
-					myResult += new Result(this, 3L, ResultSeverity.Critical, "Unable to retrieve state values in OnClickResponsiblePartyAddNew().");
+					myResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "Unable to retrieve state values in OnClickResponsiblePartyAddNew().");
 				}
 			}
 			return myResult;

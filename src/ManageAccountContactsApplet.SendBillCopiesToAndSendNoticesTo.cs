@@ -73,7 +73,7 @@ namespace Welririx.Billing
 			}
 			catch (Exception ex)
 			{
-				l_rResult += new Result(this, 3L, ResultSeverity.Error, ex.ToString());
+				l_rResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, ex.ToString());
 			}
 			
 			return l_rResult;
@@ -199,7 +199,7 @@ namespace Welririx.Billing
 			}
 			catch (Exception ex)
 			{
-				l_rResult += new Result(this, 3L, ResultSeverity.Error, ex.ToString());
+				l_rResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, ex.ToString());
 			}
 			return l_rResult;
 		}
@@ -236,7 +236,7 @@ namespace Welririx.Billing
 						}
 						else
 						{
-							l_rResult += new Result(this, 0L, ResultSeverity.Error, 
+							l_rResult += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, 
 								"Unable to create AccountContact component in SynchronizeAccountContacts().");
 						}
 						
@@ -249,12 +249,12 @@ namespace Welririx.Billing
 				}
 				catch (Exception ex)
 				{
-					l_rResult += new Result(this, 3L, ResultSeverity.Error, ex.ToString());
+					l_rResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, ex.ToString());
 				}
 			}
 			else
 			{
-				l_rResult += new Result(this, 3L, ResultSeverity.Error, 
+				l_rResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, 
 					"Unable to clear the SendCopiesTo collection in SynchronizeSendBillCopiesTos().");
 			}
 			
@@ -352,7 +352,7 @@ namespace Welririx.Billing
 				}
 				catch (Exception ex) 
 				{
-					l_rResult += new Result(this, 3L, ResultSeverity.Error, ex.ToString());
+					l_rResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, ex.ToString());
 				}
 				
 				return l_rResult;
@@ -466,7 +466,7 @@ namespace Welririx.Billing
 			}
 			catch (Exception ex)
 			{
-				l_rResult += new Result(this, 3L, ResultSeverity.Error, ex.ToString());
+				l_rResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, ex.ToString());
 			}
 			
 			return l_rResult;
@@ -693,7 +693,7 @@ namespace Welririx.Billing
 			}
 			catch (Exception ex)
 			{
-				l_rResult += new Result(this, 3L, ResultSeverity.Error, ex.ToString());
+				l_rResult += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, ex.ToString());
 			}
 			
 			return l_rResult;

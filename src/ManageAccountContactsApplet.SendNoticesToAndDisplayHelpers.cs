@@ -185,7 +185,7 @@ namespace Welririx.Billing
             {
                 // Any exception, such as a missing column, becomes an error result instead of
                 // propagating. Columns set before the failure keep their new values.
-                result += new Result(this, 3L, ResultSeverity.Error, e.ToString());
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, e.ToString());
             }
 
             return result;
@@ -259,7 +259,7 @@ namespace Welririx.Billing
             }
             catch (Exception e)
             {
-                result += new Result(this, 3L, ResultSeverity.Error, e.ToString());
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, e.ToString());
             }
 
             return result;
@@ -390,7 +390,7 @@ namespace Welririx.Billing
             }
             catch (Exception e)
             {
-                result += new Result(this, 3L, ResultSeverity.Error, e.ToString());
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, e.ToString());
             }
 
             return result;
@@ -430,7 +430,7 @@ namespace Welririx.Billing
                         }
                         else
                         {
-                            result += new Result(this, 0L, ResultSeverity.Error, "Unable to create AccountContact component in SynchronizeAccountContacts().");
+                            result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create AccountContact component in SynchronizeAccountContacts().");
                         }
 
                         // Stops on the first failure. Entries added before it stay in the cleared
@@ -443,12 +443,12 @@ namespace Welririx.Billing
                 }
                 catch (Exception e)
                 {
-                    result += new Result(this, 3L, ResultSeverity.Error, e.ToString());
+                    result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, e.ToString());
                 }
             }
             else
             {
-                result += new Result(this, 3L, ResultSeverity.Error, "Unable to clear the SendNoticesTo collection in SynchronizeSendNoticesTos().");
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to clear the SendNoticesTo collection in SynchronizeSendNoticesTos().");
             }
 
             return result;
@@ -550,7 +550,7 @@ namespace Welririx.Billing
             }
             catch (Exception e)
             {
-                result += new Result(this, 3L, ResultSeverity.Error, e.ToString());
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, e.ToString());
             }
 
             return result;
@@ -628,7 +628,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, 0L, ResultSeverity.Error, "Unable to create Contact component in AddAccountContactsInformation().");
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create Contact component in AddAccountContactsInformation().");
             }
 
             return result;
@@ -733,7 +733,7 @@ namespace Welririx.Billing
             }
             catch (Exception e)
             {
-                result += new Result(this, 3L, ResultSeverity.Error, e.ToString());
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, e.ToString());
             }
 
             // On failure, the output stays the string sentinel and no partial text is returned.
@@ -814,7 +814,7 @@ namespace Welririx.Billing
             }
             catch (Exception e)
             {
-                result += new Result(this, 3L, ResultSeverity.Error, e.ToString());
+                result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, e.ToString());
             }
 
 

@@ -293,7 +293,7 @@ namespace Welririx.Billing
                     // enough to go on.
                     if (res.IsNoDataFound)
                     {
-                        res += new Result(this, 2, ResultSeverity.Error, "Could not found Account record in InitView().");
+                        res += new Result(this, ResultCodesApplet.NOTFOUNDData, ResultSeverity.Error, "Could not found Account record in InitView().");
                     }
                     else
                     {
@@ -313,12 +313,12 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    res += new Result(this, 1, ResultSeverity.Error, "Unable to load Account in InitView().");
+                    res += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error, "Unable to load Account in InitView().");
                 }
             }
             else
             {
-                res += new Result(this, 0, ResultSeverity.Error, "Unable to create component for Account in InitView().");
+                res += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create component for Account in InitView().");
             }
             return res;
         }
@@ -434,7 +434,7 @@ namespace Welririx.Billing
                             }
                             else
                             {
-                                res += new Result(this, 0, ResultSeverity.Error, "Unable to get Account component from complist in OnClickAccountContactInformationDone().");                               
+                                res += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to get Account component from complist in OnClickAccountContactInformationDone().");                               
                             }
                         }
                     }
@@ -449,7 +449,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    res += new Result(this, 3, ResultSeverity.Error, "Unable to retrieve state values in OnClickAccountContactInformationDone().");
+                    res += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to retrieve state values in OnClickAccountContactInformationDone().");
                 }
                 
             }
@@ -473,7 +473,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res += new Result(this, 3, ResultSeverity.Error, "Unable to retrieve Account Contacts Information DataSet from the state in OnClickAccountContactAdd().");
+                res += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to retrieve Account Contacts Information DataSet from the state in OnClickAccountContactAdd().");
             }
             if (res.IsSuccess)
             {
@@ -517,7 +517,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        res += new Result(this, 0, ResultSeverity.Error, "Unable to create Contact component in OnCloseAccountContactUpdate().");
+                        res += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create Contact component in OnCloseAccountContactUpdate().");
                     }
                     if (res.IsSuccess)
                     {
@@ -543,7 +543,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    res += new Result(this, 3, ResultSeverity.Error, "Unable to retrieve state values in OnCloseAccountContactUpdate().");
+                    res += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to retrieve state values in OnCloseAccountContactUpdate().");
                 }
             }
             return res;
@@ -616,12 +616,12 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        res += new Result(this, 0, ResultSeverity.Error, "Unable to create component for Account in OnClickAccountContactUpdate().");
+                        res += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create component for Account in OnClickAccountContactUpdate().");
                     }
                 }
                 else
                 {
-                    res += new Result(this, 3, ResultSeverity.Error, "Unable to retrieve state values in OnClickSendNoticesToRemove().");
+                    res += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to retrieve state values in OnClickSendNoticesToRemove().");
                 }
             }
             return res;
@@ -657,7 +657,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        res += new Result(this, 0, ResultSeverity.Error, "Unable to create Contact component in OnCloseAccountContactUpdate().");
+                        res += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error, "Unable to create Contact component in OnCloseAccountContactUpdate().");
                     }
                     if (res.IsSuccess)
                     {
@@ -695,7 +695,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    res += new Result(this, 3, ResultSeverity.Error, "Unable to retrieve state values in OnCloseAccountContactUpdate().");
+                    res += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to retrieve state values in OnCloseAccountContactUpdate().");
                 }
             }
             return res;
@@ -786,7 +786,7 @@ namespace Welririx.Billing
                         }
                         else
                         {
-                            res += new Result(this, 3, ResultSeverity.Error, "Unable to retrieve state values in OnClickAccountContactDelete().");
+                            res += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to retrieve state values in OnClickAccountContactDelete().");
                         }
                     }
                     else
@@ -799,7 +799,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res += new Result(this, 4, ResultSeverity.Error, "Unable to find AccountContacts Grid Control in OnClickAccountContactDelete().");
+                res += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error, "Unable to find AccountContacts Grid Control in OnClickAccountContactDelete().");
             }
             return res;
         }
@@ -829,7 +829,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    res += new Result(this, 3, ResultSeverity.Error, "Unable to retrieve state values in OnClickShowHistoricContacts().");
+                    res += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Unable to retrieve state values in OnClickShowHistoricContacts().");
                 }
             }
             return res;
