@@ -350,9 +350,9 @@ namespace Welririx.Billing
 		{
 			Result lrsltAppletRslt = Result.Success;
 			
-			Welririx.UI.Web.Controls.EditBox EditBoxobj = this.FindControl(m_CONTACTIDEditBox) as Welririx.UI.Web.Controls.EditBox;
+			Welririx.UI.Web.Controls.EditBox lebContactID = this.FindControl(m_CONTACTIDEditBox) as Welririx.UI.Web.Controls.EditBox;
 
-			if (EditBoxobj != null)
+			if (lebContactID != null)
 			{
 				IContactIdentity lComponentContactIdentity = NewComponent(m_CONTACTIDENTITYMoniker,this.CurrentUser) as IContactIdentity;
 			
@@ -366,22 +366,22 @@ namespace Welririx.Billing
 
 					if (lrsltAppletRslt.IsSuccess)
 					{
-						System.Text.StringBuilder lstrContactNameStringBuilder = new System.Text.StringBuilder();
+						System.Text.StringBuilder lsbContactName = new System.Text.StringBuilder();
 					
 						if (lComponentContactIdentity.LastName.Length>0)
 						{
-							lstrContactNameStringBuilder.Append(lComponentContactIdentity.LastName);
-							lstrContactNameStringBuilder.Append(",");
+							lsbContactName.Append(lComponentContactIdentity.LastName);
+							lsbContactName.Append(",");
 						}
 
 						if (lComponentContactIdentity.FirstName.Length>0)
 						{
-							lstrContactNameStringBuilder.Append(lComponentContactIdentity.FirstName);
-							lstrContactNameStringBuilder.Append(" ");
+							lsbContactName.Append(lComponentContactIdentity.FirstName);
+							lsbContactName.Append(" ");
 						}
 
-						lstrContactNameStringBuilder.Append(lComponentContactIdentity.MiddleName);
-						EditBoxobj.Text  = lstrContactNameStringBuilder.ToString();
+						lsbContactName.Append(lComponentContactIdentity.MiddleName);
+						lebContactID.Text  = lsbContactName.ToString();
 					}
 				}
 				else

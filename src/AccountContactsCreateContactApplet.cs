@@ -223,13 +223,13 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, (long) ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
+                        result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
                                              "Contact load FAILED in InitialLoad");
                     }
                 }
                 else
                 {
-                    result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                          "AccountContact component is NULL in InitialLoad");
                 }
             }
@@ -272,7 +272,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                      "AccountContact component is NULL in OnChangeSeasonalEffectiveFromDate");
             }
             return result;
@@ -304,7 +304,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                      "AccountContact component is NULL in OnChangeSeasonalEffectiveToDate");
             }
             return result;
@@ -344,7 +344,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                      "AccountContact component is NULL in OnClickClearContactDetails");
             }
             return result;
@@ -373,10 +373,10 @@ namespace Welririx.Billing
                 // service address leaves the contact address untouched.
                 if ((oAddress).AddressKey > 1)
                 {
-                    IAccountContact oAccountCont = (IAccountContact) CompList.GetByID(m_ACCOUNTCONTACT);
-                    oAccountCont.Contact.PopulateAddressFields(oAddress);
+                    IAccountContact oAccountContact = (IAccountContact) CompList.GetByID(m_ACCOUNTCONTACT);
+                    oAccountContact.Contact.PopulateAddressFields(oAddress);
                     //Added to copy the remaining address line with CASS
-                    string strAddressLine1 = oAccountCont.Contact.AddressLine1;
+                    string strAddressLine1 = oAccountContact.Contact.AddressLine1;
                     // PopulateAddressFields can leave more than 40 characters in AddressLine1;
                     // only the part after the first 40 is kept, capped at 40. Example: a 95
                     // character line keeps characters 40 to 79, and a 60 character line keeps the
@@ -385,11 +385,11 @@ namespace Welririx.Billing
                     {
                         if (strAddressLine1.Length > 80)
                         {
-                            oAccountCont.Contact.AddressLine1 = strAddressLine1.Substring(40, 40);
+                            oAccountContact.Contact.AddressLine1 = strAddressLine1.Substring(40, 40);
                         }
                         else
                         {
-                            oAccountCont.Contact.AddressLine1 = strAddressLine1.Substring(40, strAddressLine1.Length - 40);
+                            oAccountContact.Contact.AddressLine1 = strAddressLine1.Substring(40, strAddressLine1.Length - 40);
                         }
                     }
                 }
@@ -415,7 +415,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                      "AccountContact component is NULL in OnClickContactSeachPopup");
             }
             return result;
@@ -430,8 +430,8 @@ namespace Welririx.Billing
             string sFormValue = NullDefault.StringDefault;
 
             DBOperativeCollection objSearchAttributes = new DBOperativeCollection();
-            DBOperativeCollection expireEqualsOrNull = new DBOperativeCollection();
-            DBOperativeCollection expireAfterOrNull = new DBOperativeCollection();
+            DBOperativeCollection objIdentityExpireFilter = new DBOperativeCollection();
+            DBOperativeCollection objContactExpireFilter = new DBOperativeCollection();
 
             // get results from custom search control
             sFormValue = GetControlValue(GetDecoratedName("ebSearchLastName")).ToString();
@@ -469,18 +469,18 @@ namespace Welririx.Billing
                 objSearchAttributes.Add(new IDOperativeByCommonID("Resources", "Contact.EveningPhone",
                                                                   ComparisonOperator.CaseInsensitiveLk, sFormValue));
             // Hide contacts whose expiredate are not today or after.
-            expireEqualsOrNull.Add(new IDOperativeByCommonID("Resources", "Contact.Identity.ExpireDate",
+            objIdentityExpireFilter.Add(new IDOperativeByCommonID("Resources", "Contact.Identity.ExpireDate",
                                                          ComparisonOperator.GreaterThanOrEqual, ServerApplication.GetDateToday()));
-            expireEqualsOrNull.Add(new IDOperativeByCommonID("Resources", "Contact.Identity.ExpireDate",
+            objIdentityExpireFilter.Add(new IDOperativeByCommonID("Resources", "Contact.Identity.ExpireDate",
                                                          ComparisonOperator.IsNull, "null"));
-            objSearchAttributes.Add(new IDOpNestCollection(expireEqualsOrNull, Concatinator.Or,Concatinator.And));
+            objSearchAttributes.Add(new IDOpNestCollection(objIdentityExpireFilter, Concatinator.Or,Concatinator.And));
 
             // Hide contacts whose expiredate are not today or after.
-            expireAfterOrNull.Add(new IDOperativeByCommonID("Resources", "Contact.ExpireDate",
+            objContactExpireFilter.Add(new IDOperativeByCommonID("Resources", "Contact.ExpireDate",
                                                          ComparisonOperator.GreaterThanOrEqual, ServerApplication.GetDateToday()));
-            expireAfterOrNull.Add(new IDOperativeByCommonID("Resources", "Contact.ExpireDate",
+            objContactExpireFilter.Add(new IDOperativeByCommonID("Resources", "Contact.ExpireDate",
                                                          ComparisonOperator.IsNull, "null"));
-            objSearchAttributes.Add(new IDOpNestCollection(expireAfterOrNull, Concatinator.Or, Concatinator.And));
+            objSearchAttributes.Add(new IDOpNestCollection(objContactExpireFilter, Concatinator.Or, Concatinator.And));
 
             sFormValue = GetControlValue(GetDecoratedName("ebSearchEmail")).ToString();
             if (sFormValue != null && !sFormValue.Trim().Equals(""))
@@ -566,14 +566,14 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, (long)ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
+                        result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
                                          "GridState NOT FOUND in OnContactCustomSearchClose");
                     }
                 }
             }
             else
             {
-                result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                      "AccountContact component is NULL in OnContactCustomSearchClose");
             }
             return result;
@@ -673,7 +673,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                      "AccountContact component is NULL in OnClickSaveContact");
             }
             }
@@ -706,28 +706,28 @@ namespace Welririx.Billing
                 // Check to see if at least one identity value exists we are searching for.
                 // We only search for existing identities if they are entered.
                 if (objAccountContact.Contact.Identity.LastName != null &&
-                    objAccountContact.Contact.Identity.LastName.ToString().Trim() != "")
+                    objAccountContact.Contact.Identity.LastName.Trim() != "")
                     dbOpColl.Add(new IDOperativeByCommonID("Resources", "ContactIdentity.LastName",
                         ComparisonOperator.Equals, objAccountContact.Contact.Identity.LastName));
                 if (objAccountContact.Contact.Identity.FirstName != null &&
-                    objAccountContact.Contact.Identity.FirstName.ToString().Trim() != "")
+                    objAccountContact.Contact.Identity.FirstName.Trim() != "")
                     dbOpColl.Add(new IDOperativeByCommonID("Resources", "ContactIdentity.FirstName",
                         ComparisonOperator.Equals, objAccountContact.Contact.Identity.FirstName));
                 if (objAccountContact.Contact.Identity.Suffix != null &&
-                    objAccountContact.Contact.Identity.Suffix.ToString().Trim() != "")
+                    objAccountContact.Contact.Identity.Suffix.Trim() != "")
                     dbOpColl.Add(new IDOperativeByCommonID("Resources", "ContactIdentity.Suffix",
                         ComparisonOperator.Equals, objAccountContact.Contact.Identity.Suffix));
                 if (objAccountContact.Contact.Identity.IDLast4 != null &&
-                    objAccountContact.Contact.Identity.IDLast4.ToString().Trim() != "")
+                    objAccountContact.Contact.Identity.IDLast4.Trim() != "")
                     dbOpColl.Add(new IDOperativeByCommonID("Resources", "ContactIdentity.IDLast4",
                                                             ComparisonOperator.Equals,
                                                                 objAccountContact.Contact.Identity.IDLast4));
                 if (objAccountContact.Contact.Identity.Title != null &&
-                    objAccountContact.Contact.Identity.Title.ToString().Trim() != "")
+                    objAccountContact.Contact.Identity.Title.Trim() != "")
                     dbOpColl.Add(new IDOperativeByCommonID("Resources", "ContactIdentity.Title",
                         ComparisonOperator.Equals, objAccountContact.Contact.Identity.Title));
                 if (objAccountContact.Contact.Identity.IDNumber != null &&
-                    objAccountContact.Contact.Identity.IDNumber.ToString().Trim() != "")
+                    objAccountContact.Contact.Identity.IDNumber.Trim() != "")
                     dbOpColl.Add(new IDOperativeByCommonID("Resources", "ContactIdentity.IDNumber",
                                                             ComparisonOperator.Equals,
                                                                 objAccountContact.Contact.Identity.IDNumber));
@@ -736,11 +736,11 @@ namespace Welririx.Billing
                     dbOpColl.Add(new IDOperativeByCommonID("Resources", "ContactIdentity.IDType.Code",
                         ComparisonOperator.Equals, objAccountContact.Contact.Identity.IDType.Code));
                 if (objAccountContact.Contact.Identity.StateTaxID != null &&
-                    objAccountContact.Contact.Identity.StateTaxID.ToString().Trim() != "")
+                    objAccountContact.Contact.Identity.StateTaxID.Trim() != "")
                     dbOpColl.Add(new IDOperativeByCommonID("Resources", "ContactIdentity.StateTaxID",
                         ComparisonOperator.Equals, objAccountContact.Contact.Identity.StateTaxID));
                 if (objAccountContact.Contact.Identity.FederalTaxID != null &&
-                    objAccountContact.Contact.Identity.FederalTaxID.ToString().Trim() != "")
+                    objAccountContact.Contact.Identity.FederalTaxID.Trim() != "")
                     dbOpColl.Add(new IDOperativeByCommonID("Resources", "ContactIdentity.FederalTaxID",
                                                             ComparisonOperator.Equals,
                                                                 objAccountContact.Contact.Identity.FederalTaxID));
@@ -762,11 +762,11 @@ namespace Welririx.Billing
                     // set current component identitykey to match found identity
 
                     // check if current component idkey is already in the collection
-                    int currentIdentity = objAccountContact.Contact.Identity.IdentityKey;
+                    int iCurrentIdentityKey = objAccountContact.Contact.Identity.IdentityKey;
                     // If the current identity is already among the matches it is reloaded as is.
                     // Otherwise the first match replaces it, so the order of the collection
                     // decides which duplicate wins.
-                    if (currentIdentity > 1 && objContactIdentityCollection.Cast<IContactIdentity>().FirstOrDefault(x => x.IdentityKey == currentIdentity) != null)
+                    if (iCurrentIdentityKey > 1 && objContactIdentityCollection.Cast<IContactIdentity>().FirstOrDefault(x => x.IdentityKey == iCurrentIdentityKey) != null)
                     {
                         // load up selected spec value
                         result += objAccountContact.Contact.Identity.LoadByKey();
@@ -856,7 +856,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                          "AccountContact component is NULL in OnConfirmUpdateContact");
                 }
             }
@@ -1014,7 +1014,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                          "AccountContact component is null in SwapSeasonalInformation");
                 }
             }
@@ -1056,7 +1056,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                          "AccountContact component is Null in OnClickSetupEntitlement().");
                 }
 
@@ -1083,7 +1083,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                      "EntitlementContact component is Null in OnClickVerifyModifyEntitlementNumber().");
             }
             return result;
@@ -1111,7 +1111,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                          "EntitlementContact component is Null in OnCloseVerifyModifyEntitlementNumber().");
                 }
             }
@@ -1133,7 +1133,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                      "EntitlementContact component is Null in OnClickClearEntitlementNumber().");
             }
             return result;
@@ -1155,7 +1155,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                      "EntitlementContact component is Null in OnClickExpire().");
             }
             return result;
@@ -1176,7 +1176,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                      "EntitlementContact component is Null in OnClickClearExpire().");
             }
             return result;
@@ -1209,7 +1209,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                          "EntitlementContact component is Null in OnCloseExpire().");
                 }
             }
@@ -1248,7 +1248,7 @@ namespace Welririx.Billing
                     }
                     else
                     {
-                        result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                        result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                              "EntitlementContact component is Null in OnCloseEntitlementTypePopup().");
                     }
                 }
@@ -1269,7 +1269,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                      "EntitlementContact component is Null in OnClickShowRebateHistory().");
             }
             return result;
@@ -1295,7 +1295,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                          "AccountContact component is NULL in OnChangeRebateFormulaRecord().");
                 }
             }
@@ -1331,13 +1331,13 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long) ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
                                          "Contact load FAILED in CheckOriginalContactAddress");
                 }
             }
             else
             {
-                result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                      "Contact component is NULL in CheckOriginalContactAddress");
             }
             p_bIsOriginalContactAddress = bIsOriginalContactAddress;
@@ -1365,7 +1365,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                      "ContactIdentity component is NULL in ClearContactDetails");
             }
             return result;
@@ -1416,13 +1416,13 @@ namespace Welririx.Billing
 
                 if (!result.IsSuccess)
                 {
-                    result += new Result(this, (long) ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
                                          "Display Message failed in DisplayMessage.");
                 }
             }
             else
             {
-                result += new Result(this, (long) ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.FAILEDLoad, ResultSeverity.Error,
                                      "Unable to read resource file in DisplayMessage.");
             }
             return result;
@@ -1517,30 +1517,30 @@ namespace Welririx.Billing
             if (nvbNavigationBar != null)
             {
                 Button btnSave = FindControl("btnSave") as Button;
-                Button btnSearch = FindControl("btnSelect") as Button;
+                Button btnSelect = FindControl("btnSelect") as Button;
                 if (btnSave != null)
                 {
                     // The Select button is found by the name "btnSelect" and disabled here, and
                     // Search is enabled next, so on load only search is possible.
                     btnSave.Enabled = false;
-                    btnSearch.Enabled = false;
+                    btnSelect.Enabled = false;
                 }
                 else
                 {
-                    result += new Result(this, (long) ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
                                          "btnPrevious Control NOT FOUND in SetNavigationBarOnLoad");
                 }
                 if (result.IsSuccess)
                 {
-                    Button btnNext = FindControl("btnSearch") as Button;
-                    if (btnNext != null)
+                    Button btnSearch = FindControl("btnSearch") as Button;
+                    if (btnSearch != null)
                     {
-                        btnNext.Visible = true;
-                        btnNext.Enabled = true;
+                        btnSearch.Visible = true;
+                        btnSearch.Enabled = true;
                     }
                     else
                     {
-                        result += new Result(this, (long) ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
+                        result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Error,
                                              "btnNext Control NOT FOUND in SetNavigationBarOnLoad");
                     }
                 }
@@ -1750,7 +1750,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                      "AccountContact component is Null in ManageExpireControlsVisibility().");
             }
 
@@ -1820,7 +1820,7 @@ namespace Welririx.Billing
             }
             else
             {
-                result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                      "EntitlementContact or EntitlementContactCollection component is NULL in LoadEntitlementContactRecord().");
             }
             p_objEntitlementContact = objEntitlementContact;
@@ -1934,7 +1934,7 @@ namespace Welririx.Billing
                                 }
                                 else
                                 {
-                                    result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                                          "NULL EntitlementContactCollection component in ValidateEntitlementContactInputs");
                                 }
                             }
@@ -1952,13 +1952,13 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                    result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                          "NULL EntitlementType component in ValidateEntitlementContactInputs");
                 }
             }
             else
             {
-                result += new Result(this, (long) ResultCodesApplet.NULLComponent, ResultSeverity.Error,
+                result += new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.Error,
                                      "NULL EntitlementContact component in ValidateEntitlementContactInputs");
             }
             return result;

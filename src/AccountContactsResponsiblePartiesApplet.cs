@@ -120,9 +120,9 @@ namespace Welririx.Billing {
       }
 
       if (res.IsSuccess) {
-        object sessionValueNarrative = GetStateValue(m_SVResponsibleParty);
-        if (sessionValueNarrative != null) {
-          sResponsibleParty = Converter.CastToString(sessionValueNarrative);
+        object sessionValueResponsibleParty = GetStateValue(m_SVResponsibleParty);
+        if (sessionValueResponsibleParty != null) {
+          sResponsibleParty = Converter.CastToString(sessionValueResponsibleParty);
           EditBox eb = (EditBox)FindControl(m_ID_ebLine1Preview);
           eb.Text = sResponsibleParty;
         } else {
@@ -149,8 +149,7 @@ namespace Welririx.Billing {
 			string sResponsibleParty = NullDefault.StringDefault;
       if(p_alContactIds.Count > 0)
       {
-        ArrayList tempArray = new ArrayList();
-        res += InitView(p_alContactIds, tempArray, p_alExistingEffectiveDates, sResponsibleParty, dCurrentDate, p_dOpenDate);
+        res += InitView(p_alContactIds, new ArrayList(), p_alExistingEffectiveDates, sResponsibleParty, dCurrentDate, p_dOpenDate);
       }
 			return res;
 		}   
@@ -214,21 +213,18 @@ namespace Welririx.Billing {
 		/// <returns>Result</returns>
 		public Result OnClickClearContacts() {
 			Result res = Result.Success;
-      object object_LEFT_GRID = GetControlValue(GetDecoratedName(m_ID_LeftAccountContactsGrid));
-      object object_RIGHT_GRID = GetControlValue(GetDecoratedName(m_ID_RightAccountContactsGrid));     
-      GridState GridStateRight = (GridState)object_RIGHT_GRID;
-			GridState GridStateLeft = (GridState)object_LEFT_GRID;
-			int iMaxOrder = NullDefault.IntDefault;
+      GridState gsRight = (GridState)GetControlValue(GetDecoratedName(m_ID_RightAccountContactsGrid));
+			GridState gsLeft = (GridState)GetControlValue(GetDecoratedName(m_ID_LeftAccountContactsGrid));
+			int iMovedCount = NullDefault.IntDefault;
 
 			// Both grid states are required; if either is missing, nothing moves and an error is
 			// returned.
-			if(GridStateLeft != null && GridStateRight != null) {
-				object objectDataSourceLeft = GridStateLeft.DataSource;
-				DataView dataSourceLeft = (DataView)objectDataSourceLeft;
+			if(gsLeft != null && gsRight != null) {
+				DataView dataSourceLeft = (DataView)gsLeft.DataSource;
 				try {
-					if(GridStateRight.Data.Table.Rows.Count > 0) {
-						foreach(DataRow row in GridStateRight.Data.Table.Rows) {
-							// Moved rows get order 0. iMaxOrder here only counts the moved rows,
+					if(gsRight.Data.Table.Rows.Count > 0) {
+						foreach(DataRow row in gsRight.Data.Table.Rows) {
+							// Moved rows get order 0. iMovedCount here only counts the moved rows,
 							// so the preview is cleared only when something moved.
 							dataSourceLeft.Table.Rows.Add(new object[] {
 																			row["gcRightContactId"],
@@ -236,16 +232,16 @@ namespace Welririx.Billing {
 																			row["gcRightContactFullName"]
 																		 });
 
-							iMaxOrder++;
+							iMovedCount++;
 						}
 
-            GridStateLeft.ClearSelections();
+            gsLeft.ClearSelections();
 						dataSourceLeft.Table.AcceptChanges();	//Update Grid to DataView
-						GridStateLeft.Refresh(true);
+						gsLeft.Refresh(true);
 
-						GridStateRight.Data.Table.Clear();
-						GridStateRight.Data.Table.AcceptChanges();
-						GridStateRight.Refresh(true);
+						gsRight.Data.Table.Clear();
+						gsRight.Data.Table.AcceptChanges();
+						gsRight.Refresh(true);
 					}
 				} catch(Exception ex) {
 					res += new Result(this, ResultCodesApplet.FAILEDDataTableOperation, ResultSeverity.Error
@@ -256,7 +252,7 @@ namespace Welririx.Billing {
 												 , "Unable to find GridState in OnClickClearContacts().");
 			}
 
-      if(res.IsSuccess && iMaxOrder > 0) {
+      if(res.IsSuccess && iMovedCount > 0) {
         res += SetControlValue(GetDecoratedName(m_ID_ebLine1Preview), NullDefault.StringDefault);
       }
 			return res;
@@ -340,15 +336,14 @@ namespace Welririx.Billing {
 		private Result LoadGridData(string p_sGridControlID, ref DataTable p_dTable) {
 			Result res = Result.Success;
 			
-			object objGridState = GetControlValue(GetDecoratedName(p_sGridControlID));
-			GridState GridState = (GridState)objGridState;
-			if(GridState != null) {
-				res += GridState.ClearData();
+			GridState gsGrid = (GridState)GetControlValue(GetDecoratedName(p_sGridControlID));
+			if(gsGrid != null) {
+				res += gsGrid.ClearData();
 				if(res.IsSuccess) {
-					res += GridState.AddData(p_dTable, false);
+					res += gsGrid.AddData(p_dTable, false);
 				}
 
-				res += GridState.Refresh(true);
+				res += gsGrid.Refresh(true);
 			} else {
 				object objGrid = FindControl(p_sGridControlID);
 				if(objGrid != null) {
@@ -373,9 +368,9 @@ namespace Welririx.Billing {
       #region LOAD ACCOUNT CONTACT IDS / CONTACTS IN STATEMENTS TO GRID
       object sessionValueExists = GetStateValue(m_SVContactsExists);
 			if(sessionValueExists != null) {
-				bool ContactsExist = Convert.ToBoolean(sessionValueExists);
+				bool bContactsExist = Convert.ToBoolean(sessionValueExists);
 
-				if(ContactsExist) {
+				if(bContactsExist) {
 					IContactIdentityCollection allContacts = NewComponent(
 						m_CONTACTIDENTITYSMoniker,CurrentUser) as IContactIdentityCollection;
 
@@ -550,13 +545,12 @@ namespace Welririx.Billing {
 
 			string sNewFullName = NullDefault.StringDefault;
 
-      object object_RIGHT_GRID = GetControlValue(GetDecoratedName(m_ID_RightAccountContactsGrid));     
-      GridState GridState = (GridState)object_RIGHT_GRID;
+      GridState gsRight = (GridState)GetControlValue(GetDecoratedName(m_ID_RightAccountContactsGrid));
 
-			if(GridState != null) {
+			if(gsRight != null) {
 				string sPreviewName = NullDefault.StringDefault;
 
-				foreach(DataRow row in GridState.Data.Table.Rows) {
+				foreach(DataRow row in gsRight.Data.Table.Rows) {
 					sNewFullName = NullDefault.StringDefault;
 					sNewFullName = Converter.CastToString(row["gcRightContactFullName"]);
 					bool bNameLengthExceeded = NullDefault.BoolDefault;
@@ -586,7 +580,7 @@ namespace Welririx.Billing {
 			int iCountOfContactsFromGrid = NullDefault.IntDefault;
 			bool bEffectiveDateExists = false;
 
-			string sUserRespnsibleParty = NullDefault.StringDefault;
+			string sUserResponsibleParty = NullDefault.StringDefault;
 			DateTime dEffectiveDate = NullDefault.DateTimeDefault;
 			
 			#region GET NUMBER OF SELECTED CONTACTS
@@ -598,7 +592,7 @@ namespace Welririx.Billing {
 				if(res.IsSuccess) {
 					object objResponsibleParty = GetStateValue(m_SVResponsibleParty);
 					if(objResponsibleParty != null) {
-						sUserRespnsibleParty = Converter.CastToString(objResponsibleParty);
+						sUserResponsibleParty = Converter.CastToString(objResponsibleParty);
 					} else {
 						res += new Result(this, ResultCodesApplet.NULLSessionValue, ResultSeverity.Error
 							, "Unable to retrieve ResponsibleParty value from session in SaveResponsiblePartyInfo().");
@@ -611,10 +605,10 @@ namespace Welririx.Billing {
         if (iCountOfContactsFromGrid > 0)
         {
           #region GET USER'S RESPONSIBLE PARTY NAME
-          object objUserRespnsibleParty = GetControlValue(GetDecoratedName(m_ID_ebLine1Preview));
-          if (objUserRespnsibleParty != null)
+          object objUserResponsibleParty = GetControlValue(GetDecoratedName(m_ID_ebLine1Preview));
+          if (objUserResponsibleParty != null)
           {
-            sUserRespnsibleParty = Converter.CastToString(objUserRespnsibleParty);
+            sUserResponsibleParty = Converter.CastToString(objUserResponsibleParty);
           }
           else
           {
@@ -668,7 +662,7 @@ namespace Welririx.Billing {
             VisualDelegate vdParent = this.ParentDelegate;
             res += VisualApplet.CallEventProc(vdParent.AppletID, vdParent.Moniker, "SetContactIdentityArray", VContext.Data, null,
               VContext.Page, null, new object[] { alContactIds });
-            res += this.CloseModalView(true, new object[] { sUserRespnsibleParty, dEffectiveDate });
+            res += this.CloseModalView(true, new object[] { sUserResponsibleParty, dEffectiveDate });
           }
           #endregion
         }
@@ -770,8 +764,7 @@ namespace Welririx.Billing {
 			p_iCountOfContactIds = NullDefault.IntDefault;
 			int iCountOfContactIds = NullDefault.IntDefault;
 
-			object objGridState = GetControlValue(GetDecoratedName(p_sGridId));
-			GridState gsThisGrid = (GridState) objGridState;
+			GridState gsThisGrid = (GridState)GetControlValue(GetDecoratedName(p_sGridId));
 
 			if(gsThisGrid != null) {
 				iCountOfContactIds = gsThisGrid.Data.Table.Rows.Count;
@@ -803,37 +796,34 @@ namespace Welririx.Billing {
 			
 			bool bAtLeastOneIsSelected = false;
 
-			GridState objGridMoveTo = null;
+			GridState gsRightGrid = null;
 
 			if(p_sGridIdMoveFrom.Length > 0 && p_sGridIdMoveTo.Length > 0) {
-				object objGridFrom = GetControlValue(GetDecoratedName(p_sGridIdMoveFrom));
-				object objGridMoveToData = GetControlValue(GetDecoratedName(p_sGridIdMoveTo));
-				GridState objState = (GridState)objGridFrom;
+				GridState gsMoveFrom = (GridState)GetControlValue(GetDecoratedName(p_sGridIdMoveFrom));
 
-				GridState GridStateMoveTo = (GridState)objGridMoveToData;
+				GridState gsMoveTo = (GridState)GetControlValue(GetDecoratedName(p_sGridIdMoveTo));
 
-				if(objState != null && GridStateMoveTo != null) {
+				if(gsMoveFrom != null && gsMoveTo != null) {
 
-					// objGridMoveTo ends up as the right grid in both directions, so p_iMaxOrder
+					// gsRightGrid is the right grid in both directions, so p_iMaxOrder
 					// is always the right grid's last order.
 					if(p_sGridIdMoveFrom.IndexOf("Left") > 0) {
 						sIdColumnName = "gcLeftContactId";
 						sFullNameColumnName = "gcLeftContactFullName";
-						objGridMoveTo = GridStateMoveTo;
+						gsRightGrid = gsMoveTo;
 					} else {
 						sIdColumnName = "gcRightContactId";
 						sFullNameColumnName = "gcRightContactFullName";
-						objGridMoveTo = objState;
+						gsRightGrid = gsMoveFrom;
 					}
 
 					#region GET MAX ORDER
-					object objMoveToGridDataSource = GridStateMoveTo.DataSource;
-					DataView dgvMoveToGridDataSource = (DataView)objMoveToGridDataSource;
+					DataView dvMoveToGridDataSource = (DataView)gsMoveTo.DataSource;
 
-					if(dgvMoveToGridDataSource.Table.Rows.Count > 0) {
+					if(dvMoveToGridDataSource.Table.Rows.Count > 0) {
 						// Order is read from column 1 of the target's last row. Example: a last
 						// order of 3 and two selected rows gives orders 4 and 5.
-						iMaxOrder = Converter.CastToInt(dgvMoveToGridDataSource.Table.Rows[dgvMoveToGridDataSource.Table.Rows.Count - 1][1]);
+						iMaxOrder = Converter.CastToInt(dvMoveToGridDataSource.Table.Rows[dvMoveToGridDataSource.Table.Rows.Count - 1][1]);
 					} else {
 						iMaxOrder = 0;
 					}
@@ -841,7 +831,7 @@ namespace Welririx.Billing {
 
 					#region MOVE SELECTED CONTACTS
 					int iContactId = NullDefault.IntDefault;
-					string sContactTmp = NullDefault.StringDefault;
+					string sContactFullName = NullDefault.StringDefault;
 					// Selected IDs are gathered as a comma list such as "4,9" for the Select
 					// filter below. They are integers, so no quoting is needed.
 					string sContactIds = NullDefault.StringDefault;
@@ -849,17 +839,17 @@ namespace Welririx.Billing {
 					try {
 						// Rows are only copied inside this loop. Removing them while enumerating
 						// Rows would throw, so removal happens afterwards.
-						foreach(DataRow row in objState.Data.Table.Rows) {							
+						foreach(DataRow row in gsMoveFrom.Data.Table.Rows) {							
 							iContactId = Converter.CastToInt(row[sIdColumnName]);
-							sContactTmp = Converter.CastToString(row[sFullNameColumnName]);
+							sContactFullName = Converter.CastToString(row[sFullNameColumnName]);
 
-							if(objState.RowIsSelected(row)) {
+							if(gsMoveFrom.RowIsSelected(row)) {
 								#region MOVE ROW TO RIGHT SIDEGRID
 								iMaxOrder++;
-								dgvMoveToGridDataSource.Table.Rows.Add(new object[] {
+								dvMoveToGridDataSource.Table.Rows.Add(new object[] {
 																										iContactId,
 																										iMaxOrder,
-																										sContactTmp
+																										sContactFullName
 																									});
 
 								if(sContactIds == NullDefault.StringDefault) {
@@ -878,22 +868,22 @@ namespace Welririx.Billing {
 
 							// Select matches by ID, so every source row sharing a selected ID is
 							// removed.
-							DataRow[] drContacts = objState.Data.Table.Select(sIdColumnName + " in (" + sContactIds + ")");
-							foreach(DataRow drTemp1 in drContacts) {
-								objState.Data.Table.Rows.Remove(drTemp1);
+							DataRow[] drContacts = gsMoveFrom.Data.Table.Select(sIdColumnName + " in (" + sContactIds + ")");
+							foreach(DataRow drContact in drContacts) {
+								gsMoveFrom.Data.Table.Rows.Remove(drContact);
 							}
 
-							objState.Data.Table.AcceptChanges();
-							dgvMoveToGridDataSource.Table.AcceptChanges();
+							gsMoveFrom.Data.Table.AcceptChanges();
+							dvMoveToGridDataSource.Table.AcceptChanges();
 
-							GridStateMoveTo.ClearSelections();
-							objState.ClearSelections();
+							gsMoveTo.ClearSelections();
+							gsMoveFrom.ClearSelections();
 
-							objState.Refresh(true);
-	            GridStateMoveTo.Refresh(true);
+							gsMoveFrom.Refresh(true);
+	            gsMoveTo.Refresh(true);
 							#region GET LAST ORDER FROM GRID1
-							if(objGridMoveTo.Data.Table.Rows.Count > 0) {
-								iMaxOrder = Converter.CastToInt(objGridMoveTo.Data.Table.Rows[objGridMoveTo.Data.Table.Rows.Count - 1][1]);
+							if(gsRightGrid.Data.Table.Rows.Count > 0) {
+								iMaxOrder = Converter.CastToInt(gsRightGrid.Data.Table.Rows[gsRightGrid.Data.Table.Rows.Count - 1][1]);
 							} else {
 								iMaxOrder = 0;
 							}
@@ -927,7 +917,7 @@ namespace Welririx.Billing {
 			p_bEffectiveDateExists = false;
 
 			#region EFFECTIVE DATE ALREADY EXISTS
-			bool bIsExisted = false;
+			bool bEffectiveDateExists = false;
       DateTime dCurrentDate = NullDefault.DateTimeDefault;
       DateTime dOpenDate = NullDefault.DateTimeDefault;
 			object sessionValue = GetStateValue(m_SVExistingEffectiveDate);
@@ -951,14 +941,14 @@ namespace Welririx.Billing {
 					}
 					#endregion
 
-          bool boolNowIsNewDate = false;
+          bool bOtherDateOnOrBeforeOpenDate = false;
 					foreach(DateTime dDate in alExistingDates) {
 						// Keeping the current effective date is allowed even though it is in the
 						// list.
 						if(dDate.CompareTo(p_dEffectivedate) == 0 && dCurrentDate.CompareTo(p_dEffectivedate) != 0) {
 							#region EFFECTIVE DATE ALREADY EXISTS
 							res += DisplayMessage("EffectiveDateExists", m_ID_ebEffective);
-							bIsExisted = true;
+							bEffectiveDateExists = true;
 							#endregion
 							break;
 						}
@@ -966,17 +956,17 @@ namespace Welririx.Billing {
             // CompareTo below 1 means on or before the open date.
             if (dDate.CompareTo(dCurrentDate) != 0 && dDate.CompareTo(dOpenDate) < 1)
             {
-              boolNowIsNewDate = true;
+              bOtherDateOnOrBeforeOpenDate = true;
             }
 					}
           
           // Example: open date D, and the existing dates are only the current one. A new date
           // after D is rejected; one on or before D passes.
-          if (p_dEffectivedate > dOpenDate && boolNowIsNewDate.Equals(false))
+          if (p_dEffectivedate > dOpenDate && bOtherDateOnOrBeforeOpenDate.Equals(false))
           {
             #region EFFECTIVE DATE NOT GREATER THAN OPEN DATE
             res += DisplayMessage("ResponsibleAsOfOpen", m_ID_ebEffective);
-            bIsExisted = true;
+            bEffectiveDateExists = true;
             #endregion
           }
 				}
@@ -988,7 +978,7 @@ namespace Welririx.Billing {
 				#endregion
 			}
 
-			p_bEffectiveDateExists = bIsExisted;
+			p_bEffectiveDateExists = bEffectiveDateExists;
 
     	return res;
 		}
