@@ -199,7 +199,7 @@ namespace Welririx.Billing
         /// <summary>
         /// Control name for the Entitlement Percentage edit box.
         /// </summary>
-        private const string m_ENTITLEPERCENTAGEEditBox = "ebEntitlementPercentage";
+        private const string m_ENTITLEMENTPERCENTAGEEditBox = "ebEntitlementPercentage";
 
         #endregion
 
@@ -365,17 +365,17 @@ namespace Welririx.Billing
         /// </summary>
         /// <param name="p_iAccountKey">Account Key</param>
         /// <param name="p_iContactKey">Contact Key</param>
-        /// <param name="p_sCapcityCode">Capacity Code</param>
+        /// <param name="p_sCapacityCode">Capacity Code</param>
         /// <param name="p_dtCapacityFromDate">Date From</param>
         /// <param name="p_dtCapacityToDate">Date To</param>
         /// <param name="p_iAccountContactEntitlementPercentage">Entitlement Percentage</param>
         /// <param name="p_sEntitlementValues">Entitlement Values</param>
-        public Result InitView(int p_iAccountKey, int p_iContactKey, string p_sCapcityCode, DateTime p_dtCapacityFromDate, DateTime p_dtCapacityToDate,
+        public Result InitView(int p_iAccountKey, int p_iContactKey, string p_sCapacityCode, DateTime p_dtCapacityFromDate, DateTime p_dtCapacityToDate,
             int p_iAccountContactEntitlementPercentage, string p_sEntitlementValues)
         {
             Result result = Result.Success;
 
-            result += AssignValuesToAccountContact(p_iAccountKey, p_iContactKey, p_sCapcityCode, p_dtCapacityFromDate, p_dtCapacityToDate, p_iAccountContactEntitlementPercentage, p_sEntitlementValues);
+            result += AssignValuesToAccountContact(p_iAccountKey, p_iContactKey, p_sCapacityCode, p_dtCapacityFromDate, p_dtCapacityToDate, p_iAccountContactEntitlementPercentage, p_sEntitlementValues);
 
             return result;
         }
@@ -599,7 +599,7 @@ namespace Welririx.Billing
                 // The search leaves out the contact currently being edited, by excluding its
                 // identity key.
                 objOperativeCol.Add(new IDOperativeByCommonID("Resources", "Contact.Identity.IdentityKey", ComparisonOperator.NotEquals
-                    , (object)objAccountContact.Contact.Identity.IdentityKey));
+                    , objAccountContact.Contact.Identity.IdentityKey));
                 result += base.CallChildApplet(m_CONTACTSEARCHApplet, new EventDelegate(OnContactCustomSearchClose), objOperativeCol);
             }
             else
@@ -641,11 +641,7 @@ namespace Welririx.Billing
                         // grid state is reported as an error.
                         if (objState.SelectedKey != null)
                         {
-                            int iSelectedContactKey;
-
-                            iSelectedContactKey = Converter.CastToInt(objState.SelectedKey);
-
-                            objAccountContact.Contact.ContactKey = iSelectedContactKey;
+                            objAccountContact.Contact.ContactKey = Converter.CastToInt(objState.SelectedKey);
                             
                             result += objAccountContact.Contact.LoadByKey();
 
@@ -2134,7 +2130,7 @@ namespace Welririx.Billing
                 result += base.Page.AddCommand(new CmdSetControlAttribute(this.GetDecoratedName(m_EXPIRELabel), "Visible", false));
                 result += base.Page.AddCommand(new CmdSetControlAttribute(this.GetDecoratedName(m_MODIFYEXPIRELabel), "Visible", false));
                 result += base.Page.AddCommand(new CmdSetControlAttribute(this.GetDecoratedName(m_CLEAREXPIRELabel), "Visible", false));
-                result += base.Page.AddCommand(new CmdSetControlAttribute(this.GetDecoratedName(m_ENTITLEPERCENTAGEEditBox), "Visible", false));
+                result += base.Page.AddCommand(new CmdSetControlAttribute(this.GetDecoratedName(m_ENTITLEMENTPERCENTAGEEditBox), "Visible", false));
             }
 
             //if not Entitled set showRebateHistory to false
@@ -2335,12 +2331,12 @@ namespace Welririx.Billing
         /// </summary>
         /// <param name="p_iAccountKey"></param>
         /// <param name="p_iContactKey"></param>
-        /// <param name="p_sCapcityCode"></param>
+        /// <param name="p_sCapacityCode"></param>
         /// <param name="p_dtCapacityToDate"></param>
         /// <param name="p_dtCapacityFromDate"></param>
         /// <param name="p_iAccountContactEntitlementPercentage"></param>
         /// <param name="p_sEntitlementValues"></param>
-        private Result AssignValuesToAccountContact(int p_iAccountKey, int p_iContactKey, string p_sCapcityCode, DateTime p_dtCapacityFromDate, DateTime p_dtCapacityToDate, int p_iAccountContactEntitlementPercentage, string p_sEntitlementValues)
+        private Result AssignValuesToAccountContact(int p_iAccountKey, int p_iContactKey, string p_sCapacityCode, DateTime p_dtCapacityFromDate, DateTime p_dtCapacityToDate, int p_iAccountContactEntitlementPercentage, string p_sEntitlementValues)
         {
             Result result = Result.Success;
 
@@ -2350,7 +2346,7 @@ namespace Welririx.Billing
             {
                 objAccountContact.Account.AccountKey = p_iAccountKey;
                 objAccountContact.Contact.ContactKey = p_iContactKey;
-                objAccountContact.Capacity.Code = p_sCapcityCode;
+                objAccountContact.Capacity.Code = p_sCapacityCode;
                 objAccountContact.CapacityFromDateTime = p_dtCapacityFromDate;
                 objAccountContact.CapacityToDateTime = p_dtCapacityToDate;
                 objAccountContact.EntitlementPercentage = p_iAccountContactEntitlementPercentage;
@@ -2512,20 +2508,20 @@ namespace Welririx.Billing
         {
             Result result = Result.Success;
 
-            string[] strEntitlementValues = p_sEntitlementValues.Split('|');
+            string[] arrEntitlementValues = p_sEntitlementValues.Split('|');
 
             // Fewer than eight fields leaves all eight values unchanged and returns success. Extra
             // fields, such as the trailing empty one, are ignored.
-            if (strEntitlementValues.Length >= 8)
+            if (arrEntitlementValues.Length >= 8)
             {
-                p_objAccountContact.EntitlementValue1 = Converter.CastToDouble(strEntitlementValues[0]);
-                p_objAccountContact.EntitlementValue2 = Converter.CastToDouble(strEntitlementValues[1]);
-                p_objAccountContact.EntitlementValue3 = Converter.CastToDouble(strEntitlementValues[2]);
-                p_objAccountContact.EntitlementValue4 = Converter.CastToDouble(strEntitlementValues[3]);
-                p_objAccountContact.EntitlementValue5 = Converter.CastToDouble(strEntitlementValues[4]);
-                p_objAccountContact.EntitlementValue6 = Converter.CastToDouble(strEntitlementValues[5]);
-                p_objAccountContact.EntitlementValue7 = Converter.CastToDouble(strEntitlementValues[6]);
-                p_objAccountContact.EntitlementValue8 = Converter.CastToDouble(strEntitlementValues[7]);
+                p_objAccountContact.EntitlementValue1 = Converter.CastToDouble(arrEntitlementValues[0]);
+                p_objAccountContact.EntitlementValue2 = Converter.CastToDouble(arrEntitlementValues[1]);
+                p_objAccountContact.EntitlementValue3 = Converter.CastToDouble(arrEntitlementValues[2]);
+                p_objAccountContact.EntitlementValue4 = Converter.CastToDouble(arrEntitlementValues[3]);
+                p_objAccountContact.EntitlementValue5 = Converter.CastToDouble(arrEntitlementValues[4]);
+                p_objAccountContact.EntitlementValue6 = Converter.CastToDouble(arrEntitlementValues[5]);
+                p_objAccountContact.EntitlementValue7 = Converter.CastToDouble(arrEntitlementValues[6]);
+                p_objAccountContact.EntitlementValue8 = Converter.CastToDouble(arrEntitlementValues[7]);
             }
 
             return result;
