@@ -86,13 +86,10 @@ namespace Welririx.Billing
 			l_Result += base.SetDefaultValues();
 			if (l_Result.IsSuccess)
 			{
-				object l_Object = null;
 				// The contact component is added to CompList only when base defaults succeed and
 				// the new object is an IEntitlementContact; if not, InitView and OnSaveClick
 				// report a null component.
-				l_Object = NewComponent(m_ENTITLEMENTCONTACTMoniker, CurrentUser);
-				
-				IEntitlementContact l_IEntitlementContact = l_Object as IEntitlementContact;
+				IEntitlementContact l_IEntitlementContact = NewComponent(m_ENTITLEMENTCONTACTMoniker, CurrentUser) as IEntitlementContact;
 				if (l_IEntitlementContact != null)
 				{
 					CompList.Add(l_IEntitlementContact, m_ENTITLEMENTCONTACT);

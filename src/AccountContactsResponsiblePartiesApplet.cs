@@ -37,7 +37,7 @@ namespace Welririx.Billing {
     }
 
     // Moniker
-    private const string m_CONTACTIDENTITYSMoniker        = "Welririx.Resources.ContactIdentityCollection";
+    private const string m_CONTACTIDENTITIESMoniker        = "Welririx.Resources.ContactIdentityCollection";
 
     // Session Variables
     private const string m_SVContactsExists               = "ContactsExists";
@@ -372,7 +372,7 @@ namespace Welririx.Billing {
 
 				if(bContactsExist) {
 					IContactIdentityCollection allContacts = NewComponent(
-						m_CONTACTIDENTITYSMoniker,CurrentUser) as IContactIdentityCollection;
+						m_CONTACTIDENTITIESMoniker,CurrentUser) as IContactIdentityCollection;
 
 					if (allContacts != null) {
 						object sessionValue = GetStateValue(m_SVLeftGridContacts);

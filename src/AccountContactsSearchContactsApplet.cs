@@ -95,7 +95,7 @@ namespace Welririx.Billing
                 // A missing bar is reported as an error result, but the load itself is not stopped
                 // by it.
                 l_Result += new Result(this,
-                                     (long)ResultCodesApplet.NOTFOUNDControl,
+                                     ResultCodesApplet.NOTFOUNDControl,
                                      ResultSeverity.Error,
                                      "Navigation Bar not found in SetNavigationBarOnLoad");
             }

@@ -157,7 +157,7 @@ namespace Welririx.Billing
                 else
                 {
                     l_Result += new Result(this,
-                                            (long)ResultCodesApplet.NULLComponent,
+                                            ResultCodesApplet.NULLComponent,
                                             ResultSeverity.Error,
                                             "ContactCollection component is null in SetControlsOnLoad");
                 }

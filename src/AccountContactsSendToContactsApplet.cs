@@ -19,7 +19,7 @@ namespace Welririx.Billing
 		#region Internal Constants
 
 		//Monikers
-		private const string m_CONTACTIDENTITYSMoniker = "Welririx.Resources.ContactIdentityCollection";
+		private const string m_CONTACTIDENTITIESMoniker = "Welririx.Resources.ContactIdentityCollection";
 		private const string m_MAILTOCONFIGURATIONMoniker = "Welririx.Billing.MailToConfiguration";
 
 		//State Values
@@ -343,7 +343,7 @@ namespace Welririx.Billing
 		{
 			Result result = Result.Success;
 
-			int iMaxOrder = NullDefault.IntDefault;
+			int iSendToCount = NullDefault.IntDefault;
 
 			bool bAtLeastOneIsSelected = false;
 
@@ -358,7 +358,7 @@ namespace Welririx.Billing
 
 				if (sSendToString.Length > 0)
 				{
-					iMaxOrder = 1;
+					iSendToCount = 1;
 					bSendToString = true;
 				}
 			}
@@ -374,18 +374,18 @@ namespace Welririx.Billing
 			// is used.
 			if (bSendToString == false)
 			{
-				result += GetCountOfContactIdsFromGrid(m_GRIDTopRightAccountContacts, out iMaxOrder);
+				result += GetCountOfContactIdsFromGrid(m_GRIDTopRightAccountContacts, out iSendToCount);
 			}
 			#endregion
 
 			// Care-of contacts can be moved right only once line 1 has at least one contact, or a
 			// saved send-to string exists. If neither holds, the user is shown the
 			// CareOfContactMove message.
-			if ((result.IsSuccess == true) && (iMaxOrder > 0))
+			if ((result.IsSuccess == true) && (iSendToCount > 0))
 			{
-				int iMaxOrderNew = NullDefault.IntDefault;
+				int iMaxOrder = NullDefault.IntDefault;
 
-				result += MoveContactsFromGrids(m_GRIDBottomLeftAccountContacts, m_GRIDBottomRightAccountContacts, out iMaxOrderNew, out bAtLeastOneIsSelected);
+				result += MoveContactsFromGrids(m_GRIDBottomLeftAccountContacts, m_GRIDBottomRightAccountContacts, out iMaxOrder, out bAtLeastOneIsSelected);
 
 				if ((result.IsSuccess == true) && (bAtLeastOneIsSelected) == true)
 				{
@@ -640,7 +640,7 @@ namespace Welririx.Billing
 			DataTable dtTopRight = DefineTopRightContactsTable();
 			DataTable dtBottomRight = DefineBottomRightContactsTable();
 
-			IContactIdentityCollection objContactIdentity = NewComponent(m_CONTACTIDENTITYSMoniker, CurrentUser) as IContactIdentityCollection;
+			IContactIdentityCollection objContactIdentity = NewComponent(m_CONTACTIDENTITIESMoniker, CurrentUser) as IContactIdentityCollection;
 
 			if (objContactIdentity != null)
 			{
@@ -848,25 +848,19 @@ namespace Welririx.Billing
 		{
 			Result result = Result.Success;
 
-			object objLeftGridValue = GetControlValue(GetDecoratedName(p_sLeftGridId));
-			object objRightGridValue = GetControlValue(GetDecoratedName(p_sRightGridId));
+			// Rows are copied from the right grid into the left grid, with order 0, and the right
+			// grid is then emptied.
+			GridState objRightGridState = (GridState)GetControlValue(GetDecoratedName(p_sRightGridId));
+			GridState objLeftGridState = (GridState)GetControlValue(GetDecoratedName(p_sLeftGridId));
 
-			// The two GridState values are taken crosswise: objLeftGridTables is read from the
-			// right grid id, and objRightGridTables from the left grid id. Rows are therefore
-			// copied from the right grid into the left grid, with order 0, and the right grid is
-			// then emptied.
-			GridState objLeftGridTables = (GridState)objRightGridValue;
-			GridState objRightGridTables = (GridState)objLeftGridValue;
-
-			if ((objRightGridTables != null) && (objLeftGridTables != null))
+			if ((objLeftGridState != null) && (objRightGridState != null))
 			{
-				object objRightDataView = objRightGridTables.DataSource;
-				DataView dvRightData = (DataView)objRightDataView;
+				DataView dvLeftData = (DataView)objLeftGridState.DataSource;
 
 				string sRightCol = NullDefault.StringDefault;
 				string sRightGridColumnNameContactFullName = NullDefault.StringDefault;
 
-				if (objLeftGridTables.Data.Table.Rows.Count > 0)
+				if (objRightGridState.Data.Table.Rows.Count > 0)
 				{
 					switch (p_sRightGridId)
 					{
@@ -882,21 +876,21 @@ namespace Welririx.Billing
 										   
 					try
 					{
-						foreach (DataRow drTable in objLeftGridTables.Data.Table.Rows)
+						foreach (DataRow drTable in objRightGridState.Data.Table.Rows)
 						{
-							dvRightData.Table.Rows.Add(new object[] { drTable[sRightCol], 0, drTable[sRightGridColumnNameContactFullName] });
+							dvLeftData.Table.Rows.Add(new object[] { drTable[sRightCol], 0, drTable[sRightGridColumnNameContactFullName] });
 						}
 
 						// Selections are cleared and changes accepted before each Refresh, so the
 						// grids redraw from their committed rows with no stale selection.
-						objRightGridTables.ClearSelections();
+						objLeftGridState.ClearSelections();
 
-						dvRightData.Table.AcceptChanges();
-						objRightGridTables.Refresh(true);
+						dvLeftData.Table.AcceptChanges();
+						objLeftGridState.Refresh(true);
 
-						objLeftGridTables.Data.Table.Clear();
-						objLeftGridTables.Data.Table.AcceptChanges();
-						objLeftGridTables.Refresh(true);
+						objRightGridState.Data.Table.Clear();
+						objRightGridState.Data.Table.AcceptChanges();
+						objRightGridState.Refresh(true);
 					}
 					catch (Exception exc)
 					{
@@ -983,8 +977,8 @@ namespace Welririx.Billing
 		{
 			Result result = Result.Success;
 
-			string sRightCont = NullDefault.StringDefault;
-			string sRightGridColumnNameContactFullName = NullDefault.StringDefault;
+			string sMoveFromIdColumn = NullDefault.StringDefault;
+			string sMoveFromFullNameColumn = NullDefault.StringDefault;
 
 			int iOrder = NullDefault.IntDefault;
 
@@ -999,41 +993,37 @@ namespace Welririx.Billing
 				switch (p_sGridIdMoveFrom)
 				{
 					case (m_GRIDTopRightAccountContacts):
-						sRightCont = "gcTopRightContactId";
-						sRightGridColumnNameContactFullName = "gcTopRightContactFullName";
+						sMoveFromIdColumn = "gcTopRightContactId";
+						sMoveFromFullNameColumn = "gcTopRightContactFullName";
 						break;
 					case (m_GRIDTopLeftAccountContacts):
-						sRightCont = "gcTopLeftContactId";
-						sRightGridColumnNameContactFullName = "gcTopLeftContactFullName";
+						sMoveFromIdColumn = "gcTopLeftContactId";
+						sMoveFromFullNameColumn = "gcTopLeftContactFullName";
 						break;
 					case (m_GRIDBottomRightAccountContacts):
-						sRightCont = "gcBottomRightContactId";
-						sRightGridColumnNameContactFullName = "gcBottomRightContactFullName";
+						sMoveFromIdColumn = "gcBottomRightContactId";
+						sMoveFromFullNameColumn = "gcBottomRightContactFullName";
 						break;
 					case (m_GRIDBottomLeftAccountContacts):
-						sRightCont = "gcBottomLeftContactId";
-						sRightGridColumnNameContactFullName = "gcBottomLeftContactFullName";
+						sMoveFromIdColumn = "gcBottomLeftContactId";
+						sMoveFromFullNameColumn = "gcBottomLeftContactFullName";
 						break;
 				}
 				#endregion
 
-				object objGridMoveFromValue = GetControlValue(GetDecoratedName(p_sGridIdMoveFrom));
-				object objGridMoveToValue = GetControlValue(GetDecoratedName(p_sGridIdMoveTo));
-
-				GridState objGridTablesMoveFrom = (GridState)objGridMoveFromValue;
-				GridState objGridTablesMoveTo = (GridState)objGridMoveToValue;
+				GridState objGridTablesMoveFrom = (GridState)GetControlValue(GetDecoratedName(p_sGridIdMoveFrom));
+				GridState objGridTablesMoveTo = (GridState)GetControlValue(GetDecoratedName(p_sGridIdMoveTo));
 
 				if ((objGridTablesMoveFrom != null) && (objGridTablesMoveTo != null))
 				{
-					object objRightDataView = objGridTablesMoveTo.DataSource;
-					DataView dvRightData = (DataView)objRightDataView;
+					DataView dvMoveToData = (DataView)objGridTablesMoveTo.DataSource;
 
-					if (dvRightData.Table.Rows.Count > 0)
+					if (dvMoveToData.Table.Rows.Count > 0)
 					{
 						// New rows continue the target's ordering from the order column (index 1)
 						// of its last row. If the target holds orders 0,1,2, the next two moved
 						// contacts get 3 and 4. When the target is empty, numbering starts at 1.
-						iOrder = Converter.CastToInt(dvRightData.Table.Rows[dvRightData.Table.Rows.Count-1][1]);
+						iOrder = Converter.CastToInt(dvMoveToData.Table.Rows[dvMoveToData.Table.Rows.Count-1][1]);
 					}
 					else
 					{
@@ -1041,29 +1031,29 @@ namespace Welririx.Billing
 					}
 
 					int iContactId = NullDefault.IntDefault;
-					string sContactId = NullDefault.StringDefault;
+					string sSelectedContactIds = NullDefault.StringDefault;
 
 					try
 					{
 						foreach (DataRow drTable in objGridTablesMoveFrom.Data.Table.Rows)
 						{
-							iContactId = Converter.CastToInt(drTable[sRightCont]);
-							string sConFullName = Converter.CastToString(drTable[sRightGridColumnNameContactFullName]);
+							iContactId = Converter.CastToInt(drTable[sMoveFromIdColumn]);
+							string sConFullName = Converter.CastToString(drTable[sMoveFromFullNameColumn]);
 
 							if (objGridTablesMoveFrom.RowIsSelected(drTable) == true)
 							{
 								iOrder = iOrder + 1;
 
 								#region Move From Grid To Grid
-								dvRightData.Table.Rows.Add(new object[] { iContactId, iOrder, sConFullName });
+								dvMoveToData.Table.Rows.Add(new object[] { iContactId, iOrder, sConFullName });
 
-								if (sContactId == NullDefault.StringDefault)
+								if (sSelectedContactIds == NullDefault.StringDefault)
 								{
-									sContactId = iContactId.ToString();
+									sSelectedContactIds = iContactId.ToString();
 								}
 								else
 								{
-									sContactId = sContactId + "," + iContactId.ToString();
+									sSelectedContactIds = sSelectedContactIds + "," + iContactId.ToString();
 								}
 
 								bRecSelected = true;
@@ -1079,7 +1069,7 @@ namespace Welririx.Billing
 							// selected ids are joined as "12,15,20", giving a filter such as
 							// "gcTopLeftContactId in (12,15,20)". Every source row with a matching
 							// id is removed, including any duplicate row for the same contact.
-							DataRow[] drRemoveContact = objGridTablesMoveFrom.Data.Table.Select(sRightCont + " in (" + sContactId + ")");
+							DataRow[] drRemoveContact = objGridTablesMoveFrom.Data.Table.Select(sMoveFromIdColumn + " in (" + sSelectedContactIds + ")");
 
 							foreach (DataRow dr in drRemoveContact)
 							{
@@ -1090,7 +1080,7 @@ namespace Welririx.Billing
 							objGridTablesMoveFrom.ClearSelections();
 
 							objGridTablesMoveFrom.Data.Table.AcceptChanges();
-							dvRightData.Table.AcceptChanges();
+							dvMoveToData.Table.AcceptChanges();
 
 							objGridTablesMoveTo.ClearSelections();
 
@@ -1297,11 +1287,11 @@ namespace Welririx.Billing
 			{
 				if (result.IsSuccess == true)
 				{
-					EditBox ebEffectiveGrid = (EditBox)FindControl(m_EDITBOXebEffective);
-					if (ebEffectiveGrid != null)
+					EditBox ebEffective = (EditBox)FindControl(m_EDITBOXebEffective);
+					if (ebEffective != null)
 					{
-						ebEffectiveGrid.LabelText = "From";
-						ebEffectiveGrid.LabelTip = "Effective From Date for Send To String.";
+						ebEffective.LabelText = "From";
+						ebEffective.LabelTip = "Effective From Date for Send To String.";
 					}
 					else
 					{
@@ -1311,10 +1301,10 @@ namespace Welririx.Billing
 
 				if (result.IsSuccess == true)
 				{
-					EditBox ebToDateGrid = (EditBox)FindControl(m_EDITBOXebToDate);
-					if (ebToDateGrid != null)
+					EditBox ebToDate = (EditBox)FindControl(m_EDITBOXebToDate);
+					if (ebToDate != null)
 					{
-						ebToDateGrid.Visible = true;
+						ebToDate.Visible = true;
 					}
 					else
 					{
@@ -1330,7 +1320,7 @@ namespace Welririx.Billing
 					{
 						ebCopiesText.Visible = true;
 
-						if ((AccountContactsRecipientType)acrtRecipientType == AccountContactsRecipientType.SendCopiesTo)
+						if (acrtRecipientType == AccountContactsRecipientType.SendCopiesTo)
 						{
 							ebCopiesText.LabelText = Strings.LoadLocalString("NumberoCopies", this);
 							ebCopiesText.LabelTip = Strings.LoadLocalString("NumberofBillCopiestoSend", this);
@@ -1512,22 +1502,22 @@ namespace Welririx.Billing
 
 			bool bEffDateExists = false;
 
-			DateTime dtExistingeffectivedate = NullDefault.DateTimeDefault;
+			DateTime dtCurrentEffectiveDate = NullDefault.DateTimeDefault;
 
 			object objEffectiveDates = this.GetStateValue(m_SVExistingEffectiveDate);
 			if (objEffectiveDates != null)
 			{
-				ArrayList alToDates = (ArrayList)objEffectiveDates;
+				ArrayList alExistingEffectiveDates = (ArrayList)objEffectiveDates;
 
 				// An empty list of existing dates skips the duplicate check altogether, so any
 				// date is accepted.
-				if (alToDates.Count > 0)
+				if (alExistingEffectiveDates.Count > 0)
 				{
 					#region Retrieve dtCurrentdate
 					object objstateCurrentEffectiveDate = this.GetStateValue(m_SVCurrentEffectiveDate);
 					if (objstateCurrentEffectiveDate != null)
 					{
-						dtExistingeffectivedate = System.Convert.ToDateTime(objstateCurrentEffectiveDate);
+						dtCurrentEffectiveDate = System.Convert.ToDateTime(objstateCurrentEffectiveDate);
 					}
 					else
 					{
@@ -1537,12 +1527,12 @@ namespace Welririx.Billing
 
 					if (result.IsSuccess == true)
 					{
-						foreach (DateTime dtExistEffectiveDate in alToDates)
+						foreach (DateTime dtExistEffectiveDate in alExistingEffectiveDates)
 						{
 							// A date counts as a clash only when it matches an existing effective
 							// date and also differs from the date the dialog was opened with.
 							// Re-saving an entry with its own unchanged date is therefore allowed.
-							if ((result.IsSuccess == true) && (dtExistEffectiveDate.CompareTo(p_dEffectivedate) == 0) && (dtExistingeffectivedate.CompareTo(p_dEffectivedate) != 0))
+							if ((result.IsSuccess == true) && (dtExistEffectiveDate.CompareTo(p_dEffectivedate) == 0) && (dtCurrentEffectiveDate.CompareTo(p_dEffectivedate) != 0))
 							{
 								result += DisplayMessage("EffectiveDateExists", m_EDITBOXebEffective);
 
@@ -1596,16 +1586,15 @@ namespace Welririx.Billing
 		{
 			Result result = Result.Success;
 
-			object objGridMoveToValue = GetControlValue(GetDecoratedName(p_sGridId));
-			GridState objGridTablesMoveTo = (GridState)objGridMoveToValue;
+			GridState objGridState = (GridState)GetControlValue(GetDecoratedName(p_sGridId));
 
 			p_sPreviewName = NullDefault.StringDefault;
 			StringBuilder sbPreviewName = new StringBuilder();
 
-			if (objGridTablesMoveTo != null)
+			if (objGridState != null)
 			{
-				bool bMaxAddr = NullDefault.BoolDefault;
-				foreach (DataRow drTable in objGridTablesMoveTo.Data.Table.Rows)
+				bool bNameLengthExceeded = NullDefault.BoolDefault;
+				foreach (DataRow drTable in objGridState.Data.Table.Rows)
 				{
 					if (result.IsSuccess == true)
 					{
@@ -1618,9 +1607,9 @@ namespace Welririx.Billing
 							result += PrefixCareOfString(ref sConName);
 						}
 
-						BuildPreviewNameString(sConName, ref sbPreviewName, out bMaxAddr);
+						BuildPreviewNameString(sConName, ref sbPreviewName, out bNameLengthExceeded);
 
-						if (bMaxAddr == true)
+						if (bNameLengthExceeded == true)
 						{
 							break;
 						}
@@ -1876,7 +1865,7 @@ namespace Welririx.Billing
 									{
 										bValidData = false;
 
-										if ((AccountContactsRecipientType)acrtRecipientType == AccountContactsRecipientType.SendCopiesTo)
+										if (acrtRecipientType == AccountContactsRecipientType.SendCopiesTo)
 										{
 											result += DisplayMessage("InvalidCopies", m_EDITBOXebCopies);
 										}
@@ -1990,17 +1979,17 @@ namespace Welririx.Billing
 			p_iContactId = NullDefault.IntDefault;
 
 			int iContactId = NullDefault.IntDefault;
-			GridState objGridTablesMoveTo = null;
+			GridState objGridState = null;
 
 			#region Bottom Right if exist
 			object objBottomRightGridValue = GetControlValue(GetDecoratedName(m_GRIDBottomRightAccountContacts));
 
 			if (objBottomRightGridValue != null)
 			{
-				objGridTablesMoveTo = (GridState)objBottomRightGridValue;
-				if (objGridTablesMoveTo.Data.Table.Rows.Count > 0)
+				objGridState = (GridState)objBottomRightGridValue;
+				if (objGridState.Data.Table.Rows.Count > 0)
 				{
-					iContactId = Converter.CastToInt(objGridTablesMoveTo.Data.Table.Rows[0]["gcBottomRightContactId"]);
+					iContactId = Converter.CastToInt(objGridState.Data.Table.Rows[0]["gcBottomRightContactId"]);
 				}
 			}
 			else
@@ -2020,10 +2009,10 @@ namespace Welririx.Billing
 				{
 					if (objTopRightGridValue != null)
 					{
-						objGridTablesMoveTo = (GridState)objTopRightGridValue;
-						if (objGridTablesMoveTo.Data.Table.Rows.Count > 0)
+						objGridState = (GridState)objTopRightGridValue;
+						if (objGridState.Data.Table.Rows.Count > 0)
 						{
-							iContactId = Converter.CastToInt(objGridTablesMoveTo.Data.Table.Rows[0]["gcTopRightContactId"]);
+							iContactId = Converter.CastToInt(objGridState.Data.Table.Rows[0]["gcTopRightContactId"]);
 						}
 					}
 					else
@@ -2115,15 +2104,15 @@ namespace Welririx.Billing
 			p_iCountOfContactIds = NullDefault.IntDefault;
 
 			int iCountOfId = NullDefault.IntDefault;
-			GridState objGridTablesMoveTo = null;
+			GridState objGridState = null;
 
 			#region Right If exist
 			object objRightGridValue = GetControlValue(GetDecoratedName(p_sGridId));
 
 			if (objRightGridValue != null)
 			{
-				objGridTablesMoveTo = (GridState)objRightGridValue;
-				iCountOfId = objGridTablesMoveTo.Data.Table.Rows.Count;
+				objGridState = (GridState)objRightGridValue;
+				iCountOfId = objGridState.Data.Table.Rows.Count;
 			}
 			else
 			{
