@@ -22,7 +22,6 @@ namespace Welririx.Billing
 		string Customer { get; set; }
 		/// <summary>The service address.</summary>
 		IAddress Address { get; }
-		IAccountContact AccountContact { get; }
 		IAccountContactCollection Contacts { get; }
 		IResponsiblePartyCollection ResponsibleStrings { get; }
 		/// <summary>All responsible party log rows of the account.</summary>
@@ -51,7 +50,6 @@ namespace Welririx.Billing
 		string m_sAccountNumber = NullDefault.StringDefault;
 		string m_sCustomer = NullDefault.StringDefault;
 		readonly Address m_objAddress = new Address();
-		AccountContact m_objAccountContact;
 		AccountContactCollection m_colContacts;
 		ResponsiblePartyCollection m_colResponsibleParties;
 		ResponsiblePartyLogCollection m_colResponsiblePartyLogs;
@@ -71,15 +69,6 @@ namespace Welririx.Billing
 		public DateTime MoveInDate { get; set; }
 		public string Customer { get { return m_sCustomer; } set { m_sCustomer = value ?? NullDefault.StringDefault; } }
 		public IAddress Address { get { return m_objAddress; } }
-
-		public IAccountContact AccountContact
-		{
-			get
-			{
-				if (m_objAccountContact == null) m_objAccountContact = new AccountContact { CurrentUser = CurrentUser };
-				return m_objAccountContact;
-			}
-		}
 
 		public IAccountContactCollection Contacts
 		{

@@ -45,14 +45,12 @@ namespace Welririx.Billing
 
 		public Result GetRebateTransactions(DateTime p_dtFiscalYearStartDate)
 		{
-			DateTime l_dtEnd = FiscalYearEndDate(p_dtFiscalYearStartDate);
-			return Fill(null, p_dtFiscalYearStartDate.Date, l_dtEnd);
+			return Fill(null, p_dtFiscalYearStartDate.Date, FiscalYearEndDate(p_dtFiscalYearStartDate));
 		}
 
 		public Result GetRebateTransactions(DateTime p_dtFiscalYearStartDate, string p_sRebateGroup)
 		{
-			DateTime l_dtEnd = FiscalYearEndDate(p_dtFiscalYearStartDate);
-			return Fill(p_sRebateGroup ?? NullDefault.StringDefault, p_dtFiscalYearStartDate.Date, l_dtEnd);
+			return Fill(p_sRebateGroup ?? NullDefault.StringDefault, p_dtFiscalYearStartDate.Date, FiscalYearEndDate(p_dtFiscalYearStartDate));
 		}
 
 		/// <summary>

@@ -47,16 +47,6 @@ namespace Welririx.Core.Business
 		{
 			return new Result(this, 1, ResultSeverity.Error, message);
 		}
-
-		/// <summary>Copies every public read-write property from another component of the same type.</summary>
-		protected Result CopyProperties(object source)
-		{
-			if (source == null) return Failure("Nothing to copy from.");
-			foreach (PropertyInfo p in GetType().GetProperties())
-				if (p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0 && p.Name != "CurrentUser")
-					p.SetValue(this, p.GetValue(source, null), null);
-			return Result.Success;
-		}
 	}
 
 	/// <summary>A collection of components, filled by Load and ordered by SetOrderBy.</summary>
@@ -72,7 +62,7 @@ namespace Welririx.Core.Business
 		public int MaxRecords { get; set; }
 
 		public Result Add(T component) { Items.Add(component); return Result.Success; }
-		public Result Add(IComponent component) { return Add((T)(object)component); }
+		public Result Add(IComponent component) { return Add((T)component); }
 		public Result Clear() { Items.Clear(); return Result.Success; }
 		public IEnumerator<T> GetEnumerator() { return Items.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return Items.GetEnumerator(); }

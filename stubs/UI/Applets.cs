@@ -189,13 +189,6 @@ namespace Welririx.UI.Web
 			if (!Attributes.TryGetValue(id, out attributes)) Attributes[id] = attributes = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 			attributes[attribute] = value;
 		}
-
-		public object GetAttribute(string id, string attribute)
-		{
-			Dictionary<string, object> attributes;
-			object value;
-			return Attributes.TryGetValue(id, out attributes) && attributes.TryGetValue(attribute, out value) ? value : null;
-		}
 	}
 
 	public class VisualApplet

@@ -39,7 +39,7 @@ namespace Welririx.UI.Web.Controls
 			get
 			{
 				if (SelectedRows.Count == 0) return null;
-				return string.IsNullOrEmpty(KeyColumn) || !Data.Table.Columns.Contains(KeyColumn) ? (object)SelectedRows[0].Index : SelectedRows[0].Row[KeyColumn];
+				return string.IsNullOrEmpty(KeyColumn) || !Data.Table.Columns.Contains(KeyColumn) ? SelectedRows[0].Index : SelectedRows[0].Row[KeyColumn];
 			}
 		}
 
@@ -72,16 +72,9 @@ namespace Welririx.UI.Web.Controls
 			foreach (int i in indexes) if (i >= 0 && i < Data.Count) SelectedRows.Add(new GridRow(Data[i], i));
 		}
 
-		internal DataRowView RowByKey(string key)
-		{
-			for (int i = 0; i < Data.Count; i++)
-				if (Converter.CastToString(Key(Data[i], i)) == key) return Data[i];
-			return null;
-		}
-
 		internal object Key(DataRowView row, int index)
 		{
-			return string.IsNullOrEmpty(KeyColumn) || !Data.Table.Columns.Contains(KeyColumn) ? (object)index : row[KeyColumn];
+			return string.IsNullOrEmpty(KeyColumn) || !Data.Table.Columns.Contains(KeyColumn) ? index : row[KeyColumn];
 		}
 
 		/// <summary>A row of the grid, its cells by column name or position.</summary>

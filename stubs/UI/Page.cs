@@ -104,13 +104,13 @@ namespace Welririx.UI.Web.Controls
 			{
 				GridState state = grid.State;
 				state.DeletedKeys.Clear();
-				DataRowViewKey(state, (string)args[0], method == grid.DeleteEvent, args);
+				SelectOrDeleteRowOfKey(state, (string)args[0], method == grid.DeleteEvent, args);
 			}
 			Applet.VContext.SourceID = target;
 			Report(Applet.Invoke(method, args));
 		}
 
-		static void DataRowViewKey(GridState state, string key, bool delete, object[] args)
+		static void SelectOrDeleteRowOfKey(GridState state, string key, bool delete, object[] args)
 		{
 			for (int i = 0; i < state.Data.Count; i++)
 			{
@@ -258,7 +258,7 @@ namespace Welririx.UI.Web.Controls
 				if (c != null)
 				{
 					if (!string.IsNullOrEmpty(c.Binding)) c.SetValue(GetBound(c.Binding));
-					else view.Values[c.ID] = c.TypedValue is DateTime ? (object)EditBox.FormatDate((DateTime)c.TypedValue) : c.TypedValue;
+					else view.Values[c.ID] = c.TypedValue is DateTime ? EditBox.FormatDate((DateTime)c.TypedValue) : c.TypedValue;
 					view.Kinds[c.ID] = c.Kind;
 				}
 				else if (control is Grid) view.Kinds[control.ID] = "Grid";
@@ -291,7 +291,7 @@ namespace Welririx.UI.Web.Controls
 			return sb.ToString();
 		}
 
-		string MessageBox(AppletView view)
+		string MessageBoxHtml(AppletView view)
 		{
 			PendingMessageBox box = view.MessageBox;
 			if (box == null) return view.Focus == null ? "" : "<script>var f=document.getElementById('" + view.Focus + "_in');if(f)f.focus();</script>";
@@ -307,7 +307,7 @@ namespace Welririx.UI.Web.Controls
 			if (Applet != null && Form != null)
 			{
 				Form.Controls.AddAt(0, new LiteralControl(HeaderHtml(Applet.View)));
-				Form.Controls.Add(new LiteralControl(MessageBox(Applet.View)));
+				Form.Controls.Add(new LiteralControl(MessageBoxHtml(Applet.View)));
 			}
 			base.Render(writer);
 			if (Applet == null) return;
