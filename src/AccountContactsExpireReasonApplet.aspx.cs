@@ -13,7 +13,7 @@ namespace Welririx.Billing
 	/// <summary>
 	///	The Business Logic Class for AccountContactsExpireReason.
 	/// </summary>
-	public class AccountContactsExpireReasonApplet : Welririx.UI.Web.ChildVisualApplet
+	public class AccountContactsExpireReasonApplet : ChildVisualApplet
 	{
 		#region Constants
 

@@ -21,7 +21,7 @@ namespace Welririx.Billing {
   /// <item name="ResponsibleParty" type="string">Responsible party.</item>
   /// <item name="RightGridContacts" type="System.Collections.ArrayList">Right Grid Contacts.</item>
   /// </stateset>
-  public class AccountContactsResponsiblePartiesApplet : Welririx.UI.Web.ChildVisualApplet {
+  public class AccountContactsResponsiblePartiesApplet : ChildVisualApplet {
 
     /// <summary>
     /// Error codes for the Results this applet raises; each value marks one kind of failure.

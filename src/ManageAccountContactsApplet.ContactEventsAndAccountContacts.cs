@@ -26,7 +26,7 @@ namespace Welririx.Billing
         /// </returns>
         public Result OnChangeSeasonalEffectiveFromDate()
         {
-            Result result = Welririx.Core.Result.Success;
+            Result result = Result.Success;
             IAccountContact objAccountContact
                 = CompList.GetByID(m_ACCOUNTCONTACT) as IAccountContact;
             if (objAccountContact != null)
@@ -89,7 +89,7 @@ namespace Welririx.Billing
         /// </returns>
         public Result OnClickContactInformationTab(params object[] p_ContactDetail)
         {
-            Result result = Welririx.Core.Result.Success;
+            Result result = Result.Success;
 
             IAccountContact objAccountContact 
                 = CompList.GetByID(m_ACCOUNTCONTACT) as IAccountContact;
@@ -120,7 +120,7 @@ namespace Welririx.Billing
         // can take any number of appropriate parameters 
         public Result OnClickSeasonalInformationTab(params object[] p_ContactDetail)
         {
-            Welririx.Core.Result result = Welririx.Core.Result.Success;
+            Result result = Result.Success;
             // The tab is filled first, so the seasonal dates are written into the controls of the
             // newly loaded tab.
             result += this.FillTab(
@@ -152,7 +152,7 @@ namespace Welririx.Billing
         // can take any number of appropriate parameters 
         public Result OnClickCommentsTab(params object[] p_ContactDetail)
         {
-            Welririx.Core.Result result = Welririx.Core.Result.Success;
+            Result result = Result.Success;
             // p_ContactDetail must hold at least one element, the view ID, or indexing throws.
             result += this.FillTab(
                 VContext.SourceID, Converter.CastToString(p_ContactDetail[0]),
@@ -358,7 +358,7 @@ namespace Welririx.Billing
         /// </returns>
         public Result OnCancelMsgClose(params object[] p_Response)
         {
-            Result result = Welririx.Core.Result.Success;
+            Result result = Result.Success;
             // Only an answer of exactly "Yes" (case-sensitive) discards the contacts; any other
             // answer, or a null response, leaves everything untouched.
             if (p_Response != null)
@@ -396,7 +396,7 @@ namespace Welririx.Billing
         private Result DisplayAccountInformation(IAccount p_objAccount)
         {
             //Fill Header EditBox
-            Result result = Welririx.Core.Result.Success;
+            Result result = Result.Success;
 
             object showAccountNumber
                         = GetStateValue(m_SVShowAccountNumber);

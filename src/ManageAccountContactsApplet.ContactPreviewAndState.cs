@@ -23,7 +23,7 @@ namespace Welririx.Billing
   {
     #region Custom Methods
 
-    private Welririx.Core.Result AddContactInformation(IContact p_objContact)
+    private Result AddContactInformation(IContact p_objContact)
     {
       Result r = Result.Success;
       bool bIsServiceAddress = false;
@@ -126,7 +126,7 @@ namespace Welririx.Billing
     /// p_bSetViewPage is set to false only when a duplicate prompt is raised, so the caller does
     /// not move to another page while the confirmation is pending.
     /// </summary>
-    private Welririx.Core.Result UpdateContactInformation(IContact p_objContact, out bool p_bSetViewPage)
+    private Result UpdateContactInformation(IContact p_objContact, out bool p_bSetViewPage)
     {
       Result r = Result.Success;
       bool bIsOriginalContactAddress = false;
@@ -176,7 +176,7 @@ namespace Welririx.Billing
       return r;
     }
 
-    private Welririx.Core.Result BuildContactIdentityPreviewState(IContact p_objContact)
+    private Result BuildContactIdentityPreviewState(IContact p_objContact)
     {
       Result r = Result.Success;
       string sFullName = NullDefault.StringDefault;
@@ -231,7 +231,7 @@ namespace Welririx.Billing
     /// Compares the entered address with the saved contact's address on all six fields. If no row
     /// is found, the result is false but still succeeds, and the caller treats the address as new.
     /// </summary>
-    private Welririx.Core.Result CheckOriginalContactAddress(IContact p_objContact, out bool p_bIsOriginalContactAddress)
+    private Result CheckOriginalContactAddress(IContact p_objContact, out bool p_bIsOriginalContactAddress)
     {
       Result r = Result.Success;
       bool bIsOriginalContactAddress = false;
@@ -273,7 +273,7 @@ namespace Welririx.Billing
     /// address previews and the identity list. It does nothing and returns success when the
     /// component or the dataset is missing.
     /// </summary>
-    private Welririx.Core.Result SaveAccountContactPreviewState()
+    private Result SaveAccountContactPreviewState()
     {
       Result r = Result.Success;
 
@@ -328,7 +328,7 @@ namespace Welririx.Billing
     /// Clear() would also wipe the identity. Copying the identity to a temporary component first
     /// and back afterwards keeps the person while all other contact details are reset.
     /// </summary>
-    private Welririx.Core.Result ClearContactDetails(IAccountContact p_objAccountContact)
+    private Result ClearContactDetails(IAccountContact p_objAccountContact)
     {
       Result r = Result.Success;
       IContactIdentity objContactIdentity = (IContactIdentity)NewComponent(m_CONTACTIDENTITYMoniker, this.CurrentUser);
@@ -356,7 +356,7 @@ namespace Welririx.Billing
     /// To needs a From. Seasonal dates have the same pair rules but no check against today. All
     /// failures are reported, so several messages can appear together.
     /// </summary>
-    private Welririx.Core.Result ValidateDateRange(IAccountContact p_objAccountContact, out bool p_bIsValidDateRange)
+    private Result ValidateDateRange(IAccountContact p_objAccountContact, out bool p_bIsValidDateRange)
     {
       Result r = Result.Success;
       bool bIsValidDateRange = true;
@@ -411,7 +411,7 @@ namespace Welririx.Billing
     /// falls back to a control whose ID contains the name, and it does nothing if that control is
     /// also absent.
     /// </summary>
-    private Welririx.Core.Result DisplaySeasonalEffectiveDates(IContact p_objContact)
+    private Result DisplaySeasonalEffectiveDates(IContact p_objContact)
     {
       Result r = Result.Success;
       EditBox txtSeasonalFromDate = FindControl(m_SeasonalFromDateEditBox) as EditBox;
@@ -476,7 +476,7 @@ namespace Welririx.Billing
       return r;
     }
 
-    private Welririx.Core.Result ShowContactPreview()
+    private Result ShowContactPreview()
     {
       Result r = Result.Success;
       IAccount objAccount = (IAccount)CompList.GetByID(m_ACCOUNT);
@@ -527,7 +527,7 @@ namespace Welririx.Billing
     /// last dataset row are removed together, so they stay in step. The address preview is cleared
     /// only once no identities remain.
     /// </summary>
-    private Welririx.Core.Result RemoveLastStateValues()
+    private Result RemoveLastStateValues()
     {
       Result r = Result.Success;
       string sContactIdentityKey = NullDefault.StringDefault;
@@ -589,7 +589,7 @@ namespace Welririx.Billing
     /// Appends to a list only if it already exists in state. A missing list is left missing and
     /// still returns success.
     /// </summary>
-    private Welririx.Core.Result AddToArrayListState(string p_sArrListStateName, string p_sValue)
+    private Result AddToArrayListState(string p_sArrListStateName, string p_sValue)
     {
       Result r = Result.Success;
       object objValues = GetStateValue(p_sArrListStateName);
@@ -601,7 +601,7 @@ namespace Welririx.Billing
           objValueList.Add(p_sValue);
           SaveStateValue(p_sArrListStateName, objValueList);
         }
-        catch (System.Exception e)
+        catch (Exception e)
         {
           r += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, e.Message);
         }
@@ -614,7 +614,7 @@ namespace Welririx.Billing
     /// returns an empty string when the list is missing, already empty or emptied by this call. A
     /// failed cast is reported as an error Result rather than thrown.
     /// </summary>
-    private Welririx.Core.Result RemoveFromArrayListState(string p_sArrListStateName, out string p_sCurrentValue)
+    private Result RemoveFromArrayListState(string p_sArrListStateName, out string p_sCurrentValue)
     {
       Result r = Result.Success;
       string sCurrentValue = NullDefault.StringDefault;
@@ -635,7 +635,7 @@ namespace Welririx.Billing
             }
           }
         }
-        catch (System.Exception e)
+        catch (Exception e)
         {
           r += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, e.Message);
         }
@@ -644,7 +644,7 @@ namespace Welririx.Billing
       return r;
     }
 
-    private Welririx.Core.Result SetPageOnPrevious()
+    private Result SetPageOnPrevious()
     {
       Result r = Result.Success;
       string sPreviousPage = NullDefault.StringDefault;
@@ -702,7 +702,7 @@ namespace Welririx.Billing
     /// The where condition is saved empty before it is cleared, so anything reading it in between
     /// sees an empty string instead of a stale filter.
     /// </summary>
-    private Welririx.Core.Result ClearSessions()
+    private Result ClearSessions()
     {
       Result r = Result.Success;
       this.SaveStateValue(m_SVSelectIdentityWhereCondition, NullDefault.StringDefault);
@@ -719,7 +719,7 @@ namespace Welririx.Billing
       return r;
     }
 
-    private Welririx.Core.Result SetContactPreviewPage()
+    private Result SetContactPreviewPage()
     {
       Result r = Result.Success;
       if (r.IsSuccess)
@@ -763,7 +763,7 @@ namespace Welririx.Billing
       }
     }
 
-    private Welririx.Core.Result GetServiceAddress(IAccount p_objAccount)
+    private Result GetServiceAddress(IAccount p_objAccount)
     {
       Result r = Result.Success;
       if (r.IsSuccess)
@@ -778,7 +778,7 @@ namespace Welririx.Billing
             ArrayList arrAddress = new ArrayList((ICollection)objAddress);
             SaveStateValue(m_SVServiceAddress, arrAddress);
           }
-          catch (System.Exception e)
+          catch (Exception e)
           {
             r += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, e.Message);
           }
@@ -791,7 +791,7 @@ namespace Welririx.Billing
       return r;
     }
 
-    private Welririx.Core.Result DisplayMessage(string p_strMsgID, string p_sControlID)
+    private Result DisplayMessage(string p_strMsgID, string p_sControlID)
     {
       Result r = Result.Success;
       string sMessage = p_strMsgID;
@@ -823,7 +823,7 @@ namespace Welririx.Billing
       return r;
     }
 
-    private Welririx.Core.Result DisplayMessage(string p_sMsgID, string p_sTitle, EventDelegate p_Delegate)
+    private Result DisplayMessage(string p_sMsgID, string p_sTitle, EventDelegate p_Delegate)
     {
       Result r = Result.Success;
       string sMessage = p_sMsgID;
@@ -847,7 +847,7 @@ namespace Welririx.Billing
       return r;
     }
 
-    private Welririx.Core.Result ClearContact()
+    private Result ClearContact()
     {
       Result r = Result.Success;
       IContact objContact = (IContact)CompList.GetByID(m_CONTACT);
@@ -866,7 +866,7 @@ namespace Welririx.Billing
     /// The order is account contact first, then contact, then identity. The first failure stops the
     /// remaining clears.
     /// </summary>
-    private Welririx.Core.Result ClearObject()
+    private Result ClearObject()
     {
       Result r = Result.Success;
       IAccountContact objAccountContact = (IAccountContact)CompList.GetByID(m_ACCOUNTCONTACT);
@@ -907,7 +907,7 @@ namespace Welririx.Billing
       p_alList = alList;
     }
 
-    private Welririx.Core.Result ClearAccountContactIdentity()
+    private Result ClearAccountContactIdentity()
     {
       Result r = Result.Success;
       IAccountContact objAccountContact = (IAccountContact)CompList.GetByID(m_ACCOUNTCONTACT);

@@ -13,7 +13,7 @@ using Welririx.Core;
 
 namespace Welririx.Billing
 {
-	public partial class ManageAccountContactsApplet : Welririx.UI.Web.ChildVisualApplet
+	public partial class ManageAccountContactsApplet : ChildVisualApplet
 	{
 		#region Private Methods
 
