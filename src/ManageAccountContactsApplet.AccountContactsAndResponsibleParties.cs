@@ -71,7 +71,7 @@ namespace Welririx.Billing
 					}
 					else
 					{
-						result		+= new Result(this, 0x00L, ResultSeverity.ERROR, "Unable to create AccountContact component in SynchronizeAccountContacts().");
+						result		+= new Result(this, ResultCodesApplet.NULLComponent, ResultSeverity.ERROR, "Unable to create AccountContact component in SynchronizeAccountContacts().");
 					}
 					if (!result.IsSuccess)
 					{
@@ -81,7 +81,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				result			+= new Result(this, 0x03L, ResultSeverity.ERROR, "Unable to clear the AccountContact collection in SynchronizeAccountContacts().");
+				result			+= new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.ERROR, "Unable to clear the AccountContact collection in SynchronizeAccountContacts().");
 			}
 			return result;
 		}
@@ -290,7 +290,7 @@ namespace Welririx.Billing
 			}
 			catch
 			{
-				result								+= new Result(this, 0x03L, ResultSeverity.ERROR, "Unable to create ResponsiblePartys DataTable in CreateResponsibleParty().");
+				result								+= new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.ERROR, "Unable to create ResponsiblePartys DataTable in CreateResponsibleParty().");
 			}
 			return result;
 		}
@@ -334,7 +334,7 @@ namespace Welririx.Billing
 			}
 			catch
 			{
-				result								+= new Result(this, 0x03L, ResultSeverity.ERROR, "Unable to create ResponsiblePartyLogs DataTable in CreateResponsiblePartyLogs().");
+				result								+= new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.ERROR, "Unable to create ResponsiblePartyLogs DataTable in CreateResponsiblePartyLogs().");
 			}
 			return result;
 		}
@@ -397,7 +397,7 @@ namespace Welririx.Billing
 			}
 			catch
 			{
-				result								+= new Result(this, 0x03L, ResultSeverity.ERROR, "Unable to delete the ResponsibleParty in DeleteResponsibleParty().");
+				result								+= new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.ERROR, "Unable to delete the ResponsibleParty in DeleteResponsibleParty().");
 			}
 			return result;
 		}
@@ -528,7 +528,7 @@ namespace Welririx.Billing
 			}
 			catch
 			{
-				result										+= new Result(this, 0x03L, ResultSeverity.ERROR, "Unable to fill the ResponsibleParty DataRow in FillResponsibleParty().");
+				result										+= new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.ERROR, "Unable to fill the ResponsibleParty DataRow in FillResponsibleParty().");
 			}
 			return result;
 		}
@@ -560,7 +560,7 @@ namespace Welririx.Billing
 			}
 			catch
 			{
-				result										+= new Result(this, 0x03L, ResultSeverity.ERROR, "Unable to fill the ResponsibleParty DataRow in FillResponsibleParty().");
+				result										+= new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.ERROR, "Unable to fill the ResponsibleParty DataRow in FillResponsibleParty().");
 			}
 			return result;
 		}
@@ -606,7 +606,7 @@ namespace Welririx.Billing
 				}
 				catch
 				{
-					result								+= new Result(this, 0x03L, ResultSeverity.ERROR, "Unable to load the ResponsiblePartys DataTable in LoadResponsibleParty().");
+					result								+= new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.ERROR, "Unable to load the ResponsiblePartys DataTable in LoadResponsibleParty().");
 				}
 			}
 			// Loaded rows are accepted as Unchanged and in NONE mode, so only later edits mark
@@ -645,7 +645,7 @@ namespace Welririx.Billing
 					}
 					catch
 					{
-						result								+= new Result(this, 0x03L, ResultSeverity.ERROR, "Unable to load the ResponsiblePartyLogs DataTable in LoadResponsiblePartyLog().");
+						result								+= new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.ERROR, "Unable to load the ResponsiblePartyLogs DataTable in LoadResponsiblePartyLog().");
 					}
 				}
 			}
@@ -689,7 +689,7 @@ namespace Welririx.Billing
 			}
 			catch
 			{
-				result									+= new Result(this, 0x03L, ResultSeverity.ERROR, "Unable to synchronize ResponsibleParty component with ResponsibleParty DataRow in SynchronizeResponsibleParty().");
+				result									+= new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.ERROR, "Unable to synchronize ResponsibleParty component with ResponsibleParty DataRow in SynchronizeResponsibleParty().");
 			}
 			return result;
 		}
@@ -731,7 +731,7 @@ namespace Welririx.Billing
 			}
 			catch
 			{
-				result									+= new Result(this, 0x03L, ResultSeverity.ERROR, "Unable to synchronize ResponsibleParty component with ResponsibleParty DataRow in SynchronizeResponsibleParty().");
+				result									+= new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.ERROR, "Unable to synchronize ResponsibleParty component with ResponsibleParty DataRow in SynchronizeResponsibleParty().");
 			}
 			return result;
 		}
